@@ -105,7 +105,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         transform.parent = IngamePanel.instance.transform;
         transform.localPosition = new Vector3(0, 0, 0);
 
-        if (UI.wide && Screen.width > 1000)
+        if (UI.wide && UnityEngine.Screen.width > 1000)
         {
             m_slots.Add(this.GetObject<InventorySlot>("item_slot2"));
             m_buttonScrollLeft.gameObject.transform.parent.transform.localPosition = new Vector3(320, 1020, -100);
@@ -133,7 +133,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         m_slots.Add(this.GetObject<InventorySlot>("item_slot8"));
         m_slots.Add(this.GetObject<InventorySlot>("item_slot9"));
 
-        if (UI.wide && Screen.width > 1000)
+        if (UI.wide && UnityEngine.Screen.width > 1000)
         {
             m_slots.Add(this.GetObject<InventorySlot>("item_slot10"));
         }
@@ -400,7 +400,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     /// <summary>
     /// Запереть инвентарь
     /// </summary>
-    public void LockInventory(MouseResponder responder)
+    public void LockInventory(MouseResponder responder = null)
     {
         // A null responder means a call from code, which always locks. On a button click while a
         // tool is held, the click only drops the tool and leaves the lock state as it is.
@@ -422,7 +422,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     /// <summary>
     /// Отпереть инвентарь
     /// </summary>
-    public void UnlockInventory(MouseResponder responder)
+    public void UnlockInventory(MouseResponder responder = null)
     {
         // Same rule as LockInventory. A click that drops a held tool does not unlock.
         if (responder == null || !ReturnOnActiveTool())

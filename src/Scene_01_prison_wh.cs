@@ -431,7 +431,7 @@ public class Scene_01_prison_wh : QuestScene
         if (task.trigger == m_zoneApplyCollar && InventoryPanel.instance.activeTool.name == "01_fork")
         {
             ShowTip("01_wrong_fork");
-            InventoryPanel.instance.DropActiveTool(desire: true, close: true);
+            InventoryPanel.instance.DropActiveTool(true, true);
         }
         else
         {

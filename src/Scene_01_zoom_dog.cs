@@ -84,7 +84,7 @@ public class Scene_01_zoom_dog : ZoomSceneBig
         if (task.trigger == m_zoneApplyFork && InventoryPanel.instance.activeTool.name == "01_spoon")
         {
             ShowTip("01_wrong_spoon");
-            InventoryPanel.instance.DropActiveTool(desire: true, close: true);
+            InventoryPanel.instance.DropActiveTool(true, true);
         }
         else
         {

@@ -452,7 +452,7 @@ public class Scene_06_book_wh : SymbolHOScene
 					GameState.Set("06_frog_blue_getout", true);
 					ToolFoundScreen.Show(Tools.Add("06_portrait_sw"), tfs =>
 						{
-							InventoryPanel.Reload(purge: true);
+							InventoryPanel.Reload(true);
 							// The tool screen may close after the scene object has been destroyed.
 							// Unity reports destroyed objects as null, so the frog exit is skipped
 							// in that case.
@@ -575,7 +575,7 @@ public class Scene_06_book_wh : SymbolHOScene
 					GameState.Set("06_frog_pink_getout", true);
 					ToolFoundScreen.Show(Tools.Add("06_portrait_sb"), tfs =>
 						{
-							InventoryPanel.Reload(purge: true);
+							InventoryPanel.Reload(true);
 							if (this != null)
 							{
 								StopSound("06/06_frog_idle");
@@ -870,7 +870,7 @@ public class Scene_06_book_wh : SymbolHOScene
 		}
 	}
 
-	protected override void OnComplete()
+	public override void OnComplete()
 	{
 		base.OnComplete();
 		IfWin();

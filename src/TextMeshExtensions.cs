@@ -76,7 +76,7 @@ public static class TextMeshExtensions
         tm.transform.localScale = currentScale;
     }
 
-    public static void AlignWords(TextMesh tm, float width)
+    public static void AlignWords(this TextMesh tm, float width)
     {
         AlignWords(tm, width, string.Empty);
     }

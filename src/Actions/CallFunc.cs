@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Actions
+{
+    public class CallFunc
+    {
+        public static Actions.CallFunc Create(System.Action func)
+        {
+            throw new NotImplementedException("issue 4");
+        }
+    }
+}

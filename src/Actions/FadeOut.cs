@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Actions
+{
+    public class FadeOut
+    {
+        public static Actions.FadeOut Create(float time)
+        {
+            throw new NotImplementedException("issue 4");
+        }
+    }
+}

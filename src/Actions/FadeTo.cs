@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Actions
+{
+    public class FadeTo
+    {
+        public static Actions.FadeTo Create(float time, float opacity)
+        {
+            throw new NotImplementedException("issue 4");
+        }
+    }
+}

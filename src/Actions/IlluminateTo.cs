@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Actions
+{
+    public class IlluminateTo
+    {
+        public static Actions.IlluminateTo Create(float time, float value)
+        {
+            throw new NotImplementedException("issue 4");
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Actions
+{
+    public class RotateBy
+    {
+        public static Actions.RotateBy Create(float time, float angle)
+        {
+            throw new NotImplementedException("issue 4");
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Actions
+{
+    public class ScaleTo
+    {
+        public static Actions.ScaleTo Create(float time, float scale)
+        {
+            throw new NotImplementedException("issue 4");
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Actions
+{
+    public class Sequence
+    {
+        public static Actions.Sequence Create(params Actions.Action[] actions)
+        {
+            throw new NotImplementedException("issue 4");
+        }
+    }
+}

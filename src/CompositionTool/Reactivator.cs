@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CompositionTool
+{
+    public class Reactivator : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class LOG
+{
+    public static void Log(string message)
+    {
+        throw new NotImplementedException("issue 10");
+    }
+}

@@ -1,0 +1,7 @@
+public partial class ScreensaverScreen
+{
+    void SetScreenSaver(string screensaverPath)
+    {
+        throw new System.NotImplementedException("issue 6");
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TouchEventArgs : EventArgs
+{
+    public TouchEventArgs(int touchCount)
+    {
+        throw new NotImplementedException("issue 5");
+    }
+}
