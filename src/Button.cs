@@ -2,17 +2,35 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// A sprite that is clicked. A disabled button answers a click with onDisabledClick instead of
+/// onMouseClick.
+/// </summary>
 public class Button : Sprite
 {
+    private bool m_disabled;
+
+    public Action<MouseResponder> onDisabledClick;
+
     public void Disable()
     {
-        throw new NotImplementedException("issue 3");
+        this.m_disabled = true;
     }
 
     public void Enable()
     {
-        throw new NotImplementedException("issue 3");
+        this.m_disabled = false;
     }
 
-    public Action<MouseResponder> onDisabledClick;
+    protected override void Click()
+    {
+        if (!this.m_disabled)
+        {
+            base.Click();
+        }
+        else if (this.onDisabledClick != null)
+        {
+            this.onDisabledClick(this);
+        }
+    }
 }
