@@ -16,10 +16,6 @@ public class LocalizedText : GameElement
     public static LocalizedText Create(string key, string table)
     {
         GameObject textObject = new GameObject(key);
-        if (textObject.GetComponent<MeshRenderer>() == null)
-        {
-            textObject.AddComponent<MeshRenderer>();
-        }
         textObject.AddComponent<TextMesh>();
         LocalizedText text = textObject.AddComponent<LocalizedText>();
         text.m_key = key;

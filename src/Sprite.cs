@@ -223,7 +223,7 @@ public class Sprite : SpriteBase
         Sprite sprite = copy.GetComponent<Sprite>();
         if (this.renderer != null)
         {
-            copy.renderer.material = new Material(this.renderer.material);
+            sprite.renderer.material = new Material(this.renderer.material);
         }
         sprite.Resize();
         return sprite;
