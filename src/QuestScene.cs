@@ -20,7 +20,7 @@ public class QuestScene : Scene
         throw new NotImplementedException("issue 7");
     }
 
-    public virtual void OnZoomOpen(ZoomScene zoom)
+    protected virtual void OnZoomOpen(ZoomScene zoom)
     {
         throw new NotImplementedException("issue 7");
     }
@@ -52,12 +52,12 @@ public class QuestScene : Scene
 
     public bool scrolled { get; set; }
 
-    public virtual void ScrollLeftEndAction()
+    protected virtual void ScrollLeftEndAction()
     {
         throw new NotImplementedException("issue 7");
     }
 
-    public virtual void ScrollRightEndAction()
+    protected virtual void ScrollRightEndAction()
     {
         throw new NotImplementedException("issue 7");
     }

@@ -50,7 +50,7 @@ public class Scene : Screen
         throw new NotImplementedException("issue 7");
     }
 
-    public virtual void OnToolFoundFinish(Tool tool)
+    protected virtual void OnToolFoundFinish(Tool tool)
     {
         throw new NotImplementedException("issue 7");
     }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class CallFunc
+    public class CallFunc : SingleAction
     {
         public static Actions.CallFunc Create(System.Action func)
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class Cyclic
+    public class Cyclic : SingleAction
     {
         public static Actions.Cyclic Create(Actions.SingleAction action)
         {

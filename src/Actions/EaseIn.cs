@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class EaseIn
+    public class EaseIn : SingleAction
     {
         public static Actions.EaseIn Create(Actions.SingleAction action, float rate)
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class FadeIn
+    public class FadeIn : SingleAction
     {
         public static Actions.FadeIn Create(float time)
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class FadeOut
+    public class FadeOut : SingleAction
     {
         public static Actions.FadeOut Create(float time)
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class FadeTo
+    public class FadeTo : SingleAction
     {
         public static Actions.FadeTo Create(float time, float opacity)
         {

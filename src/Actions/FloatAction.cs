@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class FloatAction
+    public class FloatAction : SingleAction
     {
         public static Actions.FloatAction Create(string propertyName, UnityEngine.Object target, float time, float from, float to)
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class IlluminateTo
+    public class IlluminateTo : SingleAction
     {
         public static Actions.IlluminateTo Create(float time, float value)
         {

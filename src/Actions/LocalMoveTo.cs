@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class LocalMoveTo
+    public class LocalMoveTo : SingleAction
     {
         public static Actions.LocalMoveTo Create(float time, Vector3 position)
         {

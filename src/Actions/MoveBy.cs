@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class MoveBy
+    public class MoveBy : SingleAction
     {
         public static Actions.MoveBy Create(float time, Vector3 delta)
         {

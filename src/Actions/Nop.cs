@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class Nop
+    public class Nop : SingleAction
     {
         public static Actions.Nop Create(float time)
         {

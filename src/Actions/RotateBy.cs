@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class RotateBy
+    public class RotateBy : SingleAction
     {
         public static Actions.RotateBy Create(float time, float angle)
         {

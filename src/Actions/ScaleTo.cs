@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class ScaleTo
+    public class ScaleTo : SingleAction
     {
         public static Actions.ScaleTo Create(float time, float scale)
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class Sequence
+    public class Sequence : SingleAction
     {
         public static Actions.Sequence Create(params Actions.Action[] actions)
         {
