@@ -183,8 +183,9 @@ public class AndroidMovie : MobileMovie
         }
         else
         {
-            // Off Android, this simulates a finished movie after one second so onFinish callers
-            // still proceed.
+            // Off Android, this simulates a movie that starts at once and finishes after one
+            // second so onStart and onFinish callers still proceed.
+            this.ReadyToPlay();
             this.AddTimer(1.0f, (Timer timer) =>
             {
                 Debug.Log("not supported");

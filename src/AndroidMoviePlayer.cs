@@ -2,10 +2,20 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The movie player object a scene tags "android_movie"; it stops while the game is paused.
+/// </summary>
 public class AndroidMoviePlayer : MonoBehaviourEx
 {
     public void Pause(bool pause)
     {
-        throw new NotImplementedException("issue 5");
+        if (pause)
+        {
+            Freeze();
+        }
+        else
+        {
+            UnFreeze();
+        }
     }
 }

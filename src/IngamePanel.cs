@@ -2,47 +2,134 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The in-game HUD: menu, diary, diary record, hint and return buttons and a tip line. The menu
+/// button opens the in-game menu; a diary button blocks the panel until the diary has opened.
+/// The hint button waits for hintCooldown seconds.
+/// </summary>
 public class IngamePanel : GenericPanel<IngamePanel>
 {
-    public Button btnDiary { get; set; }
+    [SerializeField] private Button m_btnMenu;
+    [SerializeField] private Button m_btnDiary;
+    [SerializeField] private Button m_btnDiaryRecord;
+    [SerializeField] private Button m_btnHint;
+    [SerializeField] private Button m_btnReturn;
+    [SerializeField] private TextMesh m_tip;
 
-    public Button btnDiaryRecord { get; set; }
+    /// <summary>Set while a screen opened from the panel is loading; its buttons do nothing.</summary>
+    public bool m_blocked;
 
-    public Button btnHint { get; set; }
+    private bool m_hintDisabled;
 
-    public Button btnReturn { get; set; }
-
-    public static bool HideDynamically()
+    public Button btnDiary
     {
-        throw new NotImplementedException("issue 5");
+        get { return m_btnDiary; }
     }
 
-    public void HideReturnShadowCollider()
+    public Button btnDiaryRecord
     {
-        throw new NotImplementedException("issue 5");
+        get { return m_btnDiaryRecord; }
     }
 
-    public static void HideTip()
+    public Button btnHint
     {
-        throw new NotImplementedException("issue 5");
+        get { return m_btnHint; }
+    }
+
+    public Button btnReturn
+    {
+        get { return m_btnReturn; }
     }
 
     public float hintCooldown { get; set; }
 
-    public bool m_blocked;
-
-    public static void MovieFadeOut()
+    void Awake()
     {
-        throw new NotImplementedException("issue 5");
+        s_instance = this;
+        m_btnMenu.onMouseClick += OnMenuClick;
+        m_btnDiary.onMouseClick += OnDiaryClick;
+        m_btnDiaryRecord.onMouseClick += OnDiaryClick;
+        m_tip.text = string.Empty;
+    }
+
+    /// <summary>Hides the panel if it is shown; tells whether it was.</summary>
+    public static bool HideDynamically()
+    {
+        bool shown = visible;
+        Hide();
+        return shown;
+    }
+
+    public void HideReturnShadowCollider()
+    {
+        throw new NotImplementedException("issue 9");
     }
 
     public static void ShowTip(string text)
     {
-        throw new NotImplementedException("issue 5");
+        if (s_instance != null)
+        {
+            s_instance.m_tip.text = text;
+        }
     }
 
+    public static void HideTip()
+    {
+        if (s_instance != null)
+        {
+            s_instance.m_tip.text = string.Empty;
+        }
+    }
+
+    public static void MovieFadeOut()
+    {
+        throw new NotImplementedException("issue 6");
+    }
+
+    /// <summary>The panel as a game starts: shown, unblocked, no tip and no new diary record.</summary>
     public void ValidateStartState()
     {
-        throw new NotImplementedException("issue 5");
+        ShowThis();
+        m_blocked = false;
+        m_tip.text = string.Empty;
+        m_btnDiaryRecord.Hide();
+    }
+
+    public override void DoUpdate(float timeDelta)
+    {
+        bool cooling = hintCooldown > 0f;
+        if (cooling)
+        {
+            hintCooldown = Mathf.Max(0f, hintCooldown - timeDelta);
+        }
+        if (cooling != m_hintDisabled)
+        {
+            m_hintDisabled = cooling;
+            if (cooling)
+            {
+                m_btnHint.Disable();
+            }
+            else
+            {
+                m_btnHint.Enable();
+            }
+        }
+    }
+
+    private void OnMenuClick(MouseResponder button)
+    {
+        if (!m_blocked)
+        {
+            IngameMenuScreen.DoShow();
+        }
+    }
+
+    private void OnDiaryClick(MouseResponder button)
+    {
+        if (!m_blocked)
+        {
+            m_blocked = true;
+            App.LoadScreen("diary_screen");
+        }
     }
 }

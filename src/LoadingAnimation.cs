@@ -2,10 +2,22 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The loading animation shown while a level (or a screen) loads; it goes once the load has run,
+/// at the next frame.
+/// </summary>
 public static class LoadingAnimation
 {
-    public static void ShowLoadingAnim(bool flag, bool show)
+    private static GameObject s_animation;
+
+    public static void ShowLoadingAnim(bool level, bool show)
     {
-        throw new NotImplementedException("issue 5");
+        if (!show || s_animation != null)
+        {
+            return;
+        }
+        GameObject animation = new GameObject(level ? "loading_level" : "loading_screen");
+        animation.AddComponent<Timer>().Init(0f, timer => UnityEngine.Object.Destroy(animation), false);
+        s_animation = animation;
     }
 }

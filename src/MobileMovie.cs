@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// A movie played full screen by the phone's native player; subclasses talk to the player.
+/// </summary>
 public abstract class MobileMovie : Movie
 {
     public abstract void ClearSubtitles();
@@ -10,15 +13,15 @@ public abstract class MobileMovie : Movie
 
     public abstract bool LoadSubtitles(string fileName);
 
-    public bool m_isPlaying;
-
-    public System.Action m_onFinish;
-
-    public System.Action m_onStart;
-
+    /// <summary>
+    /// A touch on a playing movie brings up the player's dialog.
+    /// </summary>
     public void OnTouchEnded(TouchEventArgs args)
     {
-        throw new NotImplementedException("issue 5");
+        if (m_isPlaying)
+        {
+            ShowDialogGUI();
+        }
     }
 
     public abstract void Play();

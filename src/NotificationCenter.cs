@@ -2,15 +2,39 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Named notifications: observers added under a name are called, in order, when a notification of
+/// that name is posted.
+/// </summary>
 public static class NotificationCenter
 {
+    private static Dictionary<string, List<Action<object>>> s_observers = new Dictionary<string, List<Action<object>>>();
+
     public static void AddObserver(string notificationName, Action<object> handler)
     {
-        throw new NotImplementedException("issue 5");
+        List<Action<object>> handlers;
+        if (!s_observers.TryGetValue(notificationName, out handlers))
+        {
+            handlers = new List<Action<object>>();
+            s_observers[notificationName] = handlers;
+        }
+        handlers.Add(handler);
     }
 
     public static void RemoveAllObserversByNotifiName(string notificationName)
     {
-        throw new NotImplementedException("issue 5");
+        s_observers.Remove(notificationName);
+    }
+
+    public static void PostNotification(string notificationName, object data = null)
+    {
+        List<Action<object>> handlers;
+        if (s_observers.TryGetValue(notificationName, out handlers))
+        {
+            foreach (Action<object> handler in handlers.ToArray())
+            {
+                handler(data);
+            }
+        }
     }
 }

@@ -2,10 +2,38 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The promotion screen, shown over the screen named by Show; it closes on its button or on the
+/// fade plane.
+/// </summary>
 public class PromoScreen : Screen
 {
+    public ColorPlane m_fade;
+    public Button m_closeButton;
+
+    private static string s_pendingFrom;
+
+    public string from { get; private set; }
+
+    public override void Awake()
+    {
+        base.Awake();
+        from = s_pendingFrom;
+        s_pendingFrom = null;
+        m_fade.onMouseClick += Close;
+        m_closeButton.onMouseClick += Close;
+    }
+
+    private void Close(MouseResponder closeZone)
+    {
+        m_fade.ignoreMouse = true;
+        m_closeButton.Disable();
+        m_screenStack.Pop(this);
+    }
+
     public static void Show(string from)
     {
-        throw new NotImplementedException("issue 5");
+        s_pendingFrom = from;
+        App.LoadScreen("promo_screen");
     }
 }

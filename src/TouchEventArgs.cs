@@ -6,6 +6,8 @@ public class TouchEventArgs : EventArgs
 {
     public TouchEventArgs(int touchCount)
     {
-        throw new NotImplementedException("issue 5");
+        this.touchCount = touchCount;
     }
+
+    public int touchCount { get; private set; }
 }
