@@ -4,5 +4,6 @@ using UnityEngine;
 
 public class ProfileOptions
 {
-    public int gameType { get; set; }
+    /// <summary>The game mode chosen for the profile; -1 until one is chosen.</summary>
+    public int gameType { get; set; } = -1;
 }
