@@ -3,21 +3,23 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The loading animation shown while a level (or a screen) loads; it goes once the load has run,
-/// at the next frame.
+/// The loading animation: shown, when asked for, while a level or a screen loads, until the loaded
+/// screen joins the screen stack.
 /// </summary>
 public static class LoadingAnimation
 {
-    private static GameObject s_animation;
+    public static bool visible { get; private set; }
 
     public static void ShowLoadingAnim(bool level, bool show)
     {
-        if (!show || s_animation != null)
+        if (show)
         {
-            return;
+            visible = true;
         }
-        GameObject animation = new GameObject(level ? "loading_level" : "loading_screen");
-        animation.AddComponent<Timer>().Init(0f, timer => UnityEngine.Object.Destroy(animation), false);
-        s_animation = animation;
+    }
+
+    public static void HideLoadingAnim()
+    {
+        visible = false;
     }
 }

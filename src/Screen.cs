@@ -36,6 +36,7 @@ public class Screen : GameContainer
 
         m_screenStack = App.screenStack;
         m_screenStack.Push(this);
+        LoadingAnimation.HideLoadingAnim();
     }
 
     public virtual void Start()
@@ -71,6 +72,8 @@ public class Screen : GameContainer
         AndroidMovie movie = subtitles == null
             ? AndroidMovie.Create(movieName, CancelMovieAction.None, true)
             : AndroidMovie.Create(movieName, CancelMovieAction.None, true, subtitles);
+        // The movie goes with the screen when a level load clears it.
+        movie.transform.parent = transform;
         movie.m_onStart = onStart;
         movie.m_isPlaying = true;
         movie.Play();
