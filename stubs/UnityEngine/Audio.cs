@@ -181,6 +181,15 @@ namespace UnityEngine
         }
     }
 
+    public sealed class AudioSettings
+    {
+        // The stand-in's output always runs at this rate.
+        public static int outputSampleRate
+        {
+            get { return 44100; }
+        }
+    }
+
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
