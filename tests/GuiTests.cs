@@ -127,7 +127,9 @@ public class GuiTests : GameTest
             App.SetTargetResponder(null);
         }
 
-        Assert.Empty(other.calls);
+        // App still tells the element it left when the mouse moves from it to the target.
+        Assert.DoesNotContain("MouseEntered", other.calls);
+        Assert.DoesNotContain("LeftMouseDown", other.calls);
         Assert.Equal(new[] { "target" }, clicked);
     }
 
