@@ -47,10 +47,6 @@ public class Sprite : SpriteBase
     {
         if (this.m_texture != null || this.m_size != Vector2.zero)
         {
-            if (this.renderer == null || this.renderer.sharedMaterial == null)
-            {
-                this.SetMaterial(null, this.m_texture);
-            }
             this.Resize();
         }
     }
@@ -145,6 +141,10 @@ public class Sprite : SpriteBase
     /// </summary>
     public void Resize()
     {
+        if (this.renderer == null || this.renderer.sharedMaterial == null)
+        {
+            this.SetMaterial(null, this.m_texture);
+        }
         this.BuildQuad(this.m_size, this.m_hotSpot, this.FrameRect(), !this.m_omitColliderAutoCreation);
     }
 

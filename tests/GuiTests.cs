@@ -239,4 +239,63 @@ public class GuiTests : GameTest
         AssertNear(s_away, finish.Value);
         Assert.Equal(count, track.Count);
     }
+
+    [Fact]
+    public void HiddenContainer_HidesItsChildrenFromTheMouse_AndShowKeepsAChildsOwnHide()
+    {
+        StartApp();
+        GameContainer layer = new GameObject("layer").AddComponent<GameContainer>();
+        Button first = Place<Button>("first", s_at);
+        Button second = Place<Button>("second", s_away);
+        first.AttachTo(layer.gameObject);
+        second.AttachTo(layer.gameObject);
+        List<string> clicked = new List<string>();
+        first.onMouseClick = second.onMouseClick = m => clicked.Add(m.name);
+
+        second.Hide();
+        layer.Hide();
+        Click(s_at);
+        layer.Show();
+        Click(s_away);
+        Click(s_at);
+
+        Assert.Equal(new[] { "first" }, clicked);
+        Assert.False(second.renderer.enabled);
+    }
+
+    [Fact]
+    public void FadeOutAndHide_EndsTransparentAndHidden()
+    {
+        StartApp();
+        Button button = Place<Button>("button", s_at);
+        int clicks = 0;
+        button.onMouseClick = m => clicks++;
+
+        button.FadeOutAndHide();
+        Frames(2);
+        Assert.True(button.visible);
+        Seconds(0.5f);
+        Click(s_at);
+
+        Assert.False(button.visible);
+        Assert.Equal(0f, button.renderer.material.color.a);
+        Assert.Equal(0, clicks);
+    }
+
+    [Fact]
+    public void Cursor_PlaysItsFramesWhileShown()
+    {
+        StartApp();
+        // The default cursor: 20 frames in 5 columns and 4 rows at 30 frames a second.
+        Cursor cursor = App.cursors[Cursor.Type.Default].GetComponent<Cursor>();
+
+        cursor.Show();
+        Frames(26);
+        cursor.Hide();
+        Frames(10);
+
+        Assert.Equal(6, cursor.frame);
+        Vector2[] uv = cursor.GetComponent<MeshFilter>().sharedMesh.uv;
+        Assert.Equal(new Vector2(0.2f, 0.5f), uv[0]);
+    }
 }
