@@ -57,7 +57,7 @@ public class Sprite : SpriteBase
     protected void SetTexture(Shader shader, Texture texture)
     {
         this.m_texture = texture;
-        this.m_size = texture != null ? new Vector2(texture.width / this.m_colsCount, texture.height / this.m_rowsCount) : Vector2.zero;
+        this.m_size = texture != null ? new Vector2((float)texture.width / this.m_colsCount, (float)texture.height / this.m_rowsCount) : Vector2.zero;
         this.SetMaterial(shader, texture);
         this.Resize();
     }
