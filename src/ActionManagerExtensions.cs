@@ -4,8 +4,16 @@ using UnityEngine;
 
 public static class ActionManagerExtensions
 {
+    /// <summary>
+    /// The ActionManager of the transform's GameObject, added on first use.
+    /// </summary>
     public static Actions.ActionManager GetActionManager(this Transform transform)
     {
-        throw new NotImplementedException("issue 4");
+        Actions.ActionManager actionManager = transform.GetComponent<Actions.ActionManager>();
+        if (actionManager == null)
+        {
+            actionManager = transform.gameObject.AddComponent<Actions.ActionManager>();
+        }
+        return actionManager;
     }
 }

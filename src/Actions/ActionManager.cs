@@ -4,26 +4,46 @@ using UnityEngine;
 
 namespace Actions
 {
+    /// <summary>
+    /// Runs actions, each started at once on its target, stepped by Time.deltaTime every frame and
+    /// dropped when done. Actions run from a callback start stepping on the next frame.
+    /// </summary>
     public class ActionManager : MonoBehaviour
     {
+        private List<Actions.Action> m_actions = new List<Actions.Action>();
+
         public void RemoveAllActionByType<T>()
         {
-            throw new NotImplementedException("issue 4");
+            m_actions.RemoveAll(action => action is T);
         }
 
         public void RemoveAllActions()
         {
-            throw new NotImplementedException("issue 4");
+            m_actions.Clear();
         }
 
         public void RunAction(Actions.Action action)
         {
-            throw new NotImplementedException("issue 4");
+            RunAction(action, gameObject);
         }
 
         public void RunAction(Actions.Action action, GameObject target)
         {
-            throw new NotImplementedException("issue 4");
+            action.Start(target);
+            m_actions.Add(action);
+        }
+
+        private void Update()
+        {
+            foreach (Actions.Action action in m_actions.ToArray())
+            {
+                float timeDelta = Time.deltaTime;
+                // An earlier action's callback may have removed this one.
+                if (m_actions.Contains(action) && action.Step(ref timeDelta))
+                {
+                    m_actions.Remove(action);
+                }
+            }
         }
     }
 }

@@ -4,11 +4,23 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class CallFunc
+    /// <summary>
+    /// Calls a function once and finishes at once.
+    /// </summary>
+    public class CallFunc : SingleAction
     {
+        private System.Action m_func;
+
         public static Actions.CallFunc Create(System.Action func)
         {
-            throw new NotImplementedException("issue 4");
+            CallFunc callFunc = new CallFunc();
+            callFunc.m_func = func;
+            return callFunc;
+        }
+
+        internal override void Apply(float progress)
+        {
+            m_func();
         }
     }
 }

@@ -4,11 +4,16 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class FadeIn
+    /// <summary>
+    /// Fades the target's GameElement to full opacity.
+    /// </summary>
+    public class FadeIn : FadeTo
     {
-        public static Actions.FadeIn Create(float time)
+        public static new Actions.FadeIn Create(float time)
         {
-            throw new NotImplementedException("issue 4");
+            FadeIn fade = new FadeIn();
+            fade.Init(time, 1);
+            return fade;
         }
     }
 }

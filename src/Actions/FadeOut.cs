@@ -4,11 +4,16 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class FadeOut
+    /// <summary>
+    /// Fades the target's GameElement to transparent.
+    /// </summary>
+    public class FadeOut : FadeTo
     {
-        public static Actions.FadeOut Create(float time)
+        public static new Actions.FadeOut Create(float time)
         {
-            throw new NotImplementedException("issue 4");
+            FadeOut fade = new FadeOut();
+            fade.Init(time, 0);
+            return fade;
         }
     }
 }

@@ -4,11 +4,16 @@ using UnityEngine;
 
 namespace Actions
 {
-    public class Nop
+    /// <summary>
+    /// Waits for its time and does nothing.
+    /// </summary>
+    public class Nop : SingleAction
     {
         public static Actions.Nop Create(float time)
         {
-            throw new NotImplementedException("issue 4");
+            Nop nop = new Nop();
+            nop.m_duration = time;
+            return nop;
         }
     }
 }
