@@ -139,12 +139,6 @@ namespace CompositionTool
             Hide();
         }
 
-        public override void Show()
-        {
-            base.Show();
-            Sample(0);
-        }
-
         public override void DoUpdate(float timeDelta)
         {
             if (paused)
@@ -188,8 +182,8 @@ namespace CompositionTool
         }
 
         /// <summary>
-        /// Shows the children alive at the current time (none while the sequence is hidden), hides
-        /// the others, and updates the shown ones that wait for their owner.
+        /// Shows the children alive at the current time, hides the others, and updates the shown
+        /// ones that wait for their owner.
         /// </summary>
         private void Sample(float timeDelta)
         {
@@ -203,7 +197,7 @@ namespace CompositionTool
                     continue;
                 }
 
-                bool alive = visible && animator.IsAlive(time);
+                bool alive = animator.IsAlive(time);
                 if (alive != element.visible)
                 {
                     if (alive)
