@@ -2,10 +2,24 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The loading animation: shown, when asked for, while a level or a screen loads, until the loaded
+/// screen joins the screen stack.
+/// </summary>
 public static class LoadingAnimation
 {
-    public static void ShowLoadingAnim(bool flag, bool show)
+    public static bool visible { get; private set; }
+
+    public static void ShowLoadingAnim(bool level, bool show)
     {
-        throw new NotImplementedException("issue 5");
+        if (show)
+        {
+            visible = true;
+        }
+    }
+
+    public static void HideLoadingAnim()
+    {
+        visible = false;
     }
 }
