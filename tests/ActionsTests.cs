@@ -180,6 +180,72 @@ public class ActionsTests : GameTest
     }
 
     [Fact]
+    public void AnimatedLogoIsCentredAndLoopsEvery8Seconds()
+    {
+        StartApp();
+        CompositionSequence logo = AnimatedLogo.Create();
+        int loops = 0;
+        logo.onFinish = s => loops++;
+        List<CompositionElement> layers = logo.GetObjects<CompositionElement>(true);
+        CompositionSequence inner = (CompositionSequence)layers[0];
+        CompositionElement web = layers.Single(l => l.name == "web_3");
+
+        Assert.Equal(4, layers.Count);
+        Assert.Equal(new Vector2(1722, 926), new Vector2(logo.width, logo.height));
+        Assert.Equal(new Vector2(App.ScreenWidth / 2, App.ScreenHeight / 2), logo.globalPos);
+        // The web sits at (888, 565) of the 1722x926 canvas centred on the screen.
+        Assert.Equal(new Vector2(App.ScreenWidth / 2 - 861 + 888, App.ScreenHeight / 2 - 463 + 565), web.globalPos);
+
+        Seconds(3f);
+        Assert.InRange(logo.currentTime, 3f, 3.1f);
+        Seconds(6f);
+        Assert.Equal(1, loops);
+        Assert.InRange(logo.currentTime, 1f, 1.2f);
+        Assert.Equal(logo.currentTime, inner.currentTime, 3);
+        Assert.All(layers, l => Assert.True(l.visible));
+    }
+
+    [Fact]
+    public void CompositionShowsItsChildrenOnlyInsideTheirLifetime()
+    {
+        CompositionSequence sequence = CompositionSequence.Create();
+        sequence.manualUpdate = false;
+        sequence.duration = 6;
+        CompositionElement item = ZoomBorderAnimation.CreateCompositionItem("none", "item", new Dictionary<string, string>());
+        item.transform.parent = sequence.transform;
+        item.GetComponent<Animator>().SetLifeTime(2, 4);
+        item.GetComponent<Animator>().Play();
+        int finished = 0;
+        sequence.onFinish = s => finished++;
+
+        sequence.Play();
+        Seconds(1f);
+        Assert.False(item.visible);
+        Seconds(2f);
+        Assert.True(item.renderer.enabled);
+        Seconds(2f);
+        Assert.False(item.visible);
+        Seconds(2f);
+        Assert.Equal(1, finished);
+        Assert.True(sequence.paused);
+        Assert.Equal(6f, sequence.currentTime);
+
+        // Played backwards from the end, the child comes back at 4 s of the timeline.
+        sequence.PlayBackwards();
+        Seconds(2.5f);
+        Assert.True(item.visible);
+        sequence.Rewind(false);
+        Assert.False(item.visible);
+
+        sequence.StopAndHide();
+        Assert.False(item.renderer.enabled);
+        sequence.Rewind(3f);
+        sequence.ShowAndPlay();
+        Assert.Equal(0f, sequence.currentTime);
+        Assert.False(item.renderer.enabled);
+    }
+
+    [Fact]
     public void LightControlerFlickersWithinItsBoundsWithoutJumps()
     {
         Light light = null;
