@@ -2,40 +2,272 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The first-game tutorial. Its progress is kept in GameState: a finished step n leaves
+/// currentStep at n + 1, and the next step starts when a screen registers it, or when a scene
+/// reverts to it. While a step runs, only its elements and availablesResponders take the mouse.
+/// </summary>
 public class Tutorial
 {
-    public List<MouseResponder> availablesResponders { get; set; }
+    const string STEP_KEY = "tutorial_current_step";
+    const string COMPLETE_KEY = "tutorial_complete";
 
-    public static bool choiseWindowShowed { get; set; }
+    static Tutorial s_instance;
 
-    public static int currentStep { get; set; }
+    Dictionary<int, TutorialStep> m_steps = new Dictionary<int, TutorialStep>();
+    List<MouseResponder> m_availablesResponders = new List<MouseResponder>();
+    TutorialStep m_current;
+    GameObject m_display;
+    List<GameObject> m_arrows = new List<GameObject>();
 
-    public static void HideArrow(int index)
+    public static Tutorial instance
     {
-        throw new NotImplementedException("issue 7");
+        get
+        {
+            if (s_instance == null)
+            {
+                s_instance = new Tutorial();
+            }
+            return s_instance;
+        }
     }
 
-    public static Tutorial instance { get; set; }
+    /// <summary>
+    /// Shown while the player is asked whether to take the tutorial.
+    /// </summary>
+    public static bool choiseWindowShowed { get; set; }
 
-    public static bool isComplete { get; set; }
+    public static int currentStep
+    {
+        get { return Convert.ToInt32(GameState.Get(STEP_KEY, 0)); }
+        set { GameState.Set(STEP_KEY, value); }
+    }
+
+    public static bool isComplete
+    {
+        get
+        {
+            return GameState.Has(COMPLETE_KEY);
+        }
+        set
+        {
+            if (value)
+            {
+                GameState.Set(COMPLETE_KEY, true);
+                if (s_instance != null)
+                {
+                    s_instance.StopCurrent();
+                }
+                SetIngamePanelIgnoreMouse(false);
+            }
+            else
+            {
+                GameState.Remove(COMPLETE_KEY);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Responders besides the step's own elements that stay usable during its steps (an inventory
+    /// slot, a panel button).
+    /// </summary>
+    public List<MouseResponder> availablesResponders
+    {
+        get
+        {
+            m_availablesResponders.RemoveAll(r => r == null);
+            return m_availablesResponders;
+        }
+    }
+
+    internal TutorialStep current
+    {
+        get { return m_current; }
+    }
 
     public void RegisterTutorialStep(TutorialStep step)
     {
-        throw new NotImplementedException("issue 7");
+        List<int> gone = new List<int>();
+        foreach (KeyValuePair<int, TutorialStep> pair in m_steps)
+        {
+            if (pair.Value.screen == null)
+            {
+                gone.Add(pair.Key);
+            }
+        }
+        foreach (int number in gone)
+        {
+            m_steps.Remove(number);
+        }
+
+        m_steps[step.number] = step;
     }
 
+    /// <summary>
+    /// Starts the registered step the tutorial is at, if any. With ingamePanelIgnoreMouse the
+    /// in-game panel does not take the mouse meanwhile.
+    /// </summary>
+    public void Start(Screen screen, bool ingamePanelIgnoreMouse = true)
+    {
+        if (isComplete)
+        {
+            return;
+        }
+
+        if (ingamePanelIgnoreMouse)
+        {
+            SetIngamePanelIgnoreMouse(true);
+        }
+
+        TutorialStep step;
+        if (m_steps.TryGetValue(currentStep, out step) && step.screen == screen && m_current != step)
+        {
+            StartStep(step);
+        }
+    }
+
+    /// <summary>
+    /// Goes back (or on) to step n and runs it again if it is registered.
+    /// </summary>
     public void RevertStep(int step)
     {
-        throw new NotImplementedException("issue 7");
+        StopCurrent();
+        currentStep = step;
+
+        TutorialStep tutorialStep;
+        if (m_steps.TryGetValue(step, out tutorialStep) && tutorialStep.screen != null)
+        {
+            StartStep(tutorialStep);
+        }
+    }
+
+    void StartStep(TutorialStep step)
+    {
+        StopCurrent();
+        currentStep = step.number;
+        m_current = step;
+
+        List<MouseResponder> responders = new List<MouseResponder>(availablesResponders);
+        foreach (TutorialStep.TutorialActionObject actionObject in step.availableObjects)
+        {
+            actionObject.alredyUsed = false;
+            if (actionObject.element != null)
+            {
+                responders.Add(actionObject.element);
+            }
+        }
+
+        m_display = new GameObject("tutorial_step_" + step.number);
+        m_display.transform.parent = step.screen.transform;
+        m_display.transform.position = new Vector3(step.position.x, step.position.y, step.screen.transform.position.z - 500);
+        TextMesh text = m_display.AddComponent<TextMesh>();
+        text.text = Localization.GetString(step.text, "tutorial") + "\n" + Localization.GetString(step.actionText, "tutorial");
+
+        if (step.arrowsPos != null)
+        {
+            foreach (Vector2 pos in step.arrowsPos)
+            {
+                GameObject arrow = new GameObject("tutorial_arrow");
+                arrow.transform.parent = m_display.transform;
+                arrow.transform.position = new Vector3(pos.x, pos.y, m_display.transform.position.z);
+                m_arrows.Add(arrow);
+            }
+        }
+
+        App.SetTargetResponders(responders);
+
+        if (step.onStart != null)
+        {
+            step.onStart(step);
+        }
+    }
+
+    void StopCurrent()
+    {
+        m_current = null;
+        HideDisplay();
+        App.SetTargetResponder(null);
+    }
+
+    void HideDisplay()
+    {
+        if (m_display != null)
+        {
+            UnityEngine.Object.Destroy(m_display);
+        }
+        m_display = null;
+        m_arrows.Clear();
+    }
+
+    /// <summary>
+    /// An element of the running step was used: Complete ends the step at once, otherwise it ends
+    /// when all its elements are used.
+    /// </summary>
+    internal void OnAction(TutorialStep step, TutorialStep.TutorialActionObject actionObject)
+    {
+        if (step != m_current || actionObject.alredyUsed)
+        {
+            return;
+        }
+
+        actionObject.alredyUsed = true;
+        if (actionObject.displayAction == TutorialStep.DisplayAction.Hide)
+        {
+            HideDisplay();
+        }
+
+        if (actionObject.stepAction == TutorialStep.StepAction.AcivateAllResponders)
+        {
+            App.SetTargetResponder(null);
+        }
+
+        bool allUsed = true;
+        foreach (TutorialStep.TutorialActionObject other in step.availableObjects)
+        {
+            allUsed = allUsed && other.alredyUsed;
+        }
+
+        if (actionObject.stepAction == TutorialStep.StepAction.Complete || allUsed)
+        {
+            Finish(step);
+        }
+    }
+
+    void Finish(TutorialStep step)
+    {
+        StopCurrent();
+        currentStep = step.number + 1;
+
+        if (step.onFinish != null)
+        {
+            step.onFinish(step);
+        }
+
+        TutorialStep next;
+        if (!isComplete && m_current == null && m_steps.TryGetValue(currentStep, out next) && next.screen != null)
+        {
+            StartStep(next);
+        }
+    }
+
+    public static void HideArrow(int index)
+    {
+        if (s_instance != null && index < s_instance.m_arrows.Count && s_instance.m_arrows[index] != null)
+        {
+            s_instance.m_arrows[index].SetActive(false);
+        }
     }
 
     public static void SetIngamePanelIgnoreMouse(bool ignore)
     {
-        throw new NotImplementedException("issue 7");
-    }
+        if (IngamePanel.instance == null)
+        {
+            return;
+        }
 
-    public void Start(Screen screen, bool flag = true)
-    {
-        throw new NotImplementedException("issue 7");
+        foreach (MouseResponder responder in IngamePanel.instance.GetObjects<MouseResponder>(true))
+        {
+            responder.ignoreMouse = ignore;
+        }
     }
 }

@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// One step of the tutorial: its text at position, arrows at arrowsPos, and the elements the
+/// player may use meanwhile, each with what its use does to the display and to the step.
+/// </summary>
 public class TutorialStep
 {
     public string actionText;
@@ -12,14 +16,29 @@ public class TutorialStep
 
     public int number;
 
+    /// <summary>
+    /// The element was used; it counts only while this step runs.
+    /// </summary>
     public void OnElementAction(MouseResponder element)
     {
-        throw new NotImplementedException("issue 7");
+        foreach (TutorialActionObject actionObject in new List<TutorialActionObject>(availableObjects))
+        {
+            if (actionObject.element != null && actionObject.element == element)
+            {
+                Tutorial.instance.OnAction(this, actionObject);
+            }
+        }
     }
 
     public void OnElementAction(string elementName)
     {
-        throw new NotImplementedException("issue 7");
+        foreach (TutorialActionObject actionObject in new List<TutorialActionObject>(availableObjects))
+        {
+            if (actionObject.elementName == elementName)
+            {
+                Tutorial.instance.OnAction(this, actionObject);
+            }
+        }
     }
 
     public Action<TutorialStep> onFinish;
