@@ -10,6 +10,9 @@ public class ApplyToolTask : Task
     string m_toolName;
     ActiveZone m_trigger;
 
+    internal Action<Task> onApply;
+    internal bool closeInventory;
+
     public ApplyToolTask(string key, string toolName, ActiveZone trigger) : base(key)
     {
         m_toolName = toolName;

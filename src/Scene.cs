@@ -22,6 +22,7 @@ public class Scene : Screen
     public string m_returnLocationID;
 
     Dictionary<string, List<Task>> m_activeTasks = new Dictionary<string, List<Task>>();
+    List<ApplyToolTask> m_applyTasks = new List<ApplyToolTask>();
     Dictionary<ZoneScrollType, ActiveZone> m_arrowZones = new Dictionary<ZoneScrollType, ActiveZone>();
     Dictionary<ZoneScrollType, Vector3> m_arrowZonesPos = new Dictionary<ZoneScrollType, Vector3>();
     bool m_readyToPlay = true;
@@ -120,24 +121,12 @@ public class Scene : Screen
             RemoveActive(zone, task);
 
             int sharp = toolName.IndexOf('#');
-            Tool tool = TakeTool(sharp < 0 ? toolName : toolName.Substring(0, sharp));
+            Tool tool = Tools.Add(sharp < 0 ? toolName : toolName.Substring(0, sharp));
             onFind(task);
             task.Complete();
             FlyToInventory(toolObject, tool);
         };
         return task;
-    }
-
-    static Tool TakeTool(string toolName)
-    {
-        Tool tool = Tools.Get(toolName);
-        if (tool == null)
-        {
-            return Tools.Add(toolName);
-        }
-
-        tool.piecesFound++;
-        return tool;
     }
 
     /// <summary>
@@ -200,34 +189,77 @@ public class Scene : Screen
             return task;
         }
 
+        task.onApply = onApply;
+        task.closeInventory = closeInventory;
         zone.cursor = cursor;
         AddActive(zone, task);
-        zone.onMouseClick += responder =>
+
+        if (m_applyTasks.Count == 0)
         {
-            Tool tool = activeTool;
-            if (task.complete || tool == null)
+            // A tool dragged from the inventory is released over the zone without a click there.
+            App.wrongToolApplying += OnToolReleased;
+        }
+        if (!m_applyTasks.Exists(t => t.trigger == zone))
+        {
+            zone.onMouseClick += responder => ApplyOn(responder);
+        }
+        m_applyTasks.Add(task);
+        return task;
+    }
+
+    void OnToolReleased(MouseResponder responder)
+    {
+        if (this == null)
+        {
+            App.wrongToolApplying -= OnToolReleased;
+            return;
+        }
+
+        if (inventory != null && !inventory.toolTakedByClick)
+        {
+            ApplyOn(responder);
+        }
+    }
+
+    void ApplyOn(MouseResponder zone)
+    {
+        Tool tool = activeTool;
+        if (tool == null)
+        {
+            return;
+        }
+
+        ApplyToolTask wrong = null;
+        foreach (ApplyToolTask task in m_applyTasks)
+        {
+            if (task.trigger != zone || task.complete)
             {
-                return;
+                continue;
             }
 
-            if (tool.name != toolName)
+            if (task.toolName != tool.name)
             {
-                OnWrongTool(task);
-                return;
+                wrong = task;
+                continue;
             }
 
             m_dontDropTool = true;
-            Tools.Use(toolName);
+            Tools.Remove(tool.name);
             inventory.DropActiveTool(false, false);
-            RemoveActive(zone, task);
-            onApply(task);
+            RemoveActive(task.trigger, task);
+            task.onApply(task);
             task.Complete();
-            if (closeInventory)
+            if (task.closeInventory)
             {
                 InventoryPanel.DoClose();
             }
-        };
-        return task;
+            return;
+        }
+
+        if (wrong != null)
+        {
+            OnWrongTool(wrong);
+        }
     }
 
     /// <summary>
