@@ -11,6 +11,8 @@ public class Tutorial
 {
     const string STEP_KEY = "tutorial_current_step";
     const string COMPLETE_KEY = "tutorial_complete";
+    const string CHOISE_KEY = "tutorial_choise_done";
+    const string CHOISE_DIALOG = "tutorial_dialog";
 
     static Tutorial s_instance;
 
@@ -104,23 +106,40 @@ public class Tutorial
     }
 
     /// <summary>
-    /// Starts the registered step the tutorial is at, if any. With ingamePanelIgnoreMouse the
-    /// in-game panel does not take the mouse meanwhile.
+    /// Starts the registered step the tutorial is at, if any. With askChoise, on a game that has
+    /// not answered it yet, the player is first asked whether to take the tutorial; the in-game
+    /// panel takes no clicks while the question is shown.
     /// </summary>
-    public void Start(Screen screen, bool ingamePanelIgnoreMouse = true)
+    public void Start(Screen screen, bool askChoise = true)
     {
-        if (isComplete)
+        if (isComplete || choiseWindowShowed)
         {
             return;
         }
 
-        if (ingamePanelIgnoreMouse)
+        if (askChoise && !GameState.Has(CHOISE_KEY))
         {
+            choiseWindowShowed = true;
             SetIngamePanelIgnoreMouse(true);
+            RequestDialog<bool>.DoShow(CHOISE_DIALOG, dialog =>
+            {
+                choiseWindowShowed = false;
+                SetIngamePanelIgnoreMouse(false);
+                GameState.Set(CHOISE_KEY, true);
+                if (dialog.result)
+                {
+                    Start(screen, false);
+                }
+                else
+                {
+                    isComplete = true;
+                }
+            }, Localization.GetString(CHOISE_DIALOG, "tutorial"));
+            return;
         }
 
         TutorialStep step;
-        if (m_steps.TryGetValue(currentStep, out step) && step.screen == screen && m_current != step)
+        if (screen != null && m_steps.TryGetValue(currentStep, out step) && step.screen == screen && m_current != step)
         {
             StartStep(step);
         }
@@ -258,6 +277,9 @@ public class Tutorial
         }
     }
 
+    /// <summary>
+    /// The in-game panel's own buttons (not the inventory's) take no clicks while ignored.
+    /// </summary>
     public static void SetIngamePanelIgnoreMouse(bool ignore)
     {
         if (IngamePanel.instance == null)
@@ -265,9 +287,18 @@ public class Tutorial
             return;
         }
 
-        foreach (MouseResponder responder in IngamePanel.instance.GetObjects<MouseResponder>(true))
+        foreach (Button button in IngamePanel.instance.GetObjects<Button>(true))
         {
-            responder.ignoreMouse = ignore;
+            Transform parent = button.transform;
+            while (parent != null && parent.GetComponent<InventoryPanel>() == null)
+            {
+                parent = parent.parent;
+            }
+
+            if (parent == null)
+            {
+                button.ignoreMouse = ignore;
+            }
         }
     }
 }

@@ -8,7 +8,8 @@ using UnityEngine;
 /// </summary>
 public class ZoomScene : Scene
 {
-    public const float ZOOM_Z = -1000;
+    // In front of the room and of its input blocker.
+    public const float ZOOM_Z = -3000;
 
     QuestScene m_room;
     ActiveZone m_closeZone;
@@ -82,7 +83,6 @@ public class ZoomScene : Scene
         m_closed = true;
         App.s_zoomsStack.Remove(name);
         App.screenStack.Pop(this);
-        Destroy(gameObject);
         if (m_room != null)
         {
             m_room.ZoomClosed(this);
