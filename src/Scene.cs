@@ -149,6 +149,12 @@ public class Scene : Screen
             target = inventory.getFreeSlot();
         }
 
+        MouseResponder responder = toolObject.GetComponent<MouseResponder>();
+        if (responder != null)
+        {
+            responder.ignoreMouse = true;
+        }
+
         Transform transform = toolObject.transform;
         Vector3 from = transform.position;
         transform.parent = null;

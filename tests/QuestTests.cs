@@ -1,0 +1,402 @@
+// Quest jobs played as a player would: the rooms, zooms and panels are built as their levels
+// would be, and clicks reach them through App's own mouse code.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests : GameTest
+{
+    private IngamePanel m_ingame;
+    private InventoryPanel m_inventory;
+
+    /// <summary>
+    /// A new game in the room: the panels and the room are built when the game asks for their
+    /// levels; the tutorial question is answered.
+    /// </summary>
+    private void StartGame(string level, bool tutorial)
+    {
+        OnLevel("ingame_panel", () => m_ingame = Build<IngamePanel>("ingame_panel", BuildIngame));
+        OnLevel("inventory_panel", () => m_inventory = Build<InventoryPanel>("inventory_panel", BuildInventory));
+        OnLevel("inventory_panel_small", () => m_inventory = Build<InventoryPanel>("inventory_panel_small", BuildInventory));
+        OnLevel("symbol_ho_panel", () => Build<SymbolHOPanel>("symbol_ho_panel"));
+        OnLevel("tutorial_dialog", () => Build<RequestDialog<bool>>("tutorial_dialog", BuildDialog));
+        Rooms();
+
+        StartApp();
+        Profiles.AddProfile("player", true);
+        App.StartPlaying(level);
+        Frames(2);
+        if (GameObject.Find("tutorial_dialog") != null)
+        {
+            Click(FindButton("tutorial_dialog", tutorial ? "yes" : "no"));
+            Frames(2);
+        }
+    }
+
+    private void Rooms()
+    {
+        OnLevel("01_prison_wh", () => Build<Scene_01_prison_wh>("01_prison_wh", LayOut));
+        OnLevel("01_zoom_dog", () => Build<Scene_01_zoom_dog>("01_zoom_dog", LayOut));
+        OnLevel("01_zoom_floor", () => Build<Scene_01_zoom_floor>("01_zoom_floor", LayOut));
+        OnLevel("01_zoom_handbrake", () => Build<Scene_01_zoom_handbrake>("01_zoom_handbrake", LayOut));
+        OnLevel("02_skeleton_wh", () => Build<Scene_02_skeleton_wh>("02_skeleton_wh", LayOut));
+    }
+
+    private static void BuildIngame(IngamePanel panel)
+    {
+        panel.transform.localPosition = new Vector3(0, 0, -8000);
+        int i = 0;
+        foreach (Transform child in panel.transform)
+        {
+            if (child.GetComponent<Button>() != null)
+            {
+                Place(child, new Vector2(100 + 150 * i++, 60), 80);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Seven slots and the spare along the top; the scroll and lock buttons sit in their own
+    /// containers, as in the panel's level.
+    /// </summary>
+    private static void BuildInventory(InventoryPanel panel)
+    {
+        foreach (string field in new[] { "m_buttonScrollLeft", "m_buttonScrollRight", "m_btnInventoryLocked", "m_btnInventoryUnlocked" })
+        {
+            Button button = (Button)Field(panel, field);
+            GameObject container = new GameObject(field + "_container");
+            container.AddComponent<GameContainer>();
+            container.transform.parent = panel.transform;
+            container.transform.localPosition = new Vector3(0, 1000, -100);
+            button.transform.parent = container.transform;
+            Place(button, Vector2.zero, 60);
+        }
+
+        for (int i = 3; i <= 10; i++)
+        {
+            string name = i < 10 ? "item_slot" + i : "item_slot_ex";
+            GameObject slotObject = new GameObject(name);
+            slotObject.transform.parent = panel.transform;
+            InventorySlot slot = slotObject.AddComponent<InventorySlot>();
+            FillFields(slot, slotObject.transform);
+            slot.title.font = new Font("title");
+            Place(slot, new Vector2(420 + 180 * (i - 3), 1000), 120);
+            slot.z = -50;
+        }
+    }
+
+    private static void BuildDialog(RequestDialog<bool> dialog)
+    {
+        dialog.transform.localPosition = new Vector3(0, 0, -6000);
+        foreach (bool answer in new[] { true, false })
+        {
+            GameObject buttonObject = new GameObject(answer ? "yes" : "no");
+            buttonObject.transform.parent = dialog.transform;
+            Button button = buttonObject.AddComponent<Button>();
+            Place(button, new Vector2(answer ? 700 : 1200, 400), 100);
+            dialog.m_buttons.Add(button);
+            dialog.m_answers.Add(answer);
+        }
+    }
+
+    /// <summary>The room's zones in a grid below the inventory's band, each with its collider.</summary>
+    private static void LayOut(Component scene)
+    {
+        int i = 0;
+        foreach (Transform child in scene.transform)
+        {
+            ActiveZone zone = child.GetComponent<ActiveZone>();
+            if (zone != null)
+            {
+                Place(zone, new Vector2(120 + 170 * (i % 10), 150 + 170 * (i / 10)), 100);
+                i++;
+            }
+        }
+    }
+
+    private static void Place(Component element, Vector2 pos, float size)
+    {
+        element.transform.localPosition = new Vector3(pos.x, pos.y, element.transform.localPosition.z);
+        if (element.GetComponent<BoxCollider>() == null)
+        {
+            element.gameObject.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
+        }
+    }
+
+    private static object Field(object owner, string name)
+    {
+        for (Type type = owner.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                return field.GetValue(owner);
+            }
+        }
+        throw new ArgumentException(name);
+    }
+
+    private static T Zone<T>(Component owner, string name) where T : Component
+    {
+        return ((Component)Field(owner, name)).GetComponent<T>();
+    }
+
+    private static ActiveZone Zone(Component owner, string name)
+    {
+        return Zone<ActiveZone>(owner, name);
+    }
+
+    private static Button FindButton(string screen, string name)
+    {
+        return GameObject.Find(screen).transform.Find(name).GetComponent<Button>();
+    }
+
+    private string Tip()
+    {
+        return m_ingame.transform.Find("m_tip").GetComponent<TextMesh>().text;
+    }
+
+    private static T Top<T>() where T : Screen
+    {
+        return App.screenStack.Top() as T;
+    }
+
+    private static bool Shown(GameElement element)
+    {
+        return element != null && element.visible && element.collider.enabled;
+    }
+
+    private static void Console(string line)
+    {
+        Key(KeyCode.BackQuote);
+        Player.TypeLine(line);
+        Frames();
+        Key(KeyCode.BackQuote);
+    }
+
+    /// <summary>Clicks a slot to take its tool, then clicks the zone with it.</summary>
+    private void Use(string toolName, Component zone)
+    {
+        Click(m_inventory.slots.Find(slot => slot.tool != null && slot.tool.name == toolName));
+        Click(zone);
+    }
+
+    [Fact]
+    public void InventoryTakesAFoundToolScrollsDropsOnZonesAndLocks()
+    {
+        StartGame("01_prison_wh", false);
+        Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
+
+        Click(Zone(prison, "m_zoneTakeSpoon"));
+        Assert.True(m_inventory.opened);
+        Assert.Null(m_inventory.slots[0].tool);
+        Seconds(1);
+        Assert.Equal("01_spoon", m_inventory.slots[0].tool.name);
+        Assert.True((Sprite)Field(prison, "m_layerSpoon") == null);
+
+        Tools.Add("01_triangular_puzzle");
+        Console("addtool 01_collar 01_fork 02_diamond 02_violin 04_crystal_pink 05_handle");
+        InventorySlot puzzle = m_inventory.slots.Find(slot => slot.tool.name == "01_triangular_puzzle");
+        Assert.Equal("1/3", ((TextMesh)Field(puzzle, "m_count")).text);
+        Assert.Equal("01_triangular_puzzle", m_inventory.slots[6].tool.name);
+
+        Click(Zone<Button>(m_inventory, "m_buttonScrollRight"));
+        Seconds(1);
+        Assert.Equal("01_spoon", m_inventory.slots[6].tool.name);
+        Click(Zone<Button>(m_inventory, "m_buttonScrollLeft"));
+        Seconds(1);
+
+        Use("01_fork", Zone(prison, "m_zoneApplyCollar"));
+        Assert.Equal(Localization.GetString("01_wrong_fork", "tips"), Tip());
+        Use("01_spoon", Zone(prison, "m_zoneApplyCollar"));
+        Seconds(1);
+        Assert.Null(m_inventory.activeTool);
+        Assert.True(Tools.Have("01_spoon"));
+
+        Use("01_collar", Zone(prison, "m_zoneApplyCollar"));
+        Seconds(1);
+        Assert.False(Tools.Have("01_collar"));
+        Assert.DoesNotContain(m_inventory.slots, slot => slot.tool != null && slot.tool.name == "01_collar");
+        Assert.True(Shown(Zone(prison, "m_zonePushCollar")));
+
+        MouseAt(new Vector2(960, 1060));
+        Seconds(0.5f);
+        Assert.True(m_inventory.opened);
+        Click(Zone<Button>(m_inventory, "m_btnInventoryUnlocked"));
+        MouseAt(new Vector2(960, 500));
+        Seconds(0.5f);
+        Assert.True(m_inventory.opened);
+        Assert.True(GameState.Has("inventory_locked"));
+        MouseAt(new Vector2(960, 1060));
+        Click(Zone<Button>(m_inventory, "m_btnInventoryLocked"));
+        MouseAt(new Vector2(960, 500));
+        Seconds(0.5f);
+        Assert.False(m_inventory.opened);
+    }
+
+    [Fact]
+    public void PrisonTutorialSpoonCollarGateZoomAndReloadFromGameState()
+    {
+        StartGame("01_prison_wh", true);
+        Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
+        Assert.Equal(0, Tutorial.currentStep);
+        Click(Zone(prison, "m_zoneTipDog"));
+        Assert.Equal(string.Empty, Tip());
+
+        Click(Zone(prison, "m_zoneTakeSpoon"));
+        Assert.Equal(1, Tutorial.currentStep);
+        Seconds(1);
+        Assert.True(Tools.Have("01_spoon"));
+
+        Console("addtool 01_collar");
+        Use("01_collar", Zone(prison, "m_zoneApplyCollar"));
+        Seconds(1);
+        Click(Zone(prison, "m_zonePushCollar"));
+        Seconds(1);
+        Assert.Equal(Localization.GetString("01_after_push_collar", "tips"), Tip());
+        foreach (string zone in new[] { "m_portalForwardStatue", "m_portalForwardMg", "m_zoneZoomHandbrake", "m_zoneTipSkeleton" })
+        {
+            Assert.True(Shown(Zone(prison, zone)), zone);
+        }
+
+        Click(Zone(prison, "m_zoneZoomFloor"));
+        Scene_01_zoom_floor floor = Top<Scene_01_zoom_floor>();
+        Assert.NotNull(floor);
+        Use("01_spoon", Zone(floor, "m_zoneApplySpoon"));
+        Seconds(3);
+        Click(new Vector2(100, 700));
+        Frames(2);
+        Assert.Same(prison, App.screenStack.Top());
+        Assert.True(Shown(Zone<Sprite>(prison, "m_layerFrontPlaneEnd")));
+        Assert.Equal(2, Tutorial.currentStep);
+
+        App.LoadLevel("01_prison_wh");
+        Frames(2);
+        Scene_01_prison_wh again = Top<Scene_01_prison_wh>();
+        Assert.NotSame(prison, again);
+        Assert.False(Zone<Sprite>(again, "m_layerSpoon").gameObject.activeSelf);
+        Assert.False(Shown(Zone(again, "m_zonePushCollar")));
+        Assert.True(Shown(Zone<Sprite>(again, "m_layerHandleLeft")));
+        Assert.True(Shown(Zone(again, "m_portalForwardStatue")));
+        Assert.True(Shown(Zone<Sprite>(again, "m_layerFrontPlaneEnd")));
+        Assert.Equal(2, Tutorial.currentStep);
+    }
+
+    [Fact]
+    public void ZoomDogTakesTheForkThenGivesTheCollarAndCloses()
+    {
+        StartGame("01_prison_wh", false);
+        Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
+        Console("addtool 01_spoon 01_fork");
+        Click(Zone(prison, "m_zoneZoomDog"));
+        Scene_01_zoom_dog dog = Top<Scene_01_zoom_dog>();
+
+        Use("01_spoon", Zone(dog, "m_zoneApplyFork"));
+        Assert.Equal(Localization.GetString("01_wrong_spoon", "tips"), Tip());
+        Use("01_fork", Zone(dog, "m_zoneApplyFork"));
+        Seconds(1);
+        Assert.False(Tools.Have("01_fork"));
+        Click(Zone(dog, "m_zoneTakeCollar"));
+        Seconds(1);
+
+        Assert.True(Tools.Have("01_collar"));
+        Assert.Same(prison, App.screenStack.Top());
+        Assert.False(Shown(Zone(prison, "m_zoneZoomDog")));
+        Assert.True(Shown(Zone<Sprite>(prison, "m_layerDogEnd")));
+        Assert.True(Shown(Zone(prison, "m_zoneTipDog")));
+    }
+
+    [Fact]
+    public void ZoomFloorOpensTheFloorGivesForkPageAndPuzzlePiece()
+    {
+        StartGame("01_prison_wh", false);
+        Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
+        Click(Zone(prison, "m_zoneZoomFloor"));
+        Scene_01_zoom_floor floor = Top<Scene_01_zoom_floor>();
+        Click(Zone(floor, "m_zoneApplySpoon"));
+        Assert.Equal(Localization.GetString("01_no_spoon", "tips"), Tip());
+
+        Console("addtool 01_spoon");
+        Use("01_spoon", Zone(floor, "m_zoneApplySpoon"));
+        Seconds(3);
+        Click(Zone(floor, "m_zoneTakeFork"));
+        Seconds(1);
+        Click(Zone(floor, "m_zoneTakePaper"));
+        Assert.True(Shown(Zone<Sprite>(floor, "m_layerPaperBig")));
+        Click(Zone<Sprite>(floor, "m_layerPaperBig"));
+        Seconds(1);
+        Assert.Contains("page_2", Profiles.current.journal.pages);
+        Click(Zone(floor, "m_zoneTakePuzzlePart"));
+        Seconds(1);
+
+        Assert.Equal(1, Tools.Get("01_triangular_puzzle").piecesFound);
+        Assert.True(Tools.Have("01_fork"));
+        Assert.Same(prison, App.screenStack.Top());
+        Assert.False(Shown(Zone(prison, "m_zoneZoomFloor")));
+        Assert.False(Shown(Zone<Sprite>(prison, "m_layerFork")));
+        Assert.True(Shown(Zone<Sprite>(prison, "m_layerFrontPlaneEnd")));
+    }
+
+    [Fact]
+    public void ZoomHandbrakeTakesTheHandleAndItsLeversOpenTheGates()
+    {
+        StartGame("01_prison_wh", false);
+        Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
+        Console("addtool 05_handle");
+        App.LoadScreen("01_zoom_handbrake");
+        Frames(2);
+        Scene_01_zoom_handbrake handbrake = Top<Scene_01_zoom_handbrake>();
+
+        Use("05_handle", Zone(handbrake, "m_zoneApplyHandle"));
+        Seconds(1);
+        Click(Zone(handbrake, "m_zonePushLeverLeft"));
+        Assert.Equal(Localization.GetString("01_left_level", "tips"), Tip());
+        Click(Zone(handbrake, "m_zonePushLeverRight"));
+        Seconds(1);
+        Assert.Same(prison, App.screenStack.Top());
+        Assert.True(Shown(Zone<Sprite>(prison, "m_layerLevelRightEnd")));
+
+        App.LoadScreen("01_zoom_handbrake");
+        Frames(2);
+        handbrake = Top<Scene_01_zoom_handbrake>();
+        Assert.False(Shown(Zone(handbrake, "m_zonePushLeverRight")));
+        Click(Zone(handbrake, "m_zonePushLeverMiddle"));
+        Seconds(1);
+        Assert.Same(prison, App.screenStack.Top());
+        Assert.True(GameState.Has("01_zoom_handbrake_disabled"));
+        Assert.True(Shown(Zone(prison, "m_portalForwardSkeleton")));
+    }
+
+    [Fact]
+    public void SkeletonRoomGivesViolinAndDiamondAndRebuildsOnReturn()
+    {
+        StartGame("02_skeleton_wh", false);
+        Scene_02_skeleton_wh skeleton = Top<Scene_02_skeleton_wh>();
+        Assert.Contains("page_6", Profiles.current.journal.pages);
+        Console("addtool 17_treble_clef");
+
+        Use("17_treble_clef", Zone(skeleton, "m_zoneApplyTrebleClef"));
+        Seconds(1);
+        Click(Zone(skeleton, "m_zoneTakeViolin"));
+        Click(Zone(skeleton, "m_zonePushSkeleton"));
+        Seconds(2);
+        Assert.Equal(Localization.GetString("02_after_push_skeleton", "tips"), Tip());
+        Click(Zone(skeleton, "m_zoneTakeDiamond"));
+        Seconds(1);
+        Assert.True(Tools.Have("02_violin"));
+        Assert.True(Tools.Have("02_diamond"));
+
+        Click(Zone(skeleton, "m_portalBack"));
+        Assert.Equal("01_prison_wh", Application.requestedLevels[Application.requestedLevels.Count - 1]);
+        App.LoadLevel("02_skeleton_wh");
+        Frames(2);
+        skeleton = Top<Scene_02_skeleton_wh>();
+        foreach (string zone in new[] { "m_zoneApplyTrebleClef", "m_zoneTakeViolin", "m_zonePushSkeleton", "m_zoneTakeDiamond" })
+        {
+            Assert.False(Shown(Zone(skeleton, zone)), zone);
+        }
+        Assert.True(Shown(Zone(skeleton, "m_zoneTipSkeleton")));
+    }
+}
