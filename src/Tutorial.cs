@@ -34,10 +34,15 @@ public class Tutorial
         }
     }
 
+    static bool s_choiseAsked;
+
     /// <summary>
-    /// Shown while the player is asked whether to take the tutorial.
+    /// True while the question whether to take the tutorial is on the screen.
     /// </summary>
-    public static bool choiseWindowShowed { get; set; }
+    public static bool choiseWindowShowed
+    {
+        get { return s_choiseAsked && App.screenStack.ScreenIsInStack(CHOISE_DIALOG); }
+    }
 
     public static int currentStep
     {
@@ -112,6 +117,11 @@ public class Tutorial
     /// </summary>
     public void Start(Screen screen, bool askChoise = true)
     {
+        if (m_current != null && m_current.screen == null)
+        {
+            StopCurrent();
+        }
+
         if (isComplete || choiseWindowShowed)
         {
             return;
@@ -119,11 +129,11 @@ public class Tutorial
 
         if (askChoise && !GameState.Has(CHOISE_KEY))
         {
-            choiseWindowShowed = true;
+            s_choiseAsked = true;
             SetIngamePanelIgnoreMouse(true);
             RequestDialog<bool>.DoShow(CHOISE_DIALOG, dialog =>
             {
-                choiseWindowShowed = false;
+                s_choiseAsked = false;
                 SetIngamePanelIgnoreMouse(false);
                 GameState.Set(CHOISE_KEY, true);
                 if (dialog.result)

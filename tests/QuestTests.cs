@@ -39,7 +39,11 @@ public class QuestTests : GameTest
     {
         OnLevel("01_prison_wh", () => Build<Scene_01_prison_wh>("01_prison_wh", LayOut));
         OnLevel("01_zoom_dog", () => Build<Scene_01_zoom_dog>("01_zoom_dog", LayOut));
-        OnLevel("01_zoom_floor", () => Build<Scene_01_zoom_floor>("01_zoom_floor", LayOut));
+        OnLevel("01_zoom_floor", () => Build<Scene_01_zoom_floor>("01_zoom_floor", floor =>
+        {
+            LayOut(floor);
+            Place((Component)Field(floor, "m_layerPaperBig"), new Vector2(960, 540), 400);
+        }));
         OnLevel("01_zoom_handbrake", () => Build<Scene_01_zoom_handbrake>("01_zoom_handbrake", LayOut));
         OnLevel("02_skeleton_wh", () => Build<Scene_02_skeleton_wh>("02_skeleton_wh", LayOut));
     }
@@ -242,7 +246,7 @@ public class QuestTests : GameTest
         StartGame("01_prison_wh", true);
         Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
         Assert.Equal(0, Tutorial.currentStep);
-        Click(Zone(prison, "m_zoneTipDog"));
+        Click(Zone(prison, "m_zoneApplyCollar"));
         Assert.Equal(string.Empty, Tip());
 
         Click(Zone(prison, "m_zoneTakeSpoon"));
