@@ -8,6 +8,12 @@ using Xunit;
 
 public class QuestTests : GameTest
 {
+    public override void Dispose()
+    {
+        System.IO.File.WriteAllLines("/tmp/questlog.txt", m_log);
+        base.Dispose();
+    }
+
     private IngamePanel m_ingame;
     private InventoryPanel m_inventory;
 
@@ -404,3 +410,4 @@ public class QuestTests : GameTest
         Assert.True(Shown(Zone(skeleton, "m_zoneTipSkeleton")));
     }
 }
+public class QuestDebugLog : IDisposable { public void Dispose() {} }
