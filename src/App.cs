@@ -624,6 +624,7 @@ public class App : MonoBehaviourEx {
 				Console.RegisterCommand("gettools", new CommandHandler(GetTools), null, false);
 				Console.RegisterCommand("get", new CommandHandler(GetTools), null, false);
 				Console.RegisterCommand("texturesmemoryusage", new CommandHandler(TexturesMemoryUsage), null, false);
+				Console.RegisterCommand("memoryusage", new CommandHandler(MemoryUsage), null, false);
 				Console.RegisterCommand("unloadunusedmemory", new CommandHandler(UnloadUnusedMemory), null, false);
 				Console.RegisterCommand("dumprootobjects", new CommandHandler(DumpRootObjects), null, false);
 				Console.RegisterCommand("resetsystemstates", new CommandHandler(ResetSystemStates), null, false);

@@ -6,6 +6,6 @@ public static class LOG
 {
     public static void Log(string message)
     {
-        throw new NotImplementedException("issue 10");
+        Debug.Log(message);
     }
 }
