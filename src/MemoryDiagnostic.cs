@@ -9,7 +9,7 @@ public static class MemoryDiagnostic
     public static long GetTexturesMemoryUsage()
     {
         long usage = 0;
-        foreach (UnityEngine.Object obj in UnityEngine.Object.FindObjectsOfType(typeof(Texture)))
+        foreach (UnityEngine.Object obj in Resources.FindObjectsOfTypeAll(typeof(Texture)))
         {
             Texture texture = (Texture)obj;
             usage += (long)texture.width * texture.height * 4;

@@ -123,15 +123,20 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The text becomes inputString on the next frame only; a '\n' in it also presses Return.
+        /// The text becomes inputString on the next frame only; its '\n', '`' and '\b' also press
+        /// Return, BackQuote and Backspace.
         /// </summary>
         public static void AddInputString(string text)
         {
             s_hostInputString += text;
-            if (text.IndexOf('\n') >= 0)
+            foreach (char c in text)
             {
-                SetKey(KeyCode.Return, true);
-                SetKey(KeyCode.Return, false);
+                KeyCode key = c == '\n' ? KeyCode.Return : c == '`' ? KeyCode.BackQuote : c == '\b' ? KeyCode.Backspace : KeyCode.None;
+                if (key != KeyCode.None)
+                {
+                    SetKey(key, true);
+                    SetKey(key, false);
+                }
             }
         }
 

@@ -171,6 +171,22 @@ namespace UnityEngine
             return asset;
         }
 
+        /// <summary>
+        /// The assets loaded so far and the objects in the scenes that are of the type.
+        /// </summary>
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            List<Object> result = new List<Object>(Object.FindObjectsOfType(type));
+            foreach (Object asset in s_cache.Values)
+            {
+                if (asset != null && type.IsInstanceOfType(asset))
+                {
+                    result.Add(asset);
+                }
+            }
+            return result.ToArray();
+        }
+
         public static AsyncOperation UnloadUnusedAssets()
         {
             return new AsyncOperation();
