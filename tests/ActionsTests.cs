@@ -271,6 +271,45 @@ public class ActionsTests : GameTest
     }
 
     [Fact]
+    public void Scene999FireFlickersWithinItsBoundsWithoutJumps()
+    {
+        StartApp();
+        Profiles.AddProfile("player", true);
+        Light fire = null;
+        Scene_999_test scene = Build<Scene_999_test>("999_test", s =>
+        {
+            fire = s.transform.Find("m_lightFire").GetComponent<Light>();
+            fire.intensity = 5;
+        });
+        // Ramps of at least 0.1 s between 1 and 10.
+        float maxStep = 9f / 0.1f * Player.FrameTime + 0.001f;
+        float last = 5;
+        int changes = 0;
+        for (int i = 0; i < 300; i++)
+        {
+            Frames();
+            Assert.InRange(fire.intensity, 1f - 0.001f, 10f + 0.001f);
+            Assert.True(Math.Abs(fire.intensity - last) <= maxStep, "jump at frame " + i);
+            changes += fire.intensity != last ? 1 : 0;
+            last = fire.intensity;
+        }
+        Assert.True(changes > 250);
+        Assert.Same(scene, QuestScene.room);
+    }
+
+    [Fact]
+    public void Scene998StartsAsAQuestScene()
+    {
+        StartApp();
+        Profiles.AddProfile("player", true);
+        Scene_998_test scene = Build<Scene_998_test>("998_test");
+        Frames(2);
+
+        Assert.Same(scene, QuestScene.room);
+        Assert.Equal("998_test", Profiles.current.lastLevel);
+    }
+
+    [Fact]
     public void AlphaFillRunsItsPostRenderPass()
     {
         FieldInfo material = typeof(AlphaFill).GetField("m_material", BindingFlags.NonPublic | BindingFlags.Static);
