@@ -246,6 +246,71 @@ public class ActionsTests : GameTest
     }
 
     [Fact]
+    public void PlayAtWaitsThenReplaysFromTheStartAtItsSpeed()
+    {
+        CompositionSequence sequence = CompositionSequence.Create();
+        sequence.manualUpdate = false;
+        sequence.duration = 2;
+        sequence.speed = 2;
+        int finished = 0;
+        sequence.onFinish = s =>
+        {
+            finished++;
+            s.PlayAt(1);
+        };
+        sequence.Play();
+
+        Seconds(1.1f);
+        Assert.Equal(1, finished);
+        Assert.Equal(0f, sequence.currentTime);
+        Seconds(1.4f);
+        Assert.Equal(1, finished);
+        Assert.InRange(sequence.currentTime, 1f, 1.3f);
+    }
+
+    [Fact]
+    public void NestedSequenceRestartsWhenItsLifetimeComesBack()
+    {
+        CompositionSequence inner = CompositionSequence.Create();
+        inner.gameObject.AddComponent<Reactivator>();
+        inner.duration = 5;
+        inner.Play();
+        CompositionSequence outer = CompositionSequence.Create();
+        outer.manualUpdate = false;
+        outer.duration = 3;
+        outer.cyclic = true;
+        inner.transform.parent = outer.transform;
+        inner.GetComponent<Animator>().SetLifeTime(1, 2);
+        inner.GetComponent<Animator>().Play();
+        outer.Play();
+
+        Seconds(0.5f);
+        Assert.False(inner.visible);
+        Assert.Equal(0f, inner.currentTime);
+        Seconds(1f);
+        Assert.True(inner.visible);
+        Assert.InRange(inner.currentTime, 0.4f, 0.65f);
+        Seconds(3f);
+        Assert.InRange(inner.currentTime, 0.4f, 0.65f);
+    }
+
+    [Fact]
+    public void ResolveParentInfoPutsItemsUnderTheirParents()
+    {
+        CompositionSequence root = CompositionSequence.Create();
+        Dictionary<string, string> parents = new Dictionary<string, string> { { "leaf", "branch" }, { "branch", "trunk" } };
+        foreach (string name in new[] { "trunk", "branch", "leaf" })
+        {
+            ZoomBorderAnimation.CreateCompositionItem("none", name, parents).transform.parent = root.transform;
+        }
+
+        ZoomBorderAnimation.ResolveParentInfo(parents, root);
+
+        Assert.Equal("trunk", root.GetChild("branch", true).transform.parent.name);
+        Assert.Equal("branch", root.GetChild("leaf", true).transform.parent.name);
+    }
+
+    [Fact]
     public void LightControlerFlickersWithinItsBoundsWithoutJumps()
     {
         Light light = null;
@@ -321,6 +386,17 @@ public class ActionsTests : GameTest
 
         Assert.Equal("Hidden/SetAlpha", ((Material)material.GetValue(null)).shader.name);
         Assert.Empty(m_errors);
+    }
+
+    [Fact]
+    public void RandomizerIntIncludesBothBounds()
+    {
+        HashSet<int> values = new HashSet<int>();
+        for (int i = 0; i < 200; i++)
+        {
+            values.Add(Randomizer.Int(1, 2));
+        }
+        Assert.Equal(new[] { 1, 2 }, values.OrderBy(v => v));
     }
 
     [Fact]
