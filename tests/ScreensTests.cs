@@ -97,8 +97,9 @@ public class ScreensTests : GameTest
         InfoWindowScreen window = (InfoWindowScreen)App.screenStack.Top();
         Assert.Equal("first", window.m_content.text);
         Assert.True(scene.frozen);
-        Click(window.m_closeButton);
-        Click(window.m_closeButton);
+        Vector2 closeButton = window.m_closeButton.collider.bounds.center;
+        Click(closeButton);
+        Click(closeButton);
         Assert.Equal(new[] { "first" }, closed);
         Assert.Same(scene, App.screenStack.Top());
         Assert.False(scene.frozen);
