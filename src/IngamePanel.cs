@@ -81,9 +81,10 @@ public class IngamePanel : GenericPanel<IngamePanel>
         }
     }
 
+    /// <summary>Hides the panel at once, as when a movie starts.</summary>
     public static void MovieFadeOut()
     {
-        throw new NotImplementedException("issue 6");
+        Hide();
     }
 
     /// <summary>The panel as a game starts: shown, unblocked, no tip and no new diary record.</summary>

@@ -201,4 +201,44 @@ public class ScreensTests : GameTest
         Assert.Equal(1, answer);
         Assert.Equal("scene", App.screenStack.Top().name);
     }
+
+    [Fact]
+    public void SoundsEndWithOnFinishAMissingOneAtOnceAndAScreensSoundsStopWithItsLevel()
+    {
+        OnLevel("scene", () => Build<Screen>("scene"));
+        StartApp();
+        App.LoadLevel("scene");
+        Screen scene = App.screenStack.Top();
+        List<string> ended = new List<string>();
+
+        scene.PlaySound("missing").onFinish = item => ended.Add("missing");
+        scene.PlaySound("00/intro_sound").onFinish = item => ended.Add("once");
+        scene.PlaySound("00/intro_sound", true).onFinish = item => ended.Add("loop");
+        Frames(2);
+        Assert.Equal(new[] { "missing" }, ended);
+        Assert.Contains("AudioSystem: no clip sounds/missing", m_log);
+        Seconds(2.5f);
+        Assert.Equal(new[] { "missing", "once" }, ended);
+        Assert.True(Playing("00/intro_sound"));
+
+        App.LoadLevel("scene");
+        Frames(2);
+        Assert.False(Playing("00/intro_sound"));
+        Assert.Equal(new[] { "missing", "once" }, ended);
+    }
+
+    [Fact]
+    public void AMovieGoesWithItsScreenWhenAnotherLevelLoads()
+    {
+        OnLevel("00_intro", () => Build<Scene_00_intro>("00_intro"));
+        OnLevel("scene", () => Build<Screen>("scene"));
+        StartApp();
+
+        App.LoadLevel("00_intro");
+        Frames(2);
+        App.LoadLevel("scene");
+        Seconds(2f);
+        Assert.DoesNotContain("01_prison_wh", Application.requestedLevels);
+        Assert.False(Playing("00/intro_sound"));
+    }
 }
