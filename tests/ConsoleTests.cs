@@ -1,0 +1,161 @@
+// The console's commands, typed as examples/Player types them, and App's lifecycle.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ConsoleTests : GameTest
+{
+    /// <summary>Types the line as the Player does and answers the log lines of that frame.</summary>
+    private List<string> Run(string line)
+    {
+        int count = m_log.Count;
+        Player.TypeLine(line);
+        Frames();
+        return m_log.GetRange(count, m_log.Count - count);
+    }
+
+    private App Open()
+    {
+        App app = StartApp();
+        Run("`");
+        return app;
+    }
+
+    [Fact]
+    public void BackQuoteOpensTheConsoleWhereTypedLinesRunCommandsAndBackspaceEdits()
+    {
+        StartApp();
+        Assert.DoesNotContain("empty screen stack", Run("topscreenname"));
+
+        Run("`");
+        Assert.True(Console.visible);
+        Assert.Contains("empty screen stack", Run("topscreenmane\b\b\b\bname"));
+        Assert.Contains("unknown command nothing", Run("nothing at all"));
+
+        Run("`");
+        Assert.False(Console.visible);
+        Assert.DoesNotContain("empty screen stack", Run("topscreenname"));
+    }
+
+    [Fact]
+    public void LoadRequestsTheNumberedLevelAndAnswersItsErrorsTopScreenNameAndReloadSceneFollowTheTopScreen()
+    {
+        OnLevel("01_zoom_floor", () => Build<Screen>("01_zoom_floor"));
+        Open();
+        Assert.Contains("empty screen stack", Run("topscreenname"));
+        Assert.Contains("empty screen stack", Run("reloadscene"));
+        Assert.Contains("not enough arguments", Run("load"));
+        Assert.Contains("first argument should be integer", Run("load one"));
+        Assert.Contains("level num should be positive.", Run("load -1"));
+        Assert.Contains("level not found", Run("load 5"));
+        Assert.Contains("level not found", Run("load 1 ho"));
+        Assert.Contains("sub level index should be integer", Run("load 1 zoom two"));
+        Assert.Contains("loading level 01_mg_snake_puzzle_wh", Run("load 1"));
+        Assert.Contains("loading level 142_kitchen_r", Run("loadlevel 142 kitchen"));
+
+        Assert.Contains("loading level 01_zoom_floor", Run("load 1 zoom 2"));
+        Assert.Equal(new[] { "publisher_logo", "01_mg_snake_puzzle_wh", "142_kitchen_r", "01_zoom_floor" }, Application.requestedLevels);
+        Assert.Contains("01_zoom_floor", Run("topscreenname"));
+
+        GameState.Set("01_take_fork", true);
+        Assert.Contains("reload scene 01_zoom_floor", Run("reloadscene"));
+        Assert.False(GameState.Has("01_take_fork"));
+        Assert.Equal("01_zoom_floor", Application.requestedLevels.Last());
+        Assert.Equal("01_zoom_floor", App.screenStack.Top().name);
+    }
+
+    [Fact]
+    public void AddToolTakesRegisteredToolsWithAllTheirPiecesAndGetAllToolsTakesEveryOne()
+    {
+        Open();
+        Assert.Contains("not enough arguments", Run("addtool"));
+        List<string> lines = Run("addtool 01_spoon 08_arrow nothing");
+        Assert.Contains("adding 01_spoon to inventory", lines);
+        Assert.Contains("adding 08_arrow to inventory", lines);
+        Assert.Contains("tool nothing does not exist", lines);
+        Assert.Equal(4, Tools.Get("08_arrow").piecesFound);
+
+        Tools.Get("08_arrow").piecesFound = 1;
+        Assert.Contains("tool 08_arrow already found", Run("addtool 08_arrow"));
+        Assert.Equal(4, Tools.Get("08_arrow").piecesFound);
+
+        Assert.Contains("all tools added", Run("getalltools"));
+        Assert.All(Tools.Registered().Values, tool => Assert.Equal(tool.pieces, Tools.Get(tool.name).piecesFound));
+        Assert.Contains("opening inventory manually", Run("openinventory"));
+    }
+
+    [Fact]
+    public void SetStateKeepsBoolFloatOrStringAndTheResetsClearTheirStates()
+    {
+        Open();
+        Profiles.AddProfile("ann", true);
+        Assert.Contains("not enough arguments", Run("setstate a"));
+        Assert.Contains("setting state a to True as bool", Run("setstate a true"));
+        Assert.Contains("setting state b to 2.5 as float", Run("setstate b 2.5"));
+        Assert.Contains("setting state c to open as string", Run("setstate c open"));
+        Assert.Equal(true, GameState.Get("a"));
+        Assert.Equal(2.5f, GameState.Get("b"));
+        Assert.Equal("open", GameState.Get("c"));
+        List<string> lines = Run("loggamestates");
+        Assert.Contains("a is True", lines);
+        Assert.Contains("c is open", lines);
+
+        Assert.Contains("setting system state d to 3 as float", Run("setsystemstate d 3"));
+        Assert.Equal(3f, AppState.Get("d"));
+        Assert.Contains("parse argument error", Run("sethdstate yes"));
+        Assert.Contains("hd textures is disabled", Run("sethdstate false"));
+        Assert.Equal(false, AppState.Get("HD_TEXTURE_STATE_IS_"));
+        Assert.Contains("resetting system states", Run("resetsystemstates"));
+        Assert.False(AppState.Has("d"));
+
+        Assert.Contains("all diary pages enabled", Run("enablediarypages"));
+        Assert.Equal(24, Profiles.current.journal.pagesCount);
+        Assert.Contains("all achievements enabled", Run("takeachievements"));
+        Assert.Equal("0_1_2", GameState.Get("achievement_frog_2"));
+        Assert.Contains("resetting game states", Run("reset"));
+        Assert.False(GameState.Has("a"));
+    }
+
+    [Fact]
+    public void WinAnswersForAScreenThatIsNeitherMinigameNorHiddenObjectSceneAndForAnEmptyStack()
+    {
+        OnLevel("main_menu", () => Build<Screen>("main_menu"));
+        Open();
+        Assert.Contains("Win command error: no screen in screen stack", Run("win"));
+        App.LoadLevel("main_menu");
+        Frames();
+        Assert.Contains("Win command error: screen is neither minigame or hidden object scene", Run("win"));
+    }
+
+    [Fact]
+    public void MemoryCommandsCountTheProcessTheLoadedTexturesAndTheRootObjects()
+    {
+        Open();
+        string megabytes = Run("memoryusage").Single(line => line.EndsWith(" mb"));
+        Assert.True(double.Parse(megabytes.Replace(" mb", string.Empty)) > 1d);
+
+        string root = Resources.rootPath;
+        string folder = Path.Combine(m_folder, "resources");
+        Directory.CreateDirectory(folder);
+        File.WriteAllBytes(Path.Combine(folder, "picture.png"), new Texture2D(64, 32).EncodeToPNG());
+        long before = MemoryDiagnostic.GetTexturesMemoryUsage();
+        try
+        {
+            Resources.rootPath = folder;
+            Assert.NotNull(Resources.Load("picture"));
+        }
+        finally
+        {
+            Resources.rootPath = root;
+        }
+        Assert.Contains("textures usage: " + (before + 64 * 32 * 4) + "??", Run("texturesmemoryusage"));
+
+        Assert.Empty(Run("unloadunusedmemory"));
+        string[] roots = Run("dumprootobjects").Single().Split('\n');
+        Assert.Contains("App", roots);
+        Assert.Contains("Console", roots);
+    }
+}
