@@ -158,4 +158,103 @@ public class ConsoleTests : GameTest
         Assert.Contains("App", roots);
         Assert.Contains("Console", roots);
     }
+
+    [Fact]
+    public void FocusLostMutesFreezesTheAppAndPausesTheAndroidMovieFocusBackUndoesIt()
+    {
+        App app = StartApp();
+        GameObject movie = new GameObject("movie");
+        movie.tag = "android_movie";
+        AndroidMoviePlayer player = movie.AddComponent<AndroidMoviePlayer>();
+        Cursor cursor = app.GetComponentInChildren<Cursor>();
+
+        Engine.ApplicationFocus(false);
+        Assert.True(AudioSystem.muted);
+        Assert.True(app.frozen);
+        Assert.True(cursor.frozen);
+        Assert.True(player.frozen);
+
+        Engine.ApplicationFocus(true);
+        Assert.False(AudioSystem.muted);
+        Assert.False(app.frozen);
+        Assert.False(cursor.frozen);
+    }
+
+    [Fact]
+    public void PauseAndQuitSaveTheProfiles()
+    {
+        StartApp();
+        Profiles.AddProfile("ann", true);
+        GameState.Set("paused", true);
+        Engine.ApplicationPause(false);
+        Assert.False(Profiles.Load());
+
+        Profiles.AddProfile("ann", true);
+        GameState.Set("paused", true);
+        Engine.ApplicationPause(true);
+        Assert.True(Profiles.Load());
+        Profiles.ApplyCurrent();
+        Assert.True(GameState.Has("paused"));
+
+        GameState.Set("quit", true);
+        Engine.ApplicationQuit();
+        Assert.True(Profiles.Load());
+        Profiles.ApplyCurrent();
+        Assert.True(GameState.Has("quit"));
+    }
+
+    [Fact]
+    public void PlayTimeIsSavedEveryTenSecondsAndTheLoggedTimesFollowIt()
+    {
+        StartApp();
+        double firstStart = DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds - 1000d;
+        AppState.Set("FirstStartTime", (long)firstStart + "_str");
+        Seconds(11f);
+        long saved = Convert.ToInt64(AppState.Get("TotalGameTime"));
+        Assert.True(saved >= 10);
+
+        Engine.Reset();
+        StartApp();
+        Assert.Equal(Mathf.RoundToInt(24f * Mathf.Log(saved)).ToString(), App.LogPlayTime());
+        Assert.Equal(Mathf.RoundToInt(24f * Mathf.Log(1000f)).ToString(), App.LogCalTime());
+        Seconds(5f);
+        Assert.Equal(saved.ToString(), AppState.Get("TotalGameTime"));
+        Seconds(6f);
+        Assert.True(Convert.ToInt64(AppState.Get("TotalGameTime")) >= saved + 10);
+    }
+
+    [Fact]
+    public void F11SavesTheNextNumberedScreenshotInThePicturesFolder()
+    {
+        string home = Environment.GetEnvironmentVariable("HOME");
+        string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        try
+        {
+            Environment.SetEnvironmentVariable("HOME", m_folder);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_folder);
+            string pictures = Directory.CreateDirectory(Path.Combine(m_folder, "Pictures")).FullName;
+            File.WriteAllBytes(Path.Combine(pictures, "frogo_screenshot2.png"), new byte[0]);
+            StartApp();
+            Key(KeyCode.F11);
+            Assert.True(File.Exists(Path.Combine(pictures, "frogo_screenshot3.png")));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+        }
+    }
+
+    [Fact]
+    public void QuitOpensNeitherTheSurveyNorTheLowResURLInThisEditionThoughTheirFilesAreThere()
+    {
+        StartApp();
+        File.WriteAllText(Path.Combine(Application.dataPath + "/../", "survey.txt"), "http://survey");
+        File.WriteAllText(Path.Combine(Application.dataPath + "/../", "play.url"), "http://lowres");
+        Engine.ApplicationQuit();
+        Assert.Empty(Application.openedURLs);
+
+        App.OpenSurveyURL();
+        Assert.Equal(new[] { "http://survey" }, Application.openedURLs);
+    }
 }
