@@ -68,9 +68,25 @@ public class ConsoleTests : GameTest
     }
 
     [Fact]
-    public void AddToolTakesRegisteredToolsWithAllTheirPiecesAndGetAllToolsTakesEveryOne()
+    public void AddToolTakesRegisteredToolsWithAllTheirPiecesGetToolsWhatTheTopSceneWantsGetAllToolsEveryOne()
     {
+        OnLevel("main_menu", () => Build<Screen>("main_menu"));
+        OnLevel("01_zoom_floor", () =>
+        {
+            Scene scene = Build<Scene>("01_zoom_floor");
+            ActiveZone zone = new GameObject("zone").AddComponent<ActiveZone>();
+            zone.transform.parent = scene.transform;
+            scene.AddApplyToolTask("08_snail", zone, task => { }, Cursor.Type.Apply);
+        });
         Open();
+        App.LoadLevel("main_menu");
+        Frames();
+        Assert.Contains("no active tools", Run("gettools"));
+        App.LoadLevel("01_zoom_floor");
+        Frames();
+        Assert.Contains("adding 08_snail to inventory", Run("get"));
+        Assert.Equal(2, Tools.Get("08_snail").piecesFound);
+
         Assert.Contains("not enough arguments", Run("addtool"));
         List<string> lines = Run("addtool 01_spoon 08_arrow nothing");
         Assert.Contains("adding 01_spoon to inventory", lines);
