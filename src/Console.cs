@@ -54,8 +54,9 @@ public static class Console
             }
             else if (c == '\n' || c == '\r')
             {
-                Run(s_line);
+                string line = s_line;
                 s_line = string.Empty;
+                Run(line);
             }
             else
             {
