@@ -37,15 +37,15 @@ public class MinigameTests : GameTest
         return component;
     }
 
-    /// <summary>The minigame panel, with its help and skip buttons on the left.</summary>
+    /// <summary>The minigame panel, its help and skip buttons on the left in front of the scenes.</summary>
     private MinigamePanel StartWithPanel()
     {
         StartApp();
         GameState.Reset();
         return Build<MinigamePanel>("minigame_panel", panel =>
         {
-            Field<Button>(panel, "m_btnHelp").transform.localPosition = new Vector3(60f, 1000f, -10f);
-            Field<Button>(panel, "m_btnSkip").transform.localPosition = new Vector3(60f, 900f, -10f);
+            Field<Button>(panel, "m_btnHelp").transform.localPosition = new Vector3(60f, 1000f, -5000f);
+            Field<Button>(panel, "m_btnSkip").transform.localPosition = new Vector3(60f, 900f, -5000f);
             Field<Button>(panel, "m_btnHelp").width = Field<Button>(panel, "m_btnHelp").height = 60f;
             Field<Button>(panel, "m_btnSkip").width = Field<Button>(panel, "m_btnSkip").height = 60f;
         });
@@ -115,6 +115,51 @@ public class MinigameTests : GameTest
         Click(pieces[1]);
         Seconds(0.5f);
         Assert.True(GameState.Has("01_mg_snake_puzzle_wh_complete"));
+        Assert.Contains("01_prison_wh", Application.requestedLevels);
+    }
+
+    [Fact]
+    public void SnakeSkipWaitsForItsCooldownThenSolvesThePuzzle()
+    {
+        MinigamePanel panel = StartWithPanel();
+        SnakeLevel();
+        App.LoadLevel("01_mg_snake_puzzle_wh");
+        Frames(2);
+        List<Sprite> pieces = Field<List<Sprite>>(App.screenStack.Top(), "m_puzzle");
+
+        Click(panel.btnSkip);
+        Seconds(0.5f);
+        Assert.Equal(SnakeCell(0, 2), pieces[0].pos);
+
+        Seconds(MinigameScene.SKIP_COOLDOWN);
+        Click(panel.btnSkip);
+        Seconds(0.5f);
+        Assert.Equal(SnakeCell(0, 0), pieces[0].pos);
+        Assert.Equal(SnakeCell(0, 3), pieces[3].pos);
+        Assert.True(GameState.Has("01_mg_snake_puzzle_wh_complete"));
+        Assert.Contains("01_prison_wh", Application.requestedLevels);
+    }
+
+    [Fact]
+    public void SnakeTutorialLeadsToTheHelpAndThenToTheSkip()
+    {
+        MinigamePanel panel = StartWithPanel();
+        GameState.Set("tutorial_choise_done", true);
+        Tutorial.currentStep = 13;
+        SnakeLevel();
+        OnLevel("info_window", () => Build<InfoWindowScreen>("info_window"));
+        App.LoadLevel("01_mg_snake_puzzle_wh");
+        Frames(2);
+
+        Click(panel.btnHelp);
+        Assert.Equal("info_window", App.screenStack.Top().name);
+        Assert.Equal(14, Tutorial.currentStep);
+
+        Key(KeyCode.Escape);
+        Assert.Equal(15, Tutorial.currentStep);
+        Click(panel.btnSkip);
+        Seconds(0.5f);
+        Assert.Equal(16, Tutorial.currentStep);
         Assert.Contains("01_prison_wh", Application.requestedLevels);
     }
 }
