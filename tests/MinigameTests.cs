@@ -162,4 +162,70 @@ public class MinigameTests : GameTest
         Assert.Equal(16, Tutorial.currentStep);
         Assert.Contains("01_prison_wh", Application.requestedLevels);
     }
+
+    /// <summary>Four tiles in a row, each on another's slot; the puzzle piece was applied before.</summary>
+    private void DwarfLevel()
+    {
+        GameState.Set("31_mg_dwarf_puzzle_sw_apply_29_puzzle_m_zoneApplyPuzzle", true);
+        OnLevel("31_mg_dwarf_puzzle_sw", () => Build<Scene_31_mg_dwarf_puzzle_sw>("31_mg_dwarf_puzzle_sw", scene =>
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                Field<List<Sprite>>(scene, "m_puzzlePicture1").Add(Add<Sprite>(scene, "picture1", 400f + 300f * i, 500f, 180f));
+                Field<List<Sprite>>(scene, "m_puzzlePicture2").Add(Add<Sprite>(scene, "picture2", 400f + 300f * i, 500f, 180f));
+                Field<List<CompositionSequence>>(scene, "m_animationLight").Add(Add<CompositionSequence>(scene, "light"));
+            }
+            Field<List<int>>(scene, "m_startPos").AddRange(new[] { 1, 0, 3, 2 });
+        }));
+    }
+
+    private static void Swap(List<Sprite> tiles, int first, int second)
+    {
+        Click(tiles[first]);
+        Click(tiles[second]);
+        Seconds(0.7f);
+    }
+
+    [Fact]
+    public void DwarfTilesSwapEveryThirdMissFlipsThePictureAndTheSolvedBoardReturnsToTheCoffin()
+    {
+        StartWithPanel();
+        DwarfLevel();
+        App.LoadLevel("31_mg_dwarf_puzzle_sw");
+        Frames(2);
+        List<Sprite> tiles = Field<List<Sprite>>(App.screenStack.Top(), "m_puzzlePicture1");
+        Assert.Equal(new Vector2(700f, 500f), (Vector2)tiles[0].transform.position);
+
+        Swap(tiles, 0, 2);
+        Assert.Equal(new Vector2(1300f, 500f), (Vector2)tiles[0].transform.position);
+        Swap(tiles, 0, 2);
+        Assert.True((bool)GameState.Get("31_mg_is_first_picture_now", true));
+        Swap(tiles, 0, 2);
+        Assert.False((bool)GameState.Get("31_mg_is_first_picture_now", true));
+
+        Swap(tiles, 0, 1);
+        Swap(tiles, 1, 2);
+        Assert.DoesNotContain("31_crystal_coffin_sw", Application.requestedLevels);
+        Swap(tiles, 2, 3);
+        Assert.True(GameState.Has("31_mg_dwarf_puzzle_sw_complete"));
+        Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
+    }
+
+    [Fact]
+    public void DwarfSkipPutsEveryTileOnItsSlot()
+    {
+        MinigamePanel panel = StartWithPanel();
+        DwarfLevel();
+        App.LoadLevel("31_mg_dwarf_puzzle_sw");
+        Frames(2);
+        List<Sprite> tiles = Field<List<Sprite>>(App.screenStack.Top(), "m_puzzlePicture1");
+
+        MinigamePanel.skipCooldown = 0f;
+        Frames();
+        Click(panel.btnSkip);
+        Seconds(1f);
+        Assert.Equal(new Vector2(400f, 500f), (Vector2)tiles[0].transform.position);
+        Assert.Equal(new Vector2(1300f, 500f), (Vector2)tiles[3].transform.position);
+        Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
+    }
 }
