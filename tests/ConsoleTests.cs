@@ -139,14 +139,26 @@ public class ConsoleTests : GameTest
     }
 
     [Fact]
-    public void WinAnswersForAScreenThatIsNeitherMinigameNorHiddenObjectSceneAndForAnEmptyStack()
+    public void WinCompletesTheMinigameOrHiddenObjectSceneOnTopAndAnswersForOtherScreensAndAnEmptyStack()
     {
         OnLevel("main_menu", () => Build<Screen>("main_menu"));
+        OnLevel("01_mg_snake_puzzle_wh", () => Build<MinigameScene>("01_mg_snake_puzzle_wh", scene => scene.m_returnLocationID = "01_prison_wh"));
+        OnLevel("06_book_wh", () => Build<HiddenObjectScene>("06_book_wh"));
         Open();
+        Build<MinigamePanel>("minigame_panel");
         Assert.Contains("Win command error: no screen in screen stack", Run("win"));
         App.LoadLevel("main_menu");
         Frames();
         Assert.Contains("Win command error: screen is neither minigame or hidden object scene", Run("win"));
+
+        Run("load 1 mg");
+        Assert.Contains("trying to win mg 01_mg_snake_puzzle_wh", Run("win"));
+        Assert.True(GameState.Has("01_mg_snake_puzzle_wh_complete"));
+        Assert.Equal("01_prison_wh", Application.requestedLevels.Last());
+
+        Run("load 6");
+        Assert.Contains("trying to win ho 06_book_wh", Run("win"));
+        Assert.True(GameState.Has("06_book_wh_complete"));
     }
 
     [Fact]
