@@ -31,6 +31,7 @@ public class StartTests : GameTest
         Player.TypeLine("addtool 08_arrow");
         Frames();
         Assert.Equal(4, Tools.Get("08_arrow").piecesFound);
+        Assert.DoesNotContain(m_log, line => line.Contains("Exception"));
 
         Engine.ApplicationQuit();
         Engine.Reset();
