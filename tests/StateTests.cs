@@ -32,8 +32,7 @@ public class StateTests : GameTest
     [Fact]
     public void ProfileKeepsGameStateToolsAndJournalAcrossLoad()
     {
-        Tools.RegisterTool(new Tool("t_first", "icon", "path"));
-        Tools.RegisterTool(new Tool("t_second", "icon", "path") { pieces = 3 });
+        App.RegisterTools();
         Profiles.Load();
         Profiles.AddProfile("Ann/1", true);
         GameState.Set("flag");
@@ -41,9 +40,9 @@ public class StateTests : GameTest
         GameState.Set("s", "x");
         Assert.True(GameState.SetIfNot("i", 2));
         Assert.False(GameState.SetIfNot("i", 3));
-        Tools.Add("t_second");
-        Tools.Add("t_first");
-        Tools.Add("t_second");
+        Tools.Add("01_triangular_puzzle");
+        Tools.Add("01_spoon");
+        Tools.Add("01_triangular_puzzle");
         Profiles.current.journal.AddPage("page_1");
         Profiles.current.lastLevel = "01_prison_wh";
         Profiles.Save();
@@ -58,14 +57,14 @@ public class StateTests : GameTest
         Assert.Equal(0.5f, GameState.Get("f"));
         Assert.Equal("x", GameState.Get("s"));
         Assert.Equal(2, GameState.Get("i"));
-        Assert.Equal(new[] { "t_second", "t_first" }, Tools.GetAllAlive().ConvertAll(t => t.name));
-        Assert.Equal(2, Tools.Get("t_second").piecesFound);
+        Assert.Equal(new[] { "01_triangular_puzzle", "01_spoon" }, Tools.GetAllAlive().ConvertAll(t => t.name));
+        Assert.Equal(2, Tools.Get("01_triangular_puzzle").piecesFound);
         Assert.Equal(new[] { "page_1" }, Profiles.current.journal.pages);
         Assert.Equal(0, Profiles.current.journal.lastAddedPage);
 
-        Tools.Remove("t_second");
+        Tools.Remove("01_triangular_puzzle");
         GameState.Reset();
-        Assert.Null(Tools.Get("t_first"));
+        Assert.Null(Tools.Get("01_spoon"));
         Assert.Empty(Tools.GetAllAlive());
     }
 
