@@ -31,6 +31,7 @@ public class QuestTests : GameTest
         Rooms();
 
         StartApp();
+        Application.RegisterLogCallback((c, st, t) => { if (t == LogType.Exception) m_log.Add(st); });
         Profiles.AddProfile("player", true);
         App.StartPlaying(level);
         Frames(2);
@@ -81,6 +82,7 @@ public class QuestTests : GameTest
             container.transform.parent = panel.transform;
             container.transform.localPosition = new Vector3(0, 1000, -100);
             button.transform.parent = container.transform;
+            button.transform.localPosition = Vector3.zero;
             Place(button, Vector2.zero, 60);
         }
 
@@ -92,6 +94,7 @@ public class QuestTests : GameTest
             InventorySlot slot = slotObject.AddComponent<InventorySlot>();
             FillFields(slot, slotObject.transform);
             slot.title.font = new Font("title");
+            slot.title.renderer.material = slot.title.font.material;
             Place(slot, new Vector2(420 + 180 * (i - 3), 1000), 120);
             slot.z = -50;
         }
@@ -175,7 +178,7 @@ public class QuestTests : GameTest
 
     private static bool Shown(GameElement element)
     {
-        return element != null && element.visible && element.collider.enabled;
+        return element != null && element.visible && (element.collider == null || element.collider.enabled);
     }
 
     private static void Console(string line)
@@ -237,8 +240,8 @@ public class QuestTests : GameTest
         Click(Zone<Button>(m_inventory, "m_btnInventoryUnlocked"));
         MouseAt(new Vector2(960, 500));
         Seconds(0.5f);
-        Assert.True(m_inventory.opened);
         Assert.True(GameState.Has("inventory_locked"));
+        Assert.True(m_inventory.opened);
         MouseAt(new Vector2(960, 1060));
         Click(Zone<Button>(m_inventory, "m_btnInventoryLocked"));
         MouseAt(new Vector2(960, 500));
