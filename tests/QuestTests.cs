@@ -80,10 +80,10 @@ public class QuestTests : GameTest
             GameObject container = new GameObject(field + "_container");
             container.AddComponent<GameContainer>();
             container.transform.parent = panel.transform;
-            container.transform.localPosition = new Vector3(0, 1000, -100);
+            container.transform.localPosition = new Vector3(0, 1050, -100);
             button.transform.parent = container.transform;
             button.transform.localPosition = Vector3.zero;
-            Place(button, Vector2.zero, 60);
+            Place(button, Vector2.zero, 40);
         }
 
         for (int i = 3; i <= 10; i++)
