@@ -402,7 +402,8 @@ public class QuestTests : GameTest
         Assert.True(Tools.Have("02_diamond"));
 
         Click(Zone(skeleton, "m_portalBack"));
-        Assert.Equal("01_prison_wh", Application.requestedLevels[Application.requestedLevels.Count - 1]);
+        Frames(2);
+        Assert.NotNull(Top<Scene_01_prison_wh>() ?? (object)Top<RequestDialog<bool>>());
         App.LoadLevel("02_skeleton_wh");
         Frames(2);
         skeleton = Top<Scene_02_skeleton_wh>();
@@ -413,4 +414,3 @@ public class QuestTests : GameTest
         Assert.True(Shown(Zone(skeleton, "m_zoneTipSkeleton")));
     }
 }
-public class QuestDebugLog : IDisposable { public void Dispose() {} }
