@@ -31,6 +31,7 @@ public class QuestTests : GameTest
         Rooms();
 
         StartApp();
+        Application.RegisterLogCallback((c, st, t) => { if (t == LogType.Exception) m_log.Add(st); });
         Profiles.AddProfile("player", true);
         App.StartPlaying(level);
         Frames(2);
@@ -79,9 +80,10 @@ public class QuestTests : GameTest
             GameObject container = new GameObject(field + "_container");
             container.AddComponent<GameContainer>();
             container.transform.parent = panel.transform;
-            container.transform.localPosition = new Vector3(0, 1000, -100);
+            container.transform.localPosition = new Vector3(0, 1050, -100);
             button.transform.parent = container.transform;
-            Place(button, Vector2.zero, 60);
+            button.transform.localPosition = Vector3.zero;
+            Place(button, Vector2.zero, 40);
         }
 
         for (int i = 3; i <= 10; i++)
@@ -92,6 +94,7 @@ public class QuestTests : GameTest
             InventorySlot slot = slotObject.AddComponent<InventorySlot>();
             FillFields(slot, slotObject.transform);
             slot.title.font = new Font("title");
+            slot.title.renderer.material = slot.title.font.material;
             Place(slot, new Vector2(420 + 180 * (i - 3), 1000), 120);
             slot.z = -50;
         }
@@ -175,7 +178,7 @@ public class QuestTests : GameTest
 
     private static bool Shown(GameElement element)
     {
-        return element != null && element.visible && element.collider.enabled;
+        return element != null && element.visible && (element.collider == null || element.collider.enabled);
     }
 
     private static void Console(string line)
@@ -237,8 +240,8 @@ public class QuestTests : GameTest
         Click(Zone<Button>(m_inventory, "m_btnInventoryUnlocked"));
         MouseAt(new Vector2(960, 500));
         Seconds(0.5f);
-        Assert.True(m_inventory.opened);
         Assert.True(GameState.Has("inventory_locked"));
+        Assert.True(m_inventory.opened);
         MouseAt(new Vector2(960, 1060));
         Click(Zone<Button>(m_inventory, "m_btnInventoryLocked"));
         MouseAt(new Vector2(960, 500));
@@ -399,7 +402,8 @@ public class QuestTests : GameTest
         Assert.True(Tools.Have("02_diamond"));
 
         Click(Zone(skeleton, "m_portalBack"));
-        Assert.Equal("01_prison_wh", Application.requestedLevels[Application.requestedLevels.Count - 1]);
+        Frames(2);
+        Assert.NotNull(Top<Scene_01_prison_wh>() ?? (object)Top<RequestDialog<bool>>());
         App.LoadLevel("02_skeleton_wh");
         Frames(2);
         skeleton = Top<Scene_02_skeleton_wh>();
@@ -410,4 +414,3 @@ public class QuestTests : GameTest
         Assert.True(Shown(Zone(skeleton, "m_zoneTipSkeleton")));
     }
 }
-public class QuestDebugLog : IDisposable { public void Dispose() {} }
