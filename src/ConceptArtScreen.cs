@@ -21,6 +21,7 @@ public class ConceptArtScreen : Screen
     public override void Start()
     {
         base.Start();
+        m_btnSave.onMouseClick += OnSaveClick;
     }
 
     void OnSaveClick(MouseResponder m)

@@ -2,6 +2,6 @@ public partial class ScreensaverScreen
 {
     void SetScreenSaver(string screensaverPath)
     {
-        throw new System.NotImplementedException("issue 6");
+        Desktop.ScreenSaver.Set(screensaverPath);
     }
 }

@@ -16,6 +16,7 @@ public class WallpaperScreen : Screen
     public override void Start()
     {
         base.Start();
+        m_btnSet.onMouseClick += OnSetClick;
     }
 	
     /// <summary>

@@ -3,12 +3,22 @@
 // game's log to its output. When the input ends the application quits as the Unity player does.
 using System;
 using System.Collections.Concurrent;
+using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 using UnityEngine;
 
 public static class Player
 {
     public const float FrameTime = 1f / 30f;
+
+    static Player()
+    {
+        // The Unity player links the native plugins into itself ("__Internal"); here that is the
+        // photo album stand-in beside the program.
+        NativeLibrary.SetDllImportResolver(typeof(App).Assembly, (name, assembly, searchPath) =>
+            name == "__Internal" ? NativeLibrary.Load(Path.Combine(AppContext.BaseDirectory, "libphotoalbum.so")) : IntPtr.Zero);
+    }
 
     public static GameObject CreateApp()
     {

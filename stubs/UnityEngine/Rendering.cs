@@ -352,12 +352,31 @@ namespace UnityEngine
 
         public byte[] EncodeToJPG()
         {
-            throw new NotImplementedException("issue 6");
+            return EncodeToJPG(75);
         }
 
+        /// <summary>
+        /// The texture's pixels (blank unless set) as a JPEG, top row first as Unity writes it.
+        /// </summary>
         public byte[] EncodeToJPG(int quality)
         {
-            throw new NotImplementedException("issue 6");
+            Color[] pixels = GetPixels();
+            byte[] rgba = new byte[pixels.Length * 4];
+            for (int y = 0; y < m_height; y++)
+            {
+                for (int x = 0; x < m_width; x++)
+                {
+                    Color32 c = pixels[(m_height - 1 - y) * m_width + x];
+                    int i = (y * m_width + x) * 4;
+                    rgba[i] = c.r;
+                    rgba[i + 1] = c.g;
+                    rgba[i + 2] = c.b;
+                    rgba[i + 3] = c.a;
+                }
+            }
+            MemoryStream output = new MemoryStream();
+            new StbImageWriteSharp.ImageWriter().WriteJpg(rgba, m_width, m_height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, output, quality);
+            return output.ToArray();
         }
     }
 
