@@ -81,9 +81,10 @@ public class IngamePanel : GenericPanel<IngamePanel>
         }
     }
 
+    /// <summary>The panel hidden for a movie stays out of sight when the menu comes back.</summary>
     public static void MovieFadeOut()
     {
-        throw new NotImplementedException("issue 6");
+        Hide();
     }
 
     /// <summary>The panel as a game starts: shown, unblocked, no tip and no new diary record.</summary>
