@@ -142,4 +142,73 @@ public class MainMenuTests : GameTest
         Top<RequestDialog<int>>().Answer(0);
         Assert.Equal("00_intro", Application.requestedLevels.Last());
     }
+
+    [Fact]
+    public void ButtonsLoadTheirScreensAfterTheBubbleAndAskTheStandIns()
+    {
+        StartApp();
+        NewProfile("Ann");
+        App.LoadLevel("main_menu");
+        Seconds(1.2f);
+        Click(MenuButton("m_creditsButton"));
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+        Seconds(0.6f);
+        Assert.Equal("credits", Application.requestedLevels.Last());
+        Assert.Equal("options_ios", Press("m_optionsButton"));
+        Assert.Equal("extras_panel", Press("m_extrasButton"));
+        Assert.Equal("profiles", Press("m_btnProfile"));
+        Assert.Equal("promo_screen", Press("m_unlockButton"));
+        int moreApps = Chartboost.calls.Count(call => call == "showMoreApps Default");
+        Press("m_moreappButton");
+        Assert.Equal(moreApps + 1, Chartboost.calls.Count(call => call == "showMoreApps Default"));
+        Assert.Equal("message_dialog", Press("m_achievementButton"));
+        Assert.Equal("Log in to see the achievements", Top<MessageDialog>().m_content.text);
+    }
+
+    [Fact]
+    public void InterstitialFromTheThirdStartAndUnlockHiddenOnlyByAPurchase()
+    {
+        StartApp();
+        NewProfile("Ann");
+        int shown = Chartboost.calls.Count(call => call == "showInterstitial Default");
+        for (int start = 1; start <= 3; start++)
+        {
+            App.LoadLevel("main_menu");
+            Frames(2);
+            Assert.Equal(shown + (start == 3 ? 1 : 0), Chartboost.calls.Count(call => call == "showInterstitial Default"));
+            Assert.True(MenuButton("m_unlockButton").visible);
+        }
+
+        OnePF.OpenIAB.ResetForTest();
+        OnePF.OpenIAB.AddTestPurchase(App.PurchaseName);
+        App.LoadLevel("main_menu");
+        Frames(2);
+        Assert.False(MenuButton("m_unlockButton").visible);
+        Assert.True(App.isPurchased);
+    }
+
+    [Fact]
+    public void EscapeAsksBeforeQuittingAndAButtonShowsItsLabelWhilePressed()
+    {
+        StartApp();
+        NewProfile("Ann");
+        App.LoadLevel("main_menu");
+        Seconds(1.2f);
+        Key(KeyCode.Escape);
+        Assert.Equal("Do you want to exit?", Top<RequestDialog<bool>>().m_content.text);
+        Top<RequestDialog<bool>>().Answer(false);
+        Assert.False(Application.quitRequested);
+        Key(KeyCode.Escape);
+        Top<RequestDialog<bool>>().Answer(true);
+        Assert.True(Application.quitRequested);
+
+        Sprite options = MenuButton("m_optionsButton");
+        MouseAt(options.GetComponent<Collider>().bounds.center);
+        Press();
+        Assert.Equal("m_optionsButton", options.GetComponentInChildren<TextMesh>().text);
+        MouseAt(new Vector2(1800f, 100f));
+        Frames();
+        Assert.Null(options.GetComponentInChildren<TextMesh>());
+        Release();
+    }
 }
