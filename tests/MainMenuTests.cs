@@ -28,6 +28,11 @@ public class MainMenuTests : GameTest
         return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
     }
 
+    private static void Set(object owner, string name, object value)
+    {
+        owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
+    }
+
     private static T Place<T>(T sprite, float x, float y) where T : Sprite
     {
         sprite.width = 100f;
@@ -210,5 +215,104 @@ public class MainMenuTests : GameTest
         Frames();
         Assert.Null(options.GetComponentInChildren<TextMesh>());
         Release();
+    }
+
+    [Fact]
+    public void CreditsListTheTableScrollUpAndReturnToTheMenuOnEscapeCloseOrTheEnd()
+    {
+        OnLevel("credits", () => Build<Credits>("credits", c =>
+        {
+            Set(c, "MainFont", new Font());
+            Set(c, "ScrollSpeed", 300f);
+            Place(c.transform.Find("m_btnClose").GetComponent<Button>(), 1800f, 1000f);
+        }));
+        OnLevel("main_menu", () => { });
+        StartApp();
+        App.LoadLevel("credits");
+        Seconds(0.6f);
+        Transform area = Top<Credits>().transform.Find("ScrolledArea");
+        Assert.Equal(new[] { "Credits", "Thank you for playing" }, area.GetComponentsInChildren<TextMesh>().Select(text => text.text));
+        float y = area.localPosition.y;
+        Frames();
+        Assert.True(area.localPosition.y > y);
+        Key(KeyCode.Escape);
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+
+        App.LoadLevel("credits");
+        Frames(2);
+        Click(Top<Credits>().transform.Find("m_btnClose"));
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+
+        App.LoadLevel("credits");
+        Seconds(3f);
+        Assert.Equal("credits", Application.requestedLevels.Last());
+        Seconds(2f);
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+    }
+
+    [Fact]
+    public void ExtrasOpenOnTheBonusTabEachTabLoadsItsScreenAndCloseReturnsToTheMenu()
+    {
+        string[] screens = { "game_video_screen", "bonus_gameplay_screen", "music_screen" };
+        OnLevel("extras_panel", () => Build<ExtrasPanel>("extras_panel", panel =>
+        {
+            for (int i = 0; i < screens.Length; i++)
+            {
+                GameObject tab = new GameObject("tab_" + i);
+                tab.transform.parent = panel.transform;
+                Field<List<TextButton>>(panel, "m_panelButton").Add(Place(tab.AddComponent<TextButton>(), 500f + 300f * i, 1000f));
+                Field<List<string>>(panel, "m_panelScreen").Add(screens[i]);
+            }
+            Place(panel.transform.Find("m_buttonClose").GetComponent<Button>(), 1800f, 1000f);
+        }));
+        StartApp();
+        ExtrasPanel.DoLoad();
+        Frames();
+        Assert.Equal(new[] { "bonus_gameplay_screen", "extras_panel" }, Application.requestedLevels.Skip(1));
+        List<TextButton> tabs = Field<List<TextButton>>(ExtrasPanel.instance, "m_panelButton");
+        Assert.Equal(new[] { 0.75f, 1f, 0.75f }, tabs.Select(tab => tab.transform.localScale.x));
+
+        Click(tabs[2]);
+        Assert.Equal("music_screen", Application.requestedLevels.Last());
+        Assert.Equal(new[] { 0.75f, 0.75f, 1f }, tabs.Select(tab => tab.transform.localScale.x));
+        Click(tabs[0]);
+        Click(tabs[0]);
+        Assert.Equal(1, Application.requestedLevels.Count(level => level == "game_video_screen"));
+        Assert.Equal(new[] { 1f, 0.75f, 0.75f }, tabs.Select(tab => tab.transform.localScale.x));
+
+        Click(ExtrasPanel.instance.transform.Find("m_buttonClose"));
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+        Assert.Null(ExtrasPanel.instance);
+    }
+
+    [Fact]
+    public void BonusGameplayWaitsForTheStandardGameThenPlaysAndAfterTheChapterAsksBeforeAReset()
+    {
+        OnLevel("bonus_gameplay_screen", () => Build<BonusGameplayScreen>("bonus_gameplay_screen", b => Place(b.transform.Find("m_buttonPlay").GetComponent<Button>(), 960f, 500f)));
+        StartApp();
+        NewProfile("Ann");
+        Func<Button> play = () =>
+        {
+            App.LoadLevel("bonus_gameplay_screen");
+            Frames(2);
+            return App.screenStack.Top().transform.Find("m_buttonPlay").GetComponent<Button>();
+        };
+        Click(play());
+        Frames();
+        Assert.Equal("Complete the standard game first", Top<MessageDialog>().m_content.text);
+
+        GameState.Set("STANDART_GAME_HAS_COMPLETE", true);
+        Profiles.current.lastLevel = "04_first_floor_wh";
+        Click(play());
+        Assert.Equal("100_intro", Application.requestedLevels.Last());
+
+        GameState.Set("COLLECTORS_GAME_HAS_COMPLETE", true);
+        Click(play());
+        Frames();
+        Assert.Equal("Do you want to reset the bonus chapter?", Top<RequestDialog<bool>>().m_content.text);
+        Top<RequestDialog<bool>>().Answer(true);
+        Assert.Equal("100_intro", Application.requestedLevels.Last());
+        Assert.False(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
+        Assert.True(GameState.Has("STANDART_GAME_HAS_COMPLETE"));
     }
 }
