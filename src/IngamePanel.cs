@@ -81,7 +81,7 @@ public class IngamePanel : GenericPanel<IngamePanel>
         }
     }
 
-    /// <summary>The panel hidden for a movie stays out of sight when the menu comes back.</summary>
+    /// <summary>Hides the panel at once, as when a movie starts.</summary>
     public static void MovieFadeOut()
     {
         Hide();
