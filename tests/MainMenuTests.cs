@@ -23,14 +23,52 @@ public class MainMenuTests : GameTest
         OnLevel("newProfile", () => Build<RequestDialog<string>>("newProfile", d => d.z = -7500f));
     }
 
+    private static FieldInfo FieldOf(object owner, string name)
+    {
+        Type type = owner.GetType();
+        while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
+        {
+            type = type.BaseType;
+        }
+        return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+    }
+
     private static T Field<T>(object owner, string name)
     {
-        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        return (T)FieldOf(owner, name).GetValue(owner);
     }
 
     private static void Set(object owner, string name, object value)
     {
-        owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
+        FieldOf(owner, name).SetValue(owner, value);
+    }
+
+    private static T Child<T>(Component parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+
+    /// <summary>A viewer's scene: its arrow buttons beside it and one sprite per texture in it.</summary>
+    private static void FillViewer(ImageViewer viewer, params Texture[] textures)
+    {
+        Set(viewer, "m_btnLeft", Place(Child<Button>(viewer.transform.parent, "left"), 200f, 540f));
+        Set(viewer, "m_btnRight", Place(Child<Button>(viewer.transform.parent, "right"), 1700f, 540f));
+        foreach (Texture texture in textures)
+        {
+            Sprite.Create(texture.name, null, texture, new Vector2(300f, 200f)).transform.parent = viewer.transform;
+        }
+    }
+
+    private static Button Arrow(string name)
+    {
+        return App.screenStack.Top().transform.Find(name).GetComponent<Button>();
+    }
+
+    private static bool Disabled(Button button)
+    {
+        return Field<bool>(button, "m_disabled");
     }
 
     private static T Place<T>(T sprite, float x, float y) where T : Sprite
@@ -314,5 +352,42 @@ public class MainMenuTests : GameTest
         Assert.Equal("100_intro", Application.requestedLevels.Last());
         Assert.False(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
         Assert.True(GameState.Has("STANDART_GAME_HAS_COMPLETE"));
+    }
+
+    [Theory]
+    [InlineData("concept_art_screen", "m_btnSave", "concept")]
+    [InlineData("wallpaper_screen", "m_btnSet", "wallpaper")]
+    public void ViewerStepsWithItsArrowsDisabledAtTheEndsAndSaveStoresTheShownImageInTheAlbum(string level, string save, string kind)
+    {
+        Action<Screen> fill = screen =>
+        {
+            Place(screen.transform.Find(save).GetComponent<Button>(), 960f, 100f);
+            FillViewer(screen.transform.Find("m_viewer").GetComponent<ImageViewer>(), new Texture2D(40, 30) { name = "first" }, new Texture2D(64, 48) { name = "second" });
+        };
+        OnLevel("concept_art_screen", () => Build<ConceptArtScreen>(level, fill));
+        OnLevel("wallpaper_screen", () => Build<WallpaperScreen>(level, fill));
+        StartApp();
+        App.LoadLevel(level);
+        Frames(2);
+        ImageViewer viewer = App.screenStack.Top().transform.Find("m_viewer").GetComponent<ImageViewer>();
+        Assert.True(Disabled(Arrow("left")));
+        Assert.False(Disabled(Arrow("right")));
+        Click(Arrow("right"));
+        Click(Arrow("right"));
+        Assert.Equal("second", viewer.CurrentImage.name);
+        Assert.True(Disabled(Arrow("right")));
+        Assert.False(Disabled(Arrow("left")));
+
+        string album = Path.GetFullPath("photo_album");
+        Directory.CreateDirectory(album);
+        string[] before = Directory.GetFiles(album, kind + "_*.jpg");
+        Click(App.screenStack.Top().transform.Find(save));
+        Frames();
+        string saved = Assert.Single(Directory.GetFiles(album, kind + "_*.jpg").Except(before));
+        byte[] jpg = File.ReadAllBytes(saved);
+        File.Delete(saved);
+        Assert.Equal(((Texture2D)viewer.CurrentImage.texture).EncodeToJPG(), jpg);
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+        Assert.Equal("Saved\n", Top<MessageDialog>().m_content.text);
     }
 }
