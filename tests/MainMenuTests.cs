@@ -390,4 +390,96 @@ public class MainMenuTests : GameTest
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
         Assert.Equal("Saved\n", Top<MessageDialog>().m_content.text);
     }
+
+    private static bool Playing(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(AudioItem)).Cast<AudioItem>().Any(item => item.name == name && item.playing);
+    }
+
+    [Fact]
+    public void MusicPlaysTheFirstTrackFollowsItWithTheSliderGoesOnToTheNextAndTheVolumeSliderSetsTheVolume()
+    {
+        string[] tracks = { "hero", "vedma_tango" };
+        OnLevel("music_screen", () => Build<MusicScreen>("music_screen", m =>
+        {
+            for (int i = 0; i < tracks.Length; i++)
+            {
+                Field<List<Sprite>>(m, "m_layerTrack").Add(Place(Child<Sprite>(m, "track_" + i), 500f, 800f - 200f * i));
+                Field<List<string>>(m, "m_trackName").Add(tracks[i]);
+                Field<List<Sprite>>(m, "m_trackPause").Add(Child<Sprite>(m, "pause_" + i));
+                Field<List<Sprite>>(m, "m_trackSlider").Add(Child<Sprite>(m, "slider_" + i));
+            }
+            Transform volume = new GameObject("volume").transform;
+            volume.parent = m.transform;
+            volume.localPosition = new Vector3(960f, 200f, -1f);
+            m.transform.Find("m_volumeSlider").parent = volume;
+            Place(volume.Find("m_volumeSlider").GetComponent<Sprite>(), 0f, 0f);
+        }));
+        StartApp();
+        AudioSystem.MusicVolume = 0.5f;
+        App.LoadLevel("music_screen");
+        Frames(2);
+        Assert.True(Playing("hero"));
+        Sprite slider = App.screenStack.Top().transform.Find("slider_0").GetComponent<Sprite>();
+        Seconds(7.5f);
+        Assert.InRange(slider.x, -10f, 10f);
+        Seconds(8f);
+        Assert.True(Playing("vedma_tango"));
+        Assert.False(Playing("hero"));
+
+        Click(App.screenStack.Top().transform.Find("track_0"));
+        Assert.True(Playing("hero"));
+        Click(App.screenStack.Top().transform.Find("track_0"));
+        Assert.False(Playing("hero"));
+
+        MouseAt(new Vector2(970f, 210f));
+        Press();
+        MouseAt(new Vector2(995f, 200f));
+        Release();
+        Assert.Equal(0.75f, AudioSystem.MusicVolume, 3);
+    }
+
+    [Fact]
+    public void GameVideoStepsThroughItsMoviesAndPlayShowsTheCurrentOne()
+    {
+        MovieTexture[] movies = { new MovieTexture { name = "video_1" }, new MovieTexture { name = "video_2" } };
+        OnLevel("game_video_screen", () => Build<GameVideoScreen>("game_video_screen", screen =>
+        {
+            MovieViewer viewer = Child<MovieViewer>(screen, "movies");
+            FillViewer(viewer, movies);
+            Set(screen, "m_viewer", viewer);
+            Field<List<float>>(screen, "m_movieTime").AddRange(new[] { 1f, 2f });
+            Place(screen.transform.Find("m_btnPlay").GetComponent<Button>(), 960f, 100f);
+        }));
+        StartApp();
+        App.LoadLevel("game_video_screen");
+        Frames(2);
+        Assert.Equal(new[] { true, false }, movies.Select(movie => movie.isPlaying));
+        Click(Arrow("right"));
+        Assert.Equal(new[] { false, true }, movies.Select(movie => movie.isPlaying));
+        Assert.True(Disabled(Arrow("right")));
+
+        Click(App.screenStack.Top().transform.Find("m_btnPlay"));
+        Movie played = App.screenStack.Top().GetComponentInChildren<Movie>();
+        Assert.Equal("movie_video_2", played.name);
+    }
+
+    [Fact]
+    public void ScreensaverSetHandsTheScrToTheDesktopAndStoresTheChoice()
+    {
+        OnLevel("screensaver_screen", () => Build<ScreensaverScreen>("screensaver_screen", screen =>
+        {
+            Place(screen.transform.Find("m_btnSet").GetComponent<Button>(), 960f, 100f);
+            FillViewer(screen.transform.Find("m_viewer").GetComponent<ImageViewer>(), new Texture2D(4, 4) { name = "frogs" });
+        }));
+        StartApp();
+        App.LoadLevel("screensaver_screen");
+        Frames(2);
+        Click(App.screenStack.Top().transform.Find("m_btnSet"));
+        Frames();
+        Assert.Equal(Application.dataPath + "/extra_data/screensaver/WitchesPranks_FrogsFortune.scr", Desktop.ScreenSaver.path);
+        Assert.Contains("current_scr", File.ReadAllText(Path.Combine(Profiles.GetSavePath(), "app.config")));
+        Assert.Contains("frogs.ogv", File.ReadAllText(Path.Combine(Profiles.GetSavePath(), "app.config")));
+        Assert.Equal("Screensaver set", Top<MessageDialog>().m_content.text);
+    }
 }
