@@ -228,4 +228,109 @@ public class MinigameTests : GameTest
         Assert.Equal(new Vector2(1300f, 500f), (Vector2)tiles[3].transform.position);
         Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
     }
+
+    private static readonly Vector2 s_webCentre = new Vector2(746f, 511f);
+
+    private static Vector2 OnCircle(float radius, int i, int count)
+    {
+        float angle = 2f * Mathf.PI * i / count;
+        return s_webCentre + radius * new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
+    }
+
+    /// <summary>
+    /// The three figures (crown 7, star 10, butterfly 15 spiders): cells on a wide circle behind the
+    /// webs, spiders in front starting on a narrow one. The spiderweb was applied before.
+    /// </summary>
+    private void SpiderwebLevel()
+    {
+        GameState.Set("04_mg_spiderweb_wh_apply_06_spiderweb_m_zoneApplySpiderweb", true);
+        OnLevel("04_mg_spiderweb_wh", () => Build<Scene_04_mg_spiderweb_wh>("04_mg_spiderweb_wh", scene =>
+        {
+            Field<Sprite>(scene, "m_layerDefaultSpider").width = Field<Sprite>(scene, "m_layerDefaultSpider").height = 40f;
+            Field<Sprite>(scene, "m_layerDefaultSpider").HotSpotToCenter();
+            Field<Sprite>(scene, "m_layerDefaultSpiderweb").width = 100f;
+            Field<Sprite>(scene, "m_layerDefaultSpiderweb").height = 4f;
+            Field<Sprite>(scene, "m_layerDefaultSpiderweb").HotSpotToCenter();
+            Field<GameObject>(scene, "m_containerSpiderweb").transform.localPosition = new Vector3(0f, 0f, 30f);
+            Field<GameObject>(scene, "m_containerZone").transform.localPosition = new Vector3(0f, 0f, 50f);
+            string[] figures = { "Crown", "Star", "Butterfly" };
+            int[] counts = { 7, 10, 15 };
+            for (int f = 0; f < 3; f++)
+            {
+                foreach (string list in new[] { "m_animationLockIdle", "m_animationLockOpen", "m_animationResolve", "m_animationSign" })
+                {
+                    Field<List<CompositionSequence>>(scene, list).Add(Add<CompositionSequence>(scene, list));
+                }
+                for (int i = 0; i < counts[f]; i++)
+                {
+                    Vector2 cell = OnCircle(300f, i, counts[f]);
+                    Field<List<CompositionSequence>>(scene, "m_animSpider" + figures[f]).Add(Add<CompositionSequence>(scene, "spider", cell.x, cell.y));
+                    Field<List<Vector2>>(scene, "m_startPos" + figures[f]).Add(OnCircle(150f, i, counts[f]));
+                }
+            }
+        }));
+    }
+
+    private static void Drag(Vector2 from, Vector2 to)
+    {
+        MouseAt(from);
+        Press();
+        MouseAt((from + to) / 2f);
+        MouseAt(to);
+        Release();
+    }
+
+    [Fact]
+    public void SpidersDraggedOntoCellsPullTheirWebsAndTheThreeFiguresOpenTheDoor()
+    {
+        StartWithPanel();
+        SpiderwebLevel();
+        App.LoadLevel("04_mg_spiderweb_wh");
+        Frames(2);
+        List<SItem> spiders = Field<List<SItem>>(App.screenStack.Top(), "m_items");
+        Spring web = spiders[0].closeinWebs[0];
+        Assert.Same(web, spiders[1].closeinWebs[0]);
+
+        int[] counts = { 7, 10, 15 };
+        for (int f = 0; f < 3; f++)
+        {
+            Seconds(1.2f);
+            for (int i = 0; i < counts[f]; i++)
+            {
+                Drag(OnCircle(150f, i, counts[f]), OnCircle(300f, i, counts[f]));
+                if (f == 0 && i == 0)
+                {
+                    Assert.Same(spiders[0], spiders[0].occupiedCell.currentItem);
+                    Assert.Equal(Color.red, web.selfSprite.color);
+                    Assert.Equal(Vector2.Distance(OnCircle(300f, 0, 7), OnCircle(150f, 1, 7)), web.transform.localScale.x * 100f, 2);
+                }
+                if (f == 0 && i == 1)
+                {
+                    Assert.Equal(Color.white, web.selfSprite.color);
+                    Assert.Equal(Vector2.Distance(OnCircle(300f, 0, 7), OnCircle(300f, 1, 7)), web.transform.localScale.x * 100f, 2);
+                }
+            }
+            Frames(2);
+            Assert.Equal(f < 2 ? f + 1f : 2f, GameState.Get("04_mg_spiderweb_wh_current_step"));
+        }
+        Assert.True(GameState.Has("04_mg_spiderweb_wh_complete"));
+        Assert.Contains("04_first_floor_wh", Application.requestedLevels);
+    }
+
+    [Fact]
+    public void SpiderwebSkipOpensTheLocksAndReturnsToTheFloor()
+    {
+        MinigamePanel panel = StartWithPanel();
+        SpiderwebLevel();
+        App.LoadLevel("04_mg_spiderweb_wh");
+        Frames(2);
+
+        MinigamePanel.skipCooldown = 0f;
+        Frames();
+        Click(panel.btnSkip);
+        Assert.True(GameState.Has("04_mg_spiderweb_wh_complete"));
+        Assert.DoesNotContain("04_first_floor_wh", Application.requestedLevels);
+        Seconds(2.2f);
+        Assert.Contains("04_first_floor_wh", Application.requestedLevels);
+    }
 }
