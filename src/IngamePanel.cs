@@ -14,6 +14,7 @@ public class IngamePanel : GenericPanel<IngamePanel>
     [SerializeField] private Button m_btnDiaryRecord;
     [SerializeField] private Button m_btnHint;
     [SerializeField] private Button m_btnReturn;
+    [SerializeField] private Sprite m_returnShadow;
     [SerializeField] private TextMesh m_tip;
 
     /// <summary>Set while a screen opened from the panel is loading; its buttons do nothing.</summary>
@@ -60,9 +61,10 @@ public class IngamePanel : GenericPanel<IngamePanel>
         return shown;
     }
 
+    /// <summary>The shadow under the return button stops taking the clicks it catches for it.</summary>
     public void HideReturnShadowCollider()
     {
-        throw new NotImplementedException("issue 9");
+        m_returnShadow.ignoreMouse = true;
     }
 
     public static void ShowTip(string text)

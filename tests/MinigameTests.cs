@@ -333,4 +333,115 @@ public class MinigameTests : GameTest
         Seconds(2.2f);
         Assert.Contains("04_first_floor_wh", Application.requestedLevels);
     }
+
+    private static T Zone<T>(T zone, float x, float y, float size = 100f) where T : Component
+    {
+        zone.transform.localPosition = new Vector3(x, y, zone.transform.localPosition.z - 1f);
+        zone.gameObject.AddComponent<BoxCollider>().size = new Vector3(size, size, 0f);
+        return zone;
+    }
+
+    /// <summary>
+    /// The panels the book needs, and the book: two stones of two halves each on the closed book,
+    /// the drop zone for them, the witch portrait of page 1, the page buttons and the pink frog.
+    /// </summary>
+    private List<MouseResponder> BookLevel()
+    {
+        StartApp();
+        GameState.Reset();
+        Build<IngamePanel>("ingame_panel");
+        List<MouseResponder> slots = Build<SymbolHOPanel>("symbol_ho_panel", panel =>
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                Field<List<MouseResponder>>(panel, "m_slots").Add(Zone(Add<ActiveZone>(panel, "slot"), 200f + 200f * i, 100f));
+            }
+            panel.transform.localPosition = new Vector3(0f, 0f, -5000f);
+        }).slots;
+        OnLevel("06_book_wh", () => Build<Scene_06_book_wh>("06_book_wh", book =>
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                Field<List<Sprite>>(book, "m_layerStone").Add(Add<Sprite>(book, "stone", 300f + 150f * i, 400f, 60f));
+            }
+            for (int i = 0; i < 2; i++)
+            {
+                Field<List<CompositionSequence>>(book, "m_animationGemInsert").Add(Add<CompositionSequence>(book, "gem"));
+            }
+            Add<ActiveZone>(book, "portal_back");
+            Zone(Field<ActiveZone>(book, "m_zoneDragStone"), 1000f, 600f, 200f);
+            Zone(Field<ActiveZone>(book, "m_zoneTakeWitchPortrait"), 1400f, 800f);
+            Zone(Field<ActiveZone>(book, "m_zonePushFrogPink"), 1600f, 300f);
+            Zone(Field<ActiveZone>(book, "m_zoneTakePrincessPortraitLeft"), 1300f, 300f);
+            Zone(Field<Button>(book, "m_buttonLeft"), 100f, 540f);
+            Zone(Field<Button>(book, "m_buttonRight"), 1800f, 540f);
+        }));
+        return slots;
+    }
+
+    [Fact]
+    public void BookStonesAreFoundAndPlacedThenTheBookOpensAndItsPagesTurn()
+    {
+        List<MouseResponder> slots = BookLevel();
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Scene_06_book_wh book = (Scene_06_book_wh)App.screenStack.Top();
+        List<Sprite> stones = new List<Sprite>(Field<List<Sprite>>(book, "m_layerStone"));
+        ActiveZone dropZone = Field<ActiveZone>(book, "m_zoneDragStone");
+
+        Click(stones[0]);
+        Click(stones[1]);
+        Click(stones[2]);
+        Seconds(0.6f);
+        Assert.Equal((Vector2)slots[0].transform.position, (Vector2)stones[1].transform.position);
+
+        // Half a stone does not fit.
+        Drag(slots[1].transform.position, dropZone.transform.position);
+        Assert.Equal(Localization.GetString("06_stone_not_done", "tips"), Field<TextMesh>(IngamePanel.instance, "m_tip").text);
+        Assert.Equal((Vector2)slots[1].transform.position, (Vector2)stones[2].transform.position);
+
+        Drag(slots[0].transform.position, dropZone.transform.position);
+        Assert.True(GameState.Has("06_book_done_stone_0"));
+        Click(stones[3]);
+        Seconds(0.6f);
+        Drag(slots[1].transform.position, dropZone.transform.position);
+        Frames(2);
+        Assert.True(GameState.Has("06_book_wh_complete"));
+
+        Seconds(4f);
+        Assert.True(GameState.Has("06_book_opened"));
+        Click(Field<ActiveZone>(book, "m_zoneTakeWitchPortrait"));
+        Assert.True(Tools.Have("06_portrait_witch"));
+
+        Click(Field<Button>(book, "m_buttonRight"));
+        Click(Field<Button>(book, "m_buttonRight"));
+        Assert.Equal(3f, GameState.Get("06_book_current_page"));
+        Click(Field<Button>(book, "m_buttonLeft"));
+        Assert.Equal(2f, GameState.Get("06_book_current_page"));
+    }
+
+    [Fact]
+    public void BookPinkFrogOpensTheCasketGivesThePortraitAndLeaves()
+    {
+        BookLevel();
+        GameState.Set("03_frog_pink_getout", true);
+        OnLevel("tool_found", () => Build<ToolFoundScreen>("tool_found", screen => screen.transform.localPosition = new Vector3(0f, 0f, -3000f)));
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Scene_06_book_wh book = (Scene_06_book_wh)App.screenStack.Top();
+        Animator frog = Field<Animator>(book, "m_animatorFrog");
+        Assert.False(Field<Button>(book, "m_buttonRight").visible);
+
+        Click(Field<ActiveZone>(book, "m_zonePushFrogPink"));
+        Assert.Equal(1f, frog.GetFloat("casket"));
+        Seconds(3.5f);
+        Click(Field<ActiveZone>(book, "m_zoneTakePrincessPortraitLeft"));
+        Assert.True(Tools.Have("06_portrait_sb"));
+        Assert.Equal("tool_found", App.screenStack.Top().name);
+
+        Click(new Vector2(1500f, 900f));
+        Assert.Equal(1f, frog.GetFloat("exit"));
+        Seconds(2f);
+        Assert.True(frog == null);
+    }
 }
