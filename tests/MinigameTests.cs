@@ -444,4 +444,28 @@ public class MinigameTests : GameTest
         Seconds(2f);
         Assert.True(frog == null);
     }
+
+    [Fact]
+    public void ConsoleWinCompletesTheBookAndAMinigame()
+    {
+        BookLevel();
+        Build<MinigamePanel>("minigame_panel");
+        DwarfLevel();
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Key(KeyCode.BackQuote);
+
+        Player.TypeLine("win");
+        Frames();
+        Assert.True(GameState.Has("06_book_wh_complete"));
+        Seconds(4f);
+        Assert.True(GameState.Has("06_book_opened"));
+
+        App.LoadLevel("31_mg_dwarf_puzzle_sw");
+        Frames(2);
+        Player.TypeLine("win");
+        Frames();
+        Assert.True(GameState.Has("31_mg_dwarf_puzzle_sw_complete"));
+        Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
+    }
 }
