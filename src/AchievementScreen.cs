@@ -48,9 +48,27 @@ public class AchievementScreen : Screen
         }
     }
 
-    /// <summary>The achievement screen is loaded over the given screen, which is frozen meanwhile.</summary>
+    /// <summary>
+    /// The achievement screen is loaded over the given screen, which is frozen meanwhile. The number
+    /// joins its frog's paper ("achievement_frog_" + paper, numbers joined by '_'; the yellow frog's
+    /// paper is the last, 3) and the diary opens that paper next ("take_achievement"). A number
+    /// already taken shows nothing; onFinish runs at once.
+    /// </summary>
     public static void TakeAchievement(Screen screen, AchievementScreen.Frog frog, int number, System.Action onFinish = null)
     {
+        string key = "achievement_frog_" + (frog == Frog.yellow ? 3 : (int)frog);
+        List<string> taken = new List<string>(((string)GameState.Get(key, string.Empty)).Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries));
+        if (taken.Contains(number.ToString()))
+        {
+            if (onFinish != null)
+            {
+                onFinish();
+            }
+            return;
+        }
+        taken.Add(number.ToString());
+        GameState.Set(key, string.Join("_", taken.ToArray()));
+        GameState.Set("take_achievement", (float)(int)frog);
         s_pendingFrog = frog;
         s_pendingNumber = number;
         s_pendingFinish = onFinish;

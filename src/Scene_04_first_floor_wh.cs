@@ -149,6 +149,7 @@ public class Scene_04_first_floor_wh : QuestScene
 		UnlockMusic("vedma_tango");
 		FirstInLogic();
 		ValidateLayers();
+		AddTutorial();
 	}
 	
 	
