@@ -143,7 +143,10 @@ public class QuestScene : Scene
     /// </summary>
     public void UnlockMusic(string musicName)
     {
-        AppState.Set("music_unlocked_" + musicName, true);
+        if (!AudioSystem.unlockedMusic.Contains(musicName))
+        {
+            AudioSystem.unlockedMusic.Add(musicName);
+        }
     }
 
     public void PlayRandomAnimations(List<CompositionSequence> animations)

@@ -8,12 +8,6 @@ using Xunit;
 
 public class QuestTests : GameTest
 {
-    public override void Dispose()
-    {
-        System.IO.File.WriteAllLines("/tmp/questlog.txt", m_log);
-        base.Dispose();
-    }
-
     private IngamePanel m_ingame;
     private InventoryPanel m_inventory;
 
@@ -31,7 +25,6 @@ public class QuestTests : GameTest
         Rooms();
 
         StartApp();
-        Application.RegisterLogCallback((c, st, t) => { if (t == LogType.Exception) m_log.Add(st); });
         Profiles.AddProfile("player", true);
         App.StartPlaying(level);
         Frames(2);
@@ -52,7 +45,11 @@ public class QuestTests : GameTest
             Place((Component)Field(floor, "m_layerPaperBig"), new Vector2(960, 540), 400);
         }));
         OnLevel("01_zoom_handbrake", () => Build<Scene_01_zoom_handbrake>("01_zoom_handbrake", LayOut));
-        OnLevel("02_skeleton_wh", () => Build<Scene_02_skeleton_wh>("02_skeleton_wh", LayOut));
+        OnLevel("02_skeleton_wh", () => Build<Scene_02_skeleton_wh>("02_skeleton_wh", skeleton =>
+        {
+            LayOut(skeleton, 600, 5);
+            Zone<Sprite>(skeleton, "m_layerReticuleClose").width = 2400;
+        }));
     }
 
     private static void BuildIngame(IngamePanel panel)
@@ -117,13 +114,18 @@ public class QuestTests : GameTest
     /// <summary>The room's zones in a grid below the inventory's band, each with its collider.</summary>
     private static void LayOut(Component scene)
     {
+        LayOut(scene, 120, 10);
+    }
+
+    private static void LayOut(Component scene, float left, int columns)
+    {
         int i = 0;
         foreach (Transform child in scene.transform)
         {
             ActiveZone zone = child.GetComponent<ActiveZone>();
             if (zone != null)
             {
-                Place(zone, new Vector2(120 + 170 * (i % 10), 150 + 170 * (i / 10)), 100);
+                Place(zone, new Vector2(left + 170 * (i % columns), 150 + 170 * (i / columns)), 100);
                 i++;
             }
         }
@@ -274,16 +276,26 @@ public class QuestTests : GameTest
             Assert.True(Shown(Zone(prison, zone)), zone);
         }
 
+        Click(Zone(prison, "m_zoneZoomDog"));
+        Assert.NotNull(Top<Scene_01_zoom_dog>());
+        Click(new Vector2(100, 700));
+        Frames(2);
+        Assert.Same(prison, App.screenStack.Top());
+        Assert.Equal(2, Tutorial.currentStep);
+
         Click(Zone(prison, "m_zoneZoomFloor"));
+        Frames(2);
         Scene_01_zoom_floor floor = Top<Scene_01_zoom_floor>();
-        Assert.NotNull(floor);
+        Assert.Equal(3, Tutorial.currentStep);
+        Assert.True(GameState.Has("inventory_locked"));
         Use("01_spoon", Zone(floor, "m_zoneApplySpoon"));
+        Assert.Equal(4, Tutorial.currentStep);
+        Assert.False(GameState.Has("inventory_locked"));
         Seconds(3);
         Click(new Vector2(100, 700));
         Frames(2);
         Assert.Same(prison, App.screenStack.Top());
         Assert.True(Shown(Zone<Sprite>(prison, "m_layerFrontPlaneEnd")));
-        Assert.Equal(2, Tutorial.currentStep);
 
         App.LoadLevel("01_prison_wh");
         Frames(2);
@@ -294,7 +306,7 @@ public class QuestTests : GameTest
         Assert.True(Shown(Zone<Sprite>(again, "m_layerHandleLeft")));
         Assert.True(Shown(Zone(again, "m_portalForwardStatue")));
         Assert.True(Shown(Zone<Sprite>(again, "m_layerFrontPlaneEnd")));
-        Assert.Equal(2, Tutorial.currentStep);
+        Assert.Equal(10, Tutorial.currentStep);
     }
 
     [Fact]
@@ -361,6 +373,9 @@ public class QuestTests : GameTest
         App.LoadScreen("01_zoom_handbrake");
         Frames(2);
         Scene_01_zoom_handbrake handbrake = Top<Scene_01_zoom_handbrake>();
+        Click(Zone(handbrake, "m_zoneApplyHandle"));
+        Click(Zone(handbrake, "m_zoneApplyHandle"));
+        Assert.Equal(Localization.GetString("01_no_handle_2", "tips"), Tip());
 
         Use("05_handle", Zone(handbrake, "m_zoneApplyHandle"));
         Seconds(1);
@@ -388,6 +403,12 @@ public class QuestTests : GameTest
         StartGame("02_skeleton_wh", false);
         Scene_02_skeleton_wh skeleton = Top<Scene_02_skeleton_wh>();
         Assert.Contains("page_6", Profiles.current.journal.pages);
+        Assert.Equal(-240, skeleton.transform.localPosition.x);
+        Click(skeleton.m_zoneScrolledRight);
+        Seconds(1);
+        Assert.Equal(-480, skeleton.transform.localPosition.x);
+        Assert.False(Shown(skeleton.m_zoneScrolledRight));
+        Assert.True(Shown(skeleton.m_zoneScrolledLeft));
         Console("addtool 17_treble_clef");
 
         Use("17_treble_clef", Zone(skeleton, "m_zoneApplyTrebleClef"));
