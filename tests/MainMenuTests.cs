@@ -25,12 +25,12 @@ public class MainMenuTests : GameTest
 
     private static FieldInfo FieldOf(object owner, string name)
     {
-        Type type = owner.GetType();
-        while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
+        FieldInfo field = null;
+        for (Type type = owner.GetType(); field == null; type = type.BaseType)
         {
-            type = type.BaseType;
+            field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
         }
-        return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+        return field;
     }
 
     private static T Field<T>(object owner, string name)
@@ -61,10 +61,6 @@ public class MainMenuTests : GameTest
         }
     }
 
-    private static Button Arrow(string name)
-    {
-        return App.screenStack.Top().transform.Find(name).GetComponent<Button>();
-    }
 
     private static bool Disabled(Button button)
     {
@@ -102,9 +98,15 @@ public class MainMenuTests : GameTest
         }
     }
 
-    private static Sprite MenuButton(string name)
+    /// <summary>An element of the top screen by its path.</summary>
+    private static T Find<T>(string path) where T : Component
     {
-        return App.screenStack.Top().transform.Find(name).GetComponent<Sprite>();
+        return App.screenStack.Top().transform.Find(path).GetComponent<T>();
+    }
+
+    private static bool Playing(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(AudioItem)).Cast<AudioItem>().Any(item => item.name == name && item.playing);
     }
 
     private static T Top<T>() where T : Screen
@@ -148,7 +150,7 @@ public class MainMenuTests : GameTest
     {
         App.LoadLevel("main_menu");
         Seconds(1.2f);
-        Click(MenuButton(button));
+        Click(Find<Sprite>(button));
         Seconds(0.6f);
         return Application.requestedLevels.Last();
     }
@@ -193,7 +195,7 @@ public class MainMenuTests : GameTest
         NewProfile("Ann");
         App.LoadLevel("main_menu");
         Seconds(1.2f);
-        Click(MenuButton("m_creditsButton"));
+        Click(Find<Sprite>("m_creditsButton"));
         Assert.Equal("main_menu", Application.requestedLevels.Last());
         Seconds(0.6f);
         Assert.Equal("credits", Application.requestedLevels.Last());
@@ -219,14 +221,14 @@ public class MainMenuTests : GameTest
             App.LoadLevel("main_menu");
             Frames(2);
             Assert.Equal(shown + (start == 3 ? 1 : 0), Chartboost.calls.Count(call => call == "showInterstitial Default"));
-            Assert.True(MenuButton("m_unlockButton").visible);
+            Assert.True(Find<Sprite>("m_unlockButton").visible);
         }
 
         OnePF.OpenIAB.ResetForTest();
         OnePF.OpenIAB.AddTestPurchase(App.PurchaseName);
         App.LoadLevel("main_menu");
         Frames(2);
-        Assert.False(MenuButton("m_unlockButton").visible);
+        Assert.False(Find<Sprite>("m_unlockButton").visible);
         Assert.True(App.isPurchased);
     }
 
@@ -245,7 +247,7 @@ public class MainMenuTests : GameTest
         Top<RequestDialog<bool>>().Answer(true);
         Assert.True(Application.quitRequested);
 
-        Sprite options = MenuButton("m_optionsButton");
+        Sprite options = Find<Sprite>("m_optionsButton");
         MouseAt(options.GetComponent<Collider>().bounds.center);
         Press();
         Assert.Equal("m_optionsButton", options.GetComponentInChildren<TextMesh>().text);
@@ -333,7 +335,7 @@ public class MainMenuTests : GameTest
         {
             App.LoadLevel("bonus_gameplay_screen");
             Frames(2);
-            return App.screenStack.Top().transform.Find("m_buttonPlay").GetComponent<Button>();
+            return Find<Button>("m_buttonPlay");
         };
         Click(play());
         Frames();
@@ -343,6 +345,7 @@ public class MainMenuTests : GameTest
         Profiles.current.lastLevel = "04_first_floor_wh";
         Click(play());
         Assert.Equal("100_intro", Application.requestedLevels.Last());
+        Assert.Equal(string.Empty, Profiles.current.lastLevel);
 
         GameState.Set("COLLECTORS_GAME_HAS_COMPLETE", true);
         Click(play());
@@ -369,19 +372,19 @@ public class MainMenuTests : GameTest
         StartApp();
         App.LoadLevel(level);
         Frames(2);
-        ImageViewer viewer = App.screenStack.Top().transform.Find("m_viewer").GetComponent<ImageViewer>();
-        Assert.True(Disabled(Arrow("left")));
-        Assert.False(Disabled(Arrow("right")));
-        Click(Arrow("right"));
-        Click(Arrow("right"));
+        ImageViewer viewer = Find<ImageViewer>("m_viewer");
+        Assert.True(Disabled(Find<Button>("left")));
+        Assert.False(Disabled(Find<Button>("right")));
+        Click(Find<Button>("right"));
+        Click(Find<Button>("right"));
         Assert.Equal("second", viewer.CurrentImage.name);
-        Assert.True(Disabled(Arrow("right")));
-        Assert.False(Disabled(Arrow("left")));
+        Assert.True(Disabled(Find<Button>("right")));
+        Assert.False(Disabled(Find<Button>("left")));
 
         string album = Path.GetFullPath("photo_album");
         Directory.CreateDirectory(album);
         string[] before = Directory.GetFiles(album, kind + "_*.jpg");
-        Click(App.screenStack.Top().transform.Find(save));
+        Click(Find<Transform>(save));
         Frames();
         string saved = Assert.Single(Directory.GetFiles(album, kind + "_*.jpg").Except(before));
         byte[] jpg = File.ReadAllBytes(saved);
@@ -389,11 +392,6 @@ public class MainMenuTests : GameTest
         Assert.Equal(((Texture2D)viewer.CurrentImage.texture).EncodeToJPG(), jpg);
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
         Assert.Equal("Saved\n", Top<MessageDialog>().m_content.text);
-    }
-
-    private static bool Playing(string name)
-    {
-        return UnityEngine.Object.FindObjectsOfType(typeof(AudioItem)).Cast<AudioItem>().Any(item => item.name == name && item.playing);
     }
 
     [Fact]
@@ -420,16 +418,16 @@ public class MainMenuTests : GameTest
         App.LoadLevel("music_screen");
         Frames(2);
         Assert.True(Playing("hero"));
-        Sprite slider = App.screenStack.Top().transform.Find("slider_0").GetComponent<Sprite>();
+        Sprite slider = Find<Sprite>("slider_0");
         Seconds(7.5f);
         Assert.InRange(slider.x, -10f, 10f);
         Seconds(8f);
         Assert.True(Playing("vedma_tango"));
         Assert.False(Playing("hero"));
 
-        Click(App.screenStack.Top().transform.Find("track_0"));
+        Click(Find<Transform>("track_0"));
         Assert.True(Playing("hero"));
-        Click(App.screenStack.Top().transform.Find("track_0"));
+        Click(Find<Transform>("track_0"));
         Assert.False(Playing("hero"));
 
         MouseAt(new Vector2(970f, 210f));
@@ -455,11 +453,11 @@ public class MainMenuTests : GameTest
         App.LoadLevel("game_video_screen");
         Frames(2);
         Assert.Equal(new[] { true, false }, movies.Select(movie => movie.isPlaying));
-        Click(Arrow("right"));
+        Click(Find<Button>("right"));
         Assert.Equal(new[] { false, true }, movies.Select(movie => movie.isPlaying));
-        Assert.True(Disabled(Arrow("right")));
+        Assert.True(Disabled(Find<Button>("right")));
 
-        Click(App.screenStack.Top().transform.Find("m_btnPlay"));
+        Click(Find<Transform>("m_btnPlay"));
         Movie played = App.screenStack.Top().GetComponentInChildren<Movie>();
         Assert.Equal("movie_video_2", played.name);
     }
@@ -475,7 +473,7 @@ public class MainMenuTests : GameTest
         StartApp();
         App.LoadLevel("screensaver_screen");
         Frames(2);
-        Click(App.screenStack.Top().transform.Find("m_btnSet"));
+        Click(Find<Transform>("m_btnSet"));
         Frames();
         Assert.Equal(Application.dataPath + "/extra_data/screensaver/WitchesPranks_FrogsFortune.scr", Desktop.ScreenSaver.path);
         Assert.Contains("current_scr", File.ReadAllText(Path.Combine(Profiles.GetSavePath(), "app.config")));
