@@ -44,10 +44,9 @@ public class MinigameTests : GameTest
         GameState.Reset();
         return Build<MinigamePanel>("minigame_panel", panel =>
         {
-            Field<Button>(panel, "m_btnHelp").transform.localPosition = new Vector3(60f, 1000f, -5000f);
-            Field<Button>(panel, "m_btnSkip").transform.localPosition = new Vector3(60f, 900f, -5000f);
-            Field<Button>(panel, "m_btnHelp").width = Field<Button>(panel, "m_btnHelp").height = 60f;
-            Field<Button>(panel, "m_btnSkip").width = Field<Button>(panel, "m_btnSkip").height = 60f;
+            panel.transform.localPosition = new Vector3(0f, 0f, -5000f);
+            Zone(Field<Button>(panel, "m_btnHelp"), 60f, 1000f, 60f);
+            Zone(Field<Button>(panel, "m_btnSkip"), 60f, 900f, 60f);
         });
     }
 
