@@ -96,9 +96,11 @@ public class MinigameTests : GameTest
         List<Sprite> pieces = Field<List<Sprite>>(App.screenStack.Top(), "m_puzzle");
         Assert.Equal(SnakeCell(0, 2), pieces[0].pos);
 
-        // An up and a down piece, neither landing on its own cell, stay where they are.
-        Click(pieces[0]);
+        // A down piece's glow is turned; an up and a down piece, neither landing on its own cell,
+        // stay where they are.
         Click(pieces[3]);
+        Assert.Equal(180f, Field<Sprite>(App.screenStack.Top(), "m_layerGlow").transform.eulerAngles.z, 1);
+        Click(pieces[0]);
         Seconds(0.3f);
         Assert.Equal(SnakeCell(0, 2), pieces[0].pos);
         Assert.Equal(SnakeCell(0, 1), pieces[3].pos);
@@ -417,6 +419,12 @@ public class MinigameTests : GameTest
         Assert.Equal(3f, GameState.Get("06_book_current_page"));
         Click(Field<Button>(book, "m_buttonLeft"));
         Assert.Equal(2f, GameState.Get("06_book_current_page"));
+
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        book = (Scene_06_book_wh)App.screenStack.Top();
+        Assert.True(Field<Sprite>(book, "m_layerBookOpen").visible);
+        Assert.True(Field<Button>(book, "m_buttonLeft").visible);
     }
 
     [Fact]
@@ -466,5 +474,18 @@ public class MinigameTests : GameTest
         Frames();
         Assert.True(GameState.Has("31_mg_dwarf_puzzle_sw_complete"));
         Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
+    }
+
+    [Fact]
+    public void MinigameReturnPortalLeadsBackWithoutSolving()
+    {
+        StartWithPanel();
+        DwarfLevel();
+        App.LoadLevel("31_mg_dwarf_puzzle_sw");
+        Frames(2);
+
+        Click(Zone(((MinigameScene)App.screenStack.Top()).m_returnPortal, 960f, 60f));
+        Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
+        Assert.False(GameState.Has("31_mg_dwarf_puzzle_sw_complete"));
     }
 }
