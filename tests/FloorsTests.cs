@@ -210,4 +210,171 @@ public class FloorsTests : GameTest
         Frames(2);
         Assert.Same(room, App.screenStack.Top());
     }
+
+    /// <summary>The wide first floor; the pan goes book, aquarium, floor zoom.</summary>
+    private static void FirstFloor(Scene_04_first_floor_wh room)
+    {
+        Wide(room);
+        Place(Zone(room, "m_portalForwardBook"), new Vector2(3000, 500), 100);
+        Place(Zone(room, "m_portalForwardAquarium"), new Vector2(400, 500), 100);
+        Place(Zone(room, "m_zoneZoomFloor"), new Vector2(2000, 300), 100);
+        Place(Zone(room, "m_portalForwardUpstair"), new Vector2(2400, 500), 100);
+    }
+
+    [Fact]
+    public void FirstFloorPansOnceWithInputBlockedThenJumpsToTheFloor()
+    {
+        Scene_04_first_floor_wh room = StartGame<Scene_04_first_floor_wh>("04_first_floor_wh", FirstFloor);
+        ColorPlane blocker = Get<ColorPlane>(room, "m_inputBlocker");
+        Assert.True(Shown(blocker));
+        Assert.Equal(0, room.transform.localPosition.x);
+        Seconds(2.5f);
+        Assert.Equal(-1920, room.transform.localPosition.x);
+        Assert.Equal(string.Empty, Tip());
+        Seconds(3);
+        Assert.False(Shown(blocker));
+        Assert.Equal(Tip("04_first_in"), Tip());
+        Assert.Equal(-1040, room.transform.localPosition.x);
+
+        App.LoadLevel("04_first_floor_wh");
+        Frames(2);
+        room = Top<Scene_04_first_floor_wh>();
+        Assert.False(Shown(Get<ColorPlane>(room, "m_inputBlocker")));
+        Assert.Equal(-1040, room.transform.localPosition.x);
+        Assert.True(Shown(room.m_zoneScrolledLeft));
+        Assert.True(Shown(room.m_zoneScrolledRight));
+    }
+
+    [Fact]
+    public void FirstFloorScrollEdgesCompleteTheScrollStep()
+    {
+        StartGame<Scene_04_first_floor_wh>("04_first_floor_wh", FirstFloor);
+        Seconds(6);
+        GameState.Set("tutorial_choise_done", true);
+        Tutorial.instance.RevertStep(16);
+        App.LoadLevel("04_first_floor_wh");
+        Frames(2);
+        Scene_04_first_floor_wh room = Top<Scene_04_first_floor_wh>();
+        Assert.True(Shown(Get<ColorPlane>(room, "m_inputBlocker")));
+
+        Click(new Vector2(1900, room.m_zoneScrolledRight.transform.position.y));
+        Seconds(1);
+        Assert.Equal(-1920, room.transform.localPosition.x);
+        Assert.False(Shown(room.m_zoneScrolledRight));
+        Assert.Equal(17, Tutorial.currentStep);
+        Assert.False(Shown(Get<ColorPlane>(room, "m_inputBlocker")));
+
+        Click(room.m_zoneScrolledLeft);
+        Seconds(1);
+        Assert.Equal(0, room.transform.localPosition.x);
+        Assert.False(Shown(room.m_zoneScrolledLeft));
+    }
+
+    /// <summary>The first floor after the pan, with these flags set as the game set them.</summary>
+    private Scene_04_first_floor_wh FirstFloorWith(params string[] flags)
+    {
+        StartGame<Scene_04_first_floor_wh>("04_first_floor_wh", FirstFloor);
+        OnLevel("04_zoom_floor", () => Build<Scene_04_zoom_floor>("04_zoom_floor", zoom =>
+        {
+            Room(zoom);
+            Place(Get<Sprite>(zoom, "m_layerPaperBig"), new Vector2(960, 800), 200);
+            Place(Get<Sprite>(zoom, "m_layerNoteBig"), new Vector2(960, 800), 200);
+        }));
+        Seconds(6);
+        foreach (string flag in flags)
+        {
+            GameState.Set(flag, true);
+        }
+        App.LoadLevel("04_first_floor_wh");
+        Frames(2);
+        return Top<Scene_04_first_floor_wh>();
+    }
+
+    [Fact]
+    public void FirstFloorAfterTheCutsceneOpensItsZoomAndLinks()
+    {
+        Scene_04_first_floor_wh room = FirstFloorWith("16_finished", "04_after_sb_finish", "04_mg_spiderweb_wh_complete", "04_door_open");
+        Assert.True(Shown(Get<Sprite>(room, "m_layerCrystal")));
+        Assert.False(Get<CompositionSequence>(room, "m_animationChandelierBall").visible);
+        Assert.False(Shown(Zone(room, "m_portalMgSpiderweb")));
+
+        Click(Zone(room, "m_zoneZoomFloor"));
+        Assert.NotNull(Top<Scene_04_zoom_floor>());
+        Click(new Vector2(960, 20));
+        Frames(2);
+        Assert.Same(room, Top<Scene_04_first_floor_wh>());
+
+        Click(Zone(room, "m_portalForwardUpstair"));
+        Assert.Equal("17_upstairs_wh", Application.requestedLevels[Application.requestedLevels.Count - 1]);
+    }
+
+    [Fact]
+    public void ZoomFloorGivesPagesAndToolsThenDisablesItself()
+    {
+        Scene_04_first_floor_wh room = FirstFloorWith("16_finished", "04_after_sb_finish");
+        Click(Zone(room, "m_zoneZoomFloor"));
+        Scene_04_zoom_floor zoom = Top<Scene_04_zoom_floor>();
+        Click(Zone(zoom, "m_zoneApplyEmblem"));
+        Assert.Equal(Tip("04_no_emblem_1"), Tip());
+
+        Click(Zone(zoom, "m_zoneTakePaper"));
+        Assert.Equal(Tip("04_tip_paper"), Tip());
+        Click(Get<Sprite>(zoom, "m_layerPaperBig"));
+        Seconds(1);
+        Assert.Contains("page_13", Profiles.current.journal.pages);
+        Click(Zone(zoom, "m_zoneTakeCrystalPink"));
+        Seconds(1);
+
+        Use("17_emblem", Zone(zoom, "m_zoneApplyEmblem"));
+        Seconds(1);
+        Click(Zone(zoom, "m_zoneTakeNote"));
+        Click(Get<Sprite>(zoom, "m_layerNoteBig"));
+        Seconds(1);
+        Assert.Contains("page_16", Profiles.current.journal.pages);
+        Click(Zone(zoom, "m_zoneTakeCrystalGreen"));
+        Seconds(1);
+        Assert.Same(zoom, Top<Scene_04_zoom_floor>());
+        Click(Zone(zoom, "m_zoneTakeKeyFromBroom"));
+        Seconds(1);
+
+        Assert.True(Tools.Have("04_key_from_broom") && Tools.Have("04_crystal_pink") && Tools.Have("17_crystal_green"));
+        Assert.Same(room, App.screenStack.Top());
+        Assert.False(Shown(Zone(room, "m_zoneZoomFloor")));
+        Assert.False(Shown(Get<Sprite>(room, "m_layerCrystal")));
+        Assert.False(Shown(Get<Sprite>(room, "m_layerStash")));
+        Assert.True(Shown(Get<Sprite>(room, "m_layerHole")));
+        App.LoadLevel("04_first_floor_wh");
+        Frames(2);
+        Assert.False(Shown(Zone(Top<Scene_04_first_floor_wh>(), "m_zoneZoomFloor")));
+    }
+
+    [Fact]
+    public void CutsceneEarnsThePinkFrogAchievementOnce()
+    {
+        Scene_04_first_floor_wh room = FirstFloorWith("16_finished");
+        Seconds(59);
+        AchievementScreen screen = Top<AchievementScreen>();
+        Assert.True(screen.m_frogs[(int)AchievementScreen.Frog.pink].visible);
+        Assert.False(screen.m_frogs[(int)AchievementScreen.Frog.blue].visible);
+        Assert.Equal("5", screen.m_number.text);
+        Assert.Equal("5", GameState.Get("last_earned_achievement"));
+        Assert.Contains("5", System.IO.File.ReadAllLines(System.IO.Path.Combine(Profiles.GetSavePath(), "achievements")));
+        Click(screen.m_fade);
+        Frames(2);
+        Assert.Same(room, App.screenStack.Top());
+        Assert.Equal(Tip("04_after_sb_finish"), Tip());
+        Assert.True(Shown(Zone(room, "m_zoneZoomFloor")));
+
+        GameState.Set("05_frog_blue_getout", true);
+        Click(Zone(room, "m_zoneZoomFloor"));
+        Click(new Vector2(960, 20));
+        Frames(2);
+        Assert.Equal(0f, GameState.Get("take_achievement"));
+        Click(Top<AchievementScreen>().m_fade);
+        Click(Zone(room, "m_zoneZoomFloor"));
+        Click(new Vector2(960, 20));
+        Frames(2);
+        Assert.Same(room, App.screenStack.Top());
+        Assert.Equal("5_2", GameState.Get("achievement_frog_1") + "_" + GameState.Get("achievement_frog_0"));
+    }
 }
