@@ -23,9 +23,52 @@ public class MainMenuTests : GameTest
         OnLevel("newProfile", () => Build<RequestDialog<string>>("newProfile", d => d.z = -7500f));
     }
 
+    private static FieldInfo FieldOf(object owner, string name)
+    {
+        Type type = owner.GetType();
+        while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
+        {
+            type = type.BaseType;
+        }
+        return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+    }
+
     private static T Field<T>(object owner, string name)
     {
-        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        return (T)FieldOf(owner, name).GetValue(owner);
+    }
+
+    private static void Set(object owner, string name, object value)
+    {
+        FieldOf(owner, name).SetValue(owner, value);
+    }
+
+    private static T Child<T>(Component parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+
+    /// <summary>A viewer's scene: its arrow buttons beside it and one sprite per texture in it.</summary>
+    private static void FillViewer(ImageViewer viewer, params Texture[] textures)
+    {
+        Set(viewer, "m_btnLeft", Place(Child<Button>(viewer.transform.parent, "left"), 200f, 540f));
+        Set(viewer, "m_btnRight", Place(Child<Button>(viewer.transform.parent, "right"), 1700f, 540f));
+        foreach (Texture texture in textures)
+        {
+            Sprite.Create(texture.name, null, texture, new Vector2(300f, 200f)).transform.parent = viewer.transform;
+        }
+    }
+
+    private static Button Arrow(string name)
+    {
+        return App.screenStack.Top().transform.Find(name).GetComponent<Button>();
+    }
+
+    private static bool Disabled(Button button)
+    {
+        return Field<bool>(button, "m_disabled");
     }
 
     private static T Place<T>(T sprite, float x, float y) where T : Sprite
@@ -210,5 +253,233 @@ public class MainMenuTests : GameTest
         Frames();
         Assert.Null(options.GetComponentInChildren<TextMesh>());
         Release();
+    }
+
+    [Fact]
+    public void CreditsListTheTableScrollUpAndReturnToTheMenuOnEscapeCloseOrTheEnd()
+    {
+        OnLevel("credits", () => Build<Credits>("credits", c =>
+        {
+            Set(c, "MainFont", new Font());
+            Set(c, "ScrollSpeed", 300f);
+            Place(c.transform.Find("m_btnClose").GetComponent<Button>(), 1800f, 1000f);
+        }));
+        OnLevel("main_menu", () => { });
+        StartApp();
+        App.LoadLevel("credits");
+        Seconds(0.6f);
+        Transform area = Top<Credits>().transform.Find("ScrolledArea");
+        Assert.Equal(new[] { "Credits", "Thank you for playing" }, area.GetComponentsInChildren<TextMesh>().Select(text => text.text));
+        float y = area.localPosition.y;
+        Frames();
+        Assert.True(area.localPosition.y > y);
+        Key(KeyCode.Escape);
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+
+        App.LoadLevel("credits");
+        Frames(2);
+        Click(Top<Credits>().transform.Find("m_btnClose"));
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+
+        App.LoadLevel("credits");
+        Seconds(3f);
+        Assert.Equal("credits", Application.requestedLevels.Last());
+        Seconds(2f);
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+    }
+
+    [Fact]
+    public void ExtrasOpenOnTheBonusTabEachTabLoadsItsScreenAndCloseReturnsToTheMenu()
+    {
+        string[] screens = { "game_video_screen", "bonus_gameplay_screen", "music_screen" };
+        OnLevel("extras_panel", () => Build<ExtrasPanel>("extras_panel", panel =>
+        {
+            for (int i = 0; i < screens.Length; i++)
+            {
+                GameObject tab = new GameObject("tab_" + i);
+                tab.transform.parent = panel.transform;
+                Field<List<TextButton>>(panel, "m_panelButton").Add(Place(tab.AddComponent<TextButton>(), 500f + 300f * i, 1000f));
+                Field<List<string>>(panel, "m_panelScreen").Add(screens[i]);
+            }
+            Place(panel.transform.Find("m_buttonClose").GetComponent<Button>(), 1800f, 1000f);
+        }));
+        StartApp();
+        ExtrasPanel.DoLoad();
+        Frames();
+        Assert.Equal(new[] { "bonus_gameplay_screen", "extras_panel" }, Application.requestedLevels.Skip(1));
+        List<TextButton> tabs = Field<List<TextButton>>(ExtrasPanel.instance, "m_panelButton");
+        Assert.Equal(new[] { 0.75f, 1f, 0.75f }, tabs.Select(tab => tab.transform.localScale.x));
+
+        Click(tabs[2]);
+        Assert.Equal("music_screen", Application.requestedLevels.Last());
+        Assert.Equal(new[] { 0.75f, 0.75f, 1f }, tabs.Select(tab => tab.transform.localScale.x));
+        Click(tabs[0]);
+        Click(tabs[0]);
+        Assert.Equal(1, Application.requestedLevels.Count(level => level == "game_video_screen"));
+        Assert.Equal(new[] { 1f, 0.75f, 0.75f }, tabs.Select(tab => tab.transform.localScale.x));
+
+        Click(ExtrasPanel.instance.transform.Find("m_buttonClose"));
+        Assert.Equal("main_menu", Application.requestedLevels.Last());
+        Assert.Null(ExtrasPanel.instance);
+    }
+
+    [Fact]
+    public void BonusGameplayWaitsForTheStandardGameThenPlaysAndAfterTheChapterAsksBeforeAReset()
+    {
+        OnLevel("bonus_gameplay_screen", () => Build<BonusGameplayScreen>("bonus_gameplay_screen", b => Place(b.transform.Find("m_buttonPlay").GetComponent<Button>(), 960f, 500f)));
+        StartApp();
+        NewProfile("Ann");
+        Func<Button> play = () =>
+        {
+            App.LoadLevel("bonus_gameplay_screen");
+            Frames(2);
+            return App.screenStack.Top().transform.Find("m_buttonPlay").GetComponent<Button>();
+        };
+        Click(play());
+        Frames();
+        Assert.Equal("Complete the standard game first", Top<MessageDialog>().m_content.text);
+
+        GameState.Set("STANDART_GAME_HAS_COMPLETE", true);
+        Profiles.current.lastLevel = "04_first_floor_wh";
+        Click(play());
+        Assert.Equal("100_intro", Application.requestedLevels.Last());
+
+        GameState.Set("COLLECTORS_GAME_HAS_COMPLETE", true);
+        Click(play());
+        Frames();
+        Assert.Equal("Do you want to reset the bonus chapter?", Top<RequestDialog<bool>>().m_content.text);
+        Top<RequestDialog<bool>>().Answer(true);
+        Assert.Equal("100_intro", Application.requestedLevels.Last());
+        Assert.False(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
+        Assert.True(GameState.Has("STANDART_GAME_HAS_COMPLETE"));
+    }
+
+    [Theory]
+    [InlineData("concept_art_screen", "m_btnSave", "concept")]
+    [InlineData("wallpaper_screen", "m_btnSet", "wallpaper")]
+    public void ViewerStepsWithItsArrowsDisabledAtTheEndsAndSaveStoresTheShownImageInTheAlbum(string level, string save, string kind)
+    {
+        Action<Screen> fill = screen =>
+        {
+            Place(screen.transform.Find(save).GetComponent<Button>(), 960f, 100f);
+            FillViewer(screen.transform.Find("m_viewer").GetComponent<ImageViewer>(), new Texture2D(40, 30) { name = "first" }, new Texture2D(64, 48) { name = "second" });
+        };
+        OnLevel("concept_art_screen", () => Build<ConceptArtScreen>(level, fill));
+        OnLevel("wallpaper_screen", () => Build<WallpaperScreen>(level, fill));
+        StartApp();
+        App.LoadLevel(level);
+        Frames(2);
+        ImageViewer viewer = App.screenStack.Top().transform.Find("m_viewer").GetComponent<ImageViewer>();
+        Assert.True(Disabled(Arrow("left")));
+        Assert.False(Disabled(Arrow("right")));
+        Click(Arrow("right"));
+        Click(Arrow("right"));
+        Assert.Equal("second", viewer.CurrentImage.name);
+        Assert.True(Disabled(Arrow("right")));
+        Assert.False(Disabled(Arrow("left")));
+
+        string album = Path.GetFullPath("photo_album");
+        Directory.CreateDirectory(album);
+        string[] before = Directory.GetFiles(album, kind + "_*.jpg");
+        Click(App.screenStack.Top().transform.Find(save));
+        Frames();
+        string saved = Assert.Single(Directory.GetFiles(album, kind + "_*.jpg").Except(before));
+        byte[] jpg = File.ReadAllBytes(saved);
+        File.Delete(saved);
+        Assert.Equal(((Texture2D)viewer.CurrentImage.texture).EncodeToJPG(), jpg);
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+        Assert.Equal("Saved\n", Top<MessageDialog>().m_content.text);
+    }
+
+    private static bool Playing(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(AudioItem)).Cast<AudioItem>().Any(item => item.name == name && item.playing);
+    }
+
+    [Fact]
+    public void MusicPlaysTheFirstTrackFollowsItWithTheSliderGoesOnToTheNextAndTheVolumeSliderSetsTheVolume()
+    {
+        string[] tracks = { "hero", "vedma_tango" };
+        OnLevel("music_screen", () => Build<MusicScreen>("music_screen", m =>
+        {
+            for (int i = 0; i < tracks.Length; i++)
+            {
+                Field<List<Sprite>>(m, "m_layerTrack").Add(Place(Child<Sprite>(m, "track_" + i), 500f, 800f - 200f * i));
+                Field<List<string>>(m, "m_trackName").Add(tracks[i]);
+                Field<List<Sprite>>(m, "m_trackPause").Add(Child<Sprite>(m, "pause_" + i));
+                Field<List<Sprite>>(m, "m_trackSlider").Add(Child<Sprite>(m, "slider_" + i));
+            }
+            Transform volume = new GameObject("volume").transform;
+            volume.parent = m.transform;
+            volume.localPosition = new Vector3(960f, 200f, -1f);
+            m.transform.Find("m_volumeSlider").parent = volume;
+            Place(volume.Find("m_volumeSlider").GetComponent<Sprite>(), 0f, 0f);
+        }));
+        StartApp();
+        AudioSystem.MusicVolume = 0.5f;
+        App.LoadLevel("music_screen");
+        Frames(2);
+        Assert.True(Playing("hero"));
+        Sprite slider = App.screenStack.Top().transform.Find("slider_0").GetComponent<Sprite>();
+        Seconds(7.5f);
+        Assert.InRange(slider.x, -10f, 10f);
+        Seconds(8f);
+        Assert.True(Playing("vedma_tango"));
+        Assert.False(Playing("hero"));
+
+        Click(App.screenStack.Top().transform.Find("track_0"));
+        Assert.True(Playing("hero"));
+        Click(App.screenStack.Top().transform.Find("track_0"));
+        Assert.False(Playing("hero"));
+
+        MouseAt(new Vector2(970f, 210f));
+        Press();
+        MouseAt(new Vector2(995f, 200f));
+        Release();
+        Assert.Equal(0.75f, AudioSystem.MusicVolume, 3);
+    }
+
+    [Fact]
+    public void GameVideoStepsThroughItsMoviesAndPlayShowsTheCurrentOne()
+    {
+        MovieTexture[] movies = { new MovieTexture { name = "video_1" }, new MovieTexture { name = "video_2" } };
+        OnLevel("game_video_screen", () => Build<GameVideoScreen>("game_video_screen", screen =>
+        {
+            MovieViewer viewer = Child<MovieViewer>(screen, "movies");
+            FillViewer(viewer, movies);
+            Set(screen, "m_viewer", viewer);
+            Field<List<float>>(screen, "m_movieTime").AddRange(new[] { 1f, 2f });
+            Place(screen.transform.Find("m_btnPlay").GetComponent<Button>(), 960f, 100f);
+        }));
+        StartApp();
+        App.LoadLevel("game_video_screen");
+        Frames(2);
+        Assert.Equal(new[] { true, false }, movies.Select(movie => movie.isPlaying));
+        Click(Arrow("right"));
+        Assert.Equal(new[] { false, true }, movies.Select(movie => movie.isPlaying));
+        Assert.True(Disabled(Arrow("right")));
+
+        Click(App.screenStack.Top().transform.Find("m_btnPlay"));
+        Movie played = App.screenStack.Top().GetComponentInChildren<Movie>();
+        Assert.Equal("movie_video_2", played.name);
+    }
+
+    [Fact]
+    public void ScreensaverSetHandsTheScrToTheDesktopAndStoresTheChoice()
+    {
+        OnLevel("screensaver_screen", () => Build<ScreensaverScreen>("screensaver_screen", screen =>
+        {
+            Place(screen.transform.Find("m_btnSet").GetComponent<Button>(), 960f, 100f);
+            FillViewer(screen.transform.Find("m_viewer").GetComponent<ImageViewer>(), new Texture2D(4, 4) { name = "frogs" });
+        }));
+        StartApp();
+        App.LoadLevel("screensaver_screen");
+        Frames(2);
+        Click(App.screenStack.Top().transform.Find("m_btnSet"));
+        Frames();
+        Assert.Equal(Application.dataPath + "/extra_data/screensaver/WitchesPranks_FrogsFortune.scr", Desktop.ScreenSaver.path);
+        Assert.Contains("current_scr", File.ReadAllText(Path.Combine(Profiles.GetSavePath(), "app.config")));
+        Assert.Contains("frogs.ogv", File.ReadAllText(Path.Combine(Profiles.GetSavePath(), "app.config")));
+        Assert.Equal("Screensaver set", Top<MessageDialog>().m_content.text);
     }
 }

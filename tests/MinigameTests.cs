@@ -44,10 +44,9 @@ public class MinigameTests : GameTest
         GameState.Reset();
         return Build<MinigamePanel>("minigame_panel", panel =>
         {
-            Field<Button>(panel, "m_btnHelp").transform.localPosition = new Vector3(60f, 1000f, -5000f);
-            Field<Button>(panel, "m_btnSkip").transform.localPosition = new Vector3(60f, 900f, -5000f);
-            Field<Button>(panel, "m_btnHelp").width = Field<Button>(panel, "m_btnHelp").height = 60f;
-            Field<Button>(panel, "m_btnSkip").width = Field<Button>(panel, "m_btnSkip").height = 60f;
+            panel.transform.localPosition = new Vector3(0f, 0f, -5000f);
+            Zone(Field<Button>(panel, "m_btnHelp"), 60f, 1000f, 60f);
+            Zone(Field<Button>(panel, "m_btnSkip"), 60f, 900f, 60f);
         });
     }
 
@@ -226,6 +225,246 @@ public class MinigameTests : GameTest
         Seconds(1f);
         Assert.Equal(new Vector2(400f, 500f), (Vector2)tiles[0].transform.position);
         Assert.Equal(new Vector2(1300f, 500f), (Vector2)tiles[3].transform.position);
+        Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
+    }
+
+    private static readonly Vector2 s_webCentre = new Vector2(746f, 511f);
+
+    private static Vector2 OnCircle(float radius, int i, int count)
+    {
+        float angle = 2f * Mathf.PI * i / count;
+        return s_webCentre + radius * new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
+    }
+
+    /// <summary>
+    /// The three figures (crown 7, star 10, butterfly 15 spiders): cells on a wide circle behind the
+    /// webs, spiders in front starting on a narrow one. The spiderweb was applied before.
+    /// </summary>
+    private void SpiderwebLevel()
+    {
+        GameState.Set("04_mg_spiderweb_wh_apply_06_spiderweb_m_zoneApplySpiderweb", true);
+        OnLevel("04_mg_spiderweb_wh", () => Build<Scene_04_mg_spiderweb_wh>("04_mg_spiderweb_wh", scene =>
+        {
+            Field<Sprite>(scene, "m_layerDefaultSpider").width = Field<Sprite>(scene, "m_layerDefaultSpider").height = 40f;
+            Field<Sprite>(scene, "m_layerDefaultSpider").HotSpotToCenter();
+            Field<Sprite>(scene, "m_layerDefaultSpiderweb").width = 100f;
+            Field<Sprite>(scene, "m_layerDefaultSpiderweb").height = 4f;
+            Field<Sprite>(scene, "m_layerDefaultSpiderweb").HotSpotToCenter();
+            Field<GameObject>(scene, "m_containerSpiderweb").transform.localPosition = new Vector3(0f, 0f, 30f);
+            Field<GameObject>(scene, "m_containerZone").transform.localPosition = new Vector3(0f, 0f, 50f);
+            string[] figures = { "Crown", "Star", "Butterfly" };
+            int[] counts = { 7, 10, 15 };
+            for (int f = 0; f < 3; f++)
+            {
+                foreach (string list in new[] { "m_animationLockIdle", "m_animationLockOpen", "m_animationResolve", "m_animationSign" })
+                {
+                    Field<List<CompositionSequence>>(scene, list).Add(Add<CompositionSequence>(scene, list));
+                }
+                for (int i = 0; i < counts[f]; i++)
+                {
+                    Vector2 cell = OnCircle(300f, i, counts[f]);
+                    Field<List<CompositionSequence>>(scene, "m_animSpider" + figures[f]).Add(Add<CompositionSequence>(scene, "spider", cell.x, cell.y));
+                    Field<List<Vector2>>(scene, "m_startPos" + figures[f]).Add(OnCircle(150f, i, counts[f]));
+                }
+            }
+        }));
+    }
+
+    private static void Drag(Vector2 from, Vector2 to)
+    {
+        MouseAt(from);
+        Press();
+        MouseAt((from + to) / 2f);
+        MouseAt(to);
+        Release();
+    }
+
+    [Fact]
+    public void SpidersDraggedOntoCellsPullTheirWebsAndTheThreeFiguresOpenTheDoor()
+    {
+        StartWithPanel();
+        SpiderwebLevel();
+        App.LoadLevel("04_mg_spiderweb_wh");
+        Frames(2);
+        List<SItem> spiders = Field<List<SItem>>(App.screenStack.Top(), "m_items");
+        Spring web = spiders[0].closeinWebs[0];
+        Assert.Same(web, spiders[1].closeinWebs[0]);
+
+        int[] counts = { 7, 10, 15 };
+        for (int f = 0; f < 3; f++)
+        {
+            Seconds(1.2f);
+            for (int i = 0; i < counts[f]; i++)
+            {
+                Drag(OnCircle(150f, i, counts[f]), OnCircle(300f, i, counts[f]));
+                if (f == 0 && i == 0)
+                {
+                    Assert.Same(spiders[0], spiders[0].occupiedCell.currentItem);
+                    Assert.Equal(Color.red, web.selfSprite.color);
+                    Assert.Equal(Vector2.Distance(OnCircle(300f, 0, 7), OnCircle(150f, 1, 7)), web.transform.localScale.x * 100f, 2);
+                }
+                if (f == 0 && i == 1)
+                {
+                    Assert.Equal(Color.white, web.selfSprite.color);
+                    Assert.Equal(Vector2.Distance(OnCircle(300f, 0, 7), OnCircle(300f, 1, 7)), web.transform.localScale.x * 100f, 2);
+                }
+            }
+            Frames(2);
+            Assert.Equal(f < 2 ? f + 1f : 2f, GameState.Get("04_mg_spiderweb_wh_current_step"));
+        }
+        Assert.True(GameState.Has("04_mg_spiderweb_wh_complete"));
+        Assert.Contains("04_first_floor_wh", Application.requestedLevels);
+    }
+
+    [Fact]
+    public void SpiderwebSkipOpensTheLocksAndReturnsToTheFloor()
+    {
+        MinigamePanel panel = StartWithPanel();
+        SpiderwebLevel();
+        App.LoadLevel("04_mg_spiderweb_wh");
+        Frames(2);
+
+        MinigamePanel.skipCooldown = 0f;
+        Frames();
+        Click(panel.btnSkip);
+        Assert.True(GameState.Has("04_mg_spiderweb_wh_complete"));
+        Assert.DoesNotContain("04_first_floor_wh", Application.requestedLevels);
+        Seconds(2.2f);
+        Assert.Contains("04_first_floor_wh", Application.requestedLevels);
+    }
+
+    private static T Zone<T>(T zone, float x, float y, float size = 100f) where T : Component
+    {
+        zone.transform.localPosition = new Vector3(x, y, zone.transform.localPosition.z - 1f);
+        zone.gameObject.AddComponent<BoxCollider>().size = new Vector3(size, size, 0f);
+        return zone;
+    }
+
+    /// <summary>
+    /// The panels the book needs, and the book: two stones of two halves each on the closed book,
+    /// the drop zone for them, the witch portrait of page 1, the page buttons and the pink frog.
+    /// </summary>
+    private List<MouseResponder> BookLevel()
+    {
+        StartApp();
+        GameState.Reset();
+        Build<IngamePanel>("ingame_panel");
+        List<MouseResponder> slots = Build<SymbolHOPanel>("symbol_ho_panel", panel =>
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                Field<List<MouseResponder>>(panel, "m_slots").Add(Zone(Add<ActiveZone>(panel, "slot"), 200f + 200f * i, 100f));
+            }
+            panel.transform.localPosition = new Vector3(0f, 0f, -5000f);
+        }).slots;
+        OnLevel("06_book_wh", () => Build<Scene_06_book_wh>("06_book_wh", book =>
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                Field<List<Sprite>>(book, "m_layerStone").Add(Add<Sprite>(book, "stone", 300f + 150f * i, 400f, 60f));
+            }
+            for (int i = 0; i < 2; i++)
+            {
+                Field<List<CompositionSequence>>(book, "m_animationGemInsert").Add(Add<CompositionSequence>(book, "gem"));
+            }
+            Add<ActiveZone>(book, "portal_back");
+            Zone(Field<ActiveZone>(book, "m_zoneDragStone"), 1000f, 600f, 200f);
+            Zone(Field<ActiveZone>(book, "m_zoneTakeWitchPortrait"), 1400f, 800f);
+            Zone(Field<ActiveZone>(book, "m_zonePushFrogPink"), 1600f, 300f);
+            Zone(Field<ActiveZone>(book, "m_zoneTakePrincessPortraitLeft"), 1300f, 300f);
+            Zone(Field<Button>(book, "m_buttonLeft"), 100f, 540f);
+            Zone(Field<Button>(book, "m_buttonRight"), 1800f, 540f);
+        }));
+        return slots;
+    }
+
+    [Fact]
+    public void BookStonesAreFoundAndPlacedThenTheBookOpensAndItsPagesTurn()
+    {
+        List<MouseResponder> slots = BookLevel();
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Scene_06_book_wh book = (Scene_06_book_wh)App.screenStack.Top();
+        List<Sprite> stones = new List<Sprite>(Field<List<Sprite>>(book, "m_layerStone"));
+        ActiveZone dropZone = Field<ActiveZone>(book, "m_zoneDragStone");
+
+        Click(stones[0]);
+        Click(stones[1]);
+        Click(stones[2]);
+        Seconds(0.6f);
+        Assert.Equal((Vector2)slots[0].transform.position, (Vector2)stones[1].transform.position);
+
+        // Half a stone does not fit.
+        Drag(slots[1].transform.position, dropZone.transform.position);
+        Assert.Equal(Localization.GetString("06_stone_not_done", "tips"), Field<TextMesh>(IngamePanel.instance, "m_tip").text);
+        Assert.Equal((Vector2)slots[1].transform.position, (Vector2)stones[2].transform.position);
+
+        Drag(slots[0].transform.position, dropZone.transform.position);
+        Assert.True(GameState.Has("06_book_done_stone_0"));
+        Click(stones[3]);
+        Seconds(0.6f);
+        Drag(slots[1].transform.position, dropZone.transform.position);
+        Frames(2);
+        Assert.True(GameState.Has("06_book_wh_complete"));
+
+        Seconds(4f);
+        Assert.True(GameState.Has("06_book_opened"));
+        Click(Field<ActiveZone>(book, "m_zoneTakeWitchPortrait"));
+        Assert.True(Tools.Have("06_portrait_witch"));
+
+        Click(Field<Button>(book, "m_buttonRight"));
+        Click(Field<Button>(book, "m_buttonRight"));
+        Assert.Equal(3f, GameState.Get("06_book_current_page"));
+        Click(Field<Button>(book, "m_buttonLeft"));
+        Assert.Equal(2f, GameState.Get("06_book_current_page"));
+    }
+
+    [Fact]
+    public void BookPinkFrogOpensTheCasketGivesThePortraitAndLeaves()
+    {
+        BookLevel();
+        GameState.Set("03_frog_pink_getout", true);
+        OnLevel("tool_found", () => Build<ToolFoundScreen>("tool_found", screen => screen.transform.localPosition = new Vector3(0f, 0f, -3000f)));
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Scene_06_book_wh book = (Scene_06_book_wh)App.screenStack.Top();
+        Animator frog = Field<Animator>(book, "m_animatorFrog");
+        Assert.False(Field<Button>(book, "m_buttonRight").visible);
+
+        Click(Field<ActiveZone>(book, "m_zonePushFrogPink"));
+        Assert.Equal(1f, frog.GetFloat("casket"));
+        Seconds(3.5f);
+        Click(Field<ActiveZone>(book, "m_zoneTakePrincessPortraitLeft"));
+        Assert.True(Tools.Have("06_portrait_sb"));
+        Assert.Equal("tool_found", App.screenStack.Top().name);
+
+        Click(new Vector2(1500f, 900f));
+        Assert.Equal(1f, frog.GetFloat("exit"));
+        Seconds(2f);
+        Assert.True(frog == null);
+    }
+
+    [Fact]
+    public void ConsoleWinCompletesTheBookAndAMinigame()
+    {
+        BookLevel();
+        Build<MinigamePanel>("minigame_panel");
+        DwarfLevel();
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Key(KeyCode.BackQuote);
+
+        Player.TypeLine("win");
+        Frames();
+        Assert.True(GameState.Has("06_book_wh_complete"));
+        Seconds(4f);
+        Assert.True(GameState.Has("06_book_opened"));
+
+        App.LoadLevel("31_mg_dwarf_puzzle_sw");
+        Frames(2);
+        Player.TypeLine("win");
+        Frames();
+        Assert.True(GameState.Has("31_mg_dwarf_puzzle_sw_complete"));
         Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
     }
 }
