@@ -47,10 +47,54 @@ public class Scene : Screen
         s_current = this;
     }
 
+    public override void Start()
+    {
+        base.Start();
+        ValidateReturnButton();
+    }
+
     public override void OnBecameTop()
     {
         base.OnBecameTop();
         s_current = this;
+        ValidateReturnButton();
+    }
+
+    /// <summary>
+    /// Whether the in-game return button leads anywhere from here.
+    /// </summary>
+    protected virtual bool canReturn
+    {
+        get { return !string.IsNullOrEmpty(m_returnLocationID); }
+    }
+
+    protected virtual void Return()
+    {
+        App.LoadLevel(m_returnLocationID);
+    }
+
+    /// <summary>
+    /// The in-game return button shows only where it leads somewhere, and acts for the scene on top.
+    /// </summary>
+    void ValidateReturnButton()
+    {
+        if (IngamePanel.instance == null || IngamePanel.instance.btnReturn == null)
+        {
+            return;
+        }
+
+        Button button = IngamePanel.instance.btnReturn;
+        button.onMouseClick -= OnReturnClick;
+        button.onMouseClick += OnReturnClick;
+        button.visible = canReturn;
+    }
+
+    static void OnReturnClick(MouseResponder button)
+    {
+        if (s_current != null && s_current.canReturn && activeTool == null)
+        {
+            s_current.Return();
+        }
     }
 
     static InventoryPanel inventory

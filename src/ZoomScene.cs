@@ -59,6 +59,19 @@ public class ZoomScene : Scene
         }
     }
 
+    protected override bool canReturn
+    {
+        get { return true; }
+    }
+
+    /// <summary>
+    /// The way back from a close-up is to its room.
+    /// </summary>
+    protected override void Return()
+    {
+        Close();
+    }
+
     void OnCloseZoneClick(MouseResponder responder)
     {
         Vector2 mouse = App.mousePosition2D;

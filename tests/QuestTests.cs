@@ -277,9 +277,11 @@ public class QuestTests : GameTest
             Assert.True(Shown(Zone(prison, zone)), zone);
         }
 
+        Assert.False(Shown(m_ingame.btnReturn));
         Click(Zone(prison, "m_zoneZoomDog"));
+        Frames(2);
         Assert.NotNull(Top<Scene_01_zoom_dog>());
-        Click(new Vector2(100, 700));
+        Click(m_ingame.btnReturn);
         Frames(2);
         Assert.Same(prison, App.screenStack.Top());
         Assert.Equal(2, Tutorial.currentStep);
@@ -423,7 +425,7 @@ public class QuestTests : GameTest
         Assert.True(Tools.Have("02_violin"));
         Assert.True(Tools.Have("02_diamond"));
 
-        Click(Zone(skeleton, "m_portalBack"));
+        Click(m_ingame.btnReturn);
         Frames(2);
         Assert.NotNull(Top<Scene_01_prison_wh>() ?? (object)Top<RequestDialog<bool>>());
         App.LoadLevel("02_skeleton_wh");
