@@ -1,5 +1,4 @@
 using System;
-using System.Xml;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;

@@ -9,7 +9,7 @@ namespace Actions
     /// </summary>
     public class FadeIn : FadeTo
     {
-        public static new Actions.FadeIn Create(float time)
+        public static Actions.FadeIn Create(float time)
         {
             FadeIn fade = new FadeIn();
             fade.Init(time, 1);

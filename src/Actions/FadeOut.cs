@@ -9,7 +9,7 @@ namespace Actions
     /// </summary>
     public class FadeOut : FadeTo
     {
-        public static new Actions.FadeOut Create(float time)
+        public static Actions.FadeOut Create(float time)
         {
             FadeOut fade = new FadeOut();
             fade.Init(time, 0);
