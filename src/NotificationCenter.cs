@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Named notifications: observers added under a name are called, in order, when a notification of
-/// that name is posted.
+/// Named notifications: observers kept under a notification name until they are removed.
 /// </summary>
 public static class NotificationCenter
 {
@@ -24,17 +23,5 @@ public static class NotificationCenter
     public static void RemoveAllObserversByNotifiName(string notificationName)
     {
         s_observers.Remove(notificationName);
-    }
-
-    public static void PostNotification(string notificationName, object data = null)
-    {
-        List<Action<object>> handlers;
-        if (s_observers.TryGetValue(notificationName, out handlers))
-        {
-            foreach (Action<object> handler in handlers.ToArray())
-            {
-                handler(data);
-            }
-        }
     }
 }
