@@ -199,6 +199,21 @@ public class QuestTests : GameTest
         Click(zone);
     }
 
+    /// <summary>
+    /// A finger holds on the tool's slot until the tool is picked up, then lets it go over the zone.
+    /// </summary>
+    private void Drag(string toolName, Component zone)
+    {
+        MouseAt((Vector2)m_inventory.slots.Find(slot => slot.tool != null && slot.tool.name == toolName).collider.bounds.center);
+        UnityEngine.Input.SetTouches(new Touch(0, Vector2.zero, TouchPhase.Stationary));
+        Press();
+        Seconds(0.3f);
+        Assert.Equal(toolName, m_inventory.activeTool.name);
+        MouseAt((Vector2)zone.GetComponent<Collider>().bounds.center);
+        UnityEngine.Input.SetTouches();
+        Release();
+    }
+
     [Fact]
     public void InventoryTakesAFoundToolScrollsDropsOnZonesAndLocks()
     {
@@ -231,7 +246,7 @@ public class QuestTests : GameTest
         Assert.Null(m_inventory.activeTool);
         Assert.True(Tools.Have("01_spoon"));
 
-        Use("01_collar", Zone(prison, "m_zoneApplyCollar"));
+        Drag("01_collar", Zone(prison, "m_zoneApplyCollar"));
         Seconds(1);
         Assert.False(Tools.Have("01_collar"));
         Assert.DoesNotContain(m_inventory.slots, slot => slot.tool != null && slot.tool.name == "01_collar");
