@@ -9,6 +9,7 @@ using UnityEngine;
 public class QuestScene : Scene
 {
     public const float ZOOM_OUT_TIME = 0.3f;
+    public const float MAX_ZOOM = 2f;
 
     static QuestScene s_room;
 
@@ -256,6 +257,18 @@ public class QuestScene : Scene
     }
 
     /// <summary>
+    /// A pinch over the room zooms it in or out, up to MAX_ZOOM, keeping the screen centre in place.
+    /// </summary>
+    public override void Zoom(float factor)
+    {
+        float old = transform.localScale.x;
+        float scale = Mathf.Clamp(old * factor, 1f, MAX_ZOOM);
+        Vector3 centre = new Vector3(App.ScreenWidth / 2f, App.ScreenHeight / 2f, transform.localPosition.z);
+        transform.localPosition = centre - (centre - transform.localPosition) * (scale / old);
+        transform.localScale = new Vector3(scale, scale, 1);
+    }
+
+    /// <summary>
     /// Brings a zoomed-in room back to its whole view, then calls back.
     /// </summary>
     public void ZoomOut(System.Action onFinish)
@@ -269,10 +282,13 @@ public class QuestScene : Scene
             return;
         }
 
+        // The view's centre, in the room's own units, stays the centre of the whole view.
+        Vector2 centre = (new Vector2(App.ScreenWidth / 2f, App.ScreenHeight / 2f) - (Vector2)transform.localPosition) / transform.localScale.x;
         RunAction(Actions.Sequence.Create(
             Actions.ScaleTo.Create(ZOOM_OUT_TIME, 1f),
             Actions.CallFunc.Create(() =>
             {
+                ScrollTo(centre, 0f);
                 if (onFinish != null)
                 {
                     onFinish();

@@ -284,8 +284,16 @@ public class QuestTests : GameTest
         Console("addtool 01_collar");
         Use("01_collar", Zone(prison, "m_zoneApplyCollar"));
         Seconds(1);
+        MouseAt(new Vector2(960, 800));
+        UnityEngine.Input.SetTouches(new Touch(0, new Vector2(400, 400), TouchPhase.Began), new Touch(1, new Vector2(600, 400), TouchPhase.Began));
+        Frames();
+        UnityEngine.Input.SetTouches(new Touch(0, new Vector2(380, 400), new Vector2(-20, 0), TouchPhase.Moved, 1), new Touch(1, new Vector2(620, 400), new Vector2(20, 0), TouchPhase.Moved, 1));
+        Frames();
+        UnityEngine.Input.SetTouches();
+        Assert.Equal(1.2f, prison.transform.localScale.x, 3);
         Click(Zone(prison, "m_zonePushCollar"));
         Seconds(1);
+        Assert.Equal(Vector3.one, prison.transform.localScale);
         Assert.Equal(Localization.GetString("01_after_push_collar", "tips"), Tip());
         foreach (string zone in new[] { "m_portalForwardStatue", "m_portalForwardMg", "m_zoneZoomHandbrake", "m_zoneTipSkeleton" })
         {
