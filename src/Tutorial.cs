@@ -15,6 +15,7 @@ public class Tutorial
     const string CHOISE_DIALOG = "tutorial_dialog";
 
     static Tutorial s_instance;
+    static bool s_choiseAsked;
 
     Dictionary<int, TutorialStep> m_steps = new Dictionary<int, TutorialStep>();
     List<MouseResponder> m_availablesResponders = new List<MouseResponder>();
@@ -33,8 +34,6 @@ public class Tutorial
             return s_instance;
         }
     }
-
-    static bool s_choiseAsked;
 
     /// <summary>
     /// True while the question whether to take the tutorial is on the screen.
@@ -85,11 +84,6 @@ public class Tutorial
             m_availablesResponders.RemoveAll(r => r == null);
             return m_availablesResponders;
         }
-    }
-
-    internal TutorialStep current
-    {
-        get { return m_current; }
     }
 
     public void RegisterTutorialStep(TutorialStep step)

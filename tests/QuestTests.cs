@@ -343,6 +343,7 @@ public class QuestTests : GameTest
         Console("addtool 01_spoon 01_fork");
         Click(Zone(prison, "m_zoneZoomDog"));
         Scene_01_zoom_dog dog = Top<Scene_01_zoom_dog>();
+        Assert.Equal((Vector2)Zone(dog, "m_zoneApplyFork").transform.position, dog.GlobalHintCandidate());
 
         Use("01_spoon", Zone(dog, "m_zoneApplyFork"));
         Assert.Equal(Localization.GetString("01_wrong_spoon", "tips"), Tip());
