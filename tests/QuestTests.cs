@@ -342,6 +342,7 @@ public class QuestTests : GameTest
         Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
         Console("addtool 01_spoon 01_fork");
         Click(Zone(prison, "m_zoneZoomDog"));
+        Frames(2);
         Scene_01_zoom_dog dog = Top<Scene_01_zoom_dog>();
         Assert.Equal((Vector2)Zone(dog, "m_zoneApplyFork").transform.position, dog.GlobalHintCandidate());
 
