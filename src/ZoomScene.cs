@@ -12,7 +12,6 @@ public class ZoomScene : Scene
     public const float ZOOM_Z = -3000;
 
     QuestScene m_room;
-    ActiveZone m_closeZone;
     bool m_closed;
     bool m_isNeededVisit;
 
@@ -45,9 +44,9 @@ public class ZoomScene : Scene
         GameObject closeObject = new GameObject("zone_close_zoom");
         closeObject.transform.parent = transform;
         closeObject.transform.localPosition = new Vector3(App.ScreenWidth / 2f, App.ScreenHeight / 2f, 100);
-        m_closeZone = closeObject.AddComponent<ActiveZone>();
+        ActiveZone closeZone = closeObject.AddComponent<ActiveZone>();
         closeObject.AddComponent<BoxCollider>().size = new Vector3(App.ScreenWidth * 2, App.ScreenHeight * 2, 1);
-        m_closeZone.onMouseClick += OnCloseZoneClick;
+        closeZone.onMouseClick += OnCloseZoneClick;
     }
 
     public override void Start()
