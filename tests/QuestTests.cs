@@ -199,6 +199,21 @@ public class QuestTests : GameTest
         Click(zone);
     }
 
+    /// <summary>
+    /// A finger holds on the tool's slot until the tool is picked up, then lets it go over the zone.
+    /// </summary>
+    private void Drag(string toolName, Component zone)
+    {
+        MouseAt((Vector2)m_inventory.slots.Find(slot => slot.tool != null && slot.tool.name == toolName).collider.bounds.center);
+        UnityEngine.Input.SetTouches(new Touch(0, Vector2.zero, TouchPhase.Stationary));
+        Press();
+        Seconds(0.3f);
+        Assert.Equal(toolName, m_inventory.activeTool.name);
+        MouseAt((Vector2)zone.GetComponent<Collider>().bounds.center);
+        UnityEngine.Input.SetTouches();
+        Release();
+    }
+
     [Fact]
     public void InventoryTakesAFoundToolScrollsDropsOnZonesAndLocks()
     {
@@ -231,7 +246,7 @@ public class QuestTests : GameTest
         Assert.Null(m_inventory.activeTool);
         Assert.True(Tools.Have("01_spoon"));
 
-        Use("01_collar", Zone(prison, "m_zoneApplyCollar"));
+        Drag("01_collar", Zone(prison, "m_zoneApplyCollar"));
         Seconds(1);
         Assert.False(Tools.Have("01_collar"));
         Assert.DoesNotContain(m_inventory.slots, slot => slot.tool != null && slot.tool.name == "01_collar");
@@ -269,8 +284,16 @@ public class QuestTests : GameTest
         Console("addtool 01_collar");
         Use("01_collar", Zone(prison, "m_zoneApplyCollar"));
         Seconds(1);
+        MouseAt(new Vector2(960, 800));
+        UnityEngine.Input.SetTouches(new Touch(0, new Vector2(400, 400), TouchPhase.Began), new Touch(1, new Vector2(600, 400), TouchPhase.Began));
+        Frames();
+        UnityEngine.Input.SetTouches(new Touch(0, new Vector2(380, 400), new Vector2(-20, 0), TouchPhase.Moved, 1), new Touch(1, new Vector2(620, 400), new Vector2(20, 0), TouchPhase.Moved, 1));
+        Frames();
+        UnityEngine.Input.SetTouches();
+        Assert.Equal(1.2f, prison.transform.localScale.x, 3);
         Click(Zone(prison, "m_zonePushCollar"));
         Seconds(1);
+        Assert.Equal(Vector3.one, prison.transform.localScale);
         Assert.Equal(Localization.GetString("01_after_push_collar", "tips"), Tip());
         foreach (string zone in new[] { "m_portalForwardStatue", "m_portalForwardMg", "m_zoneZoomHandbrake", "m_zoneTipSkeleton" })
         {
@@ -319,7 +342,9 @@ public class QuestTests : GameTest
         Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
         Console("addtool 01_spoon 01_fork");
         Click(Zone(prison, "m_zoneZoomDog"));
+        Frames(2);
         Scene_01_zoom_dog dog = Top<Scene_01_zoom_dog>();
+        Assert.Equal((Vector2)Zone(dog, "m_zoneApplyFork").transform.position, dog.GlobalHintCandidate());
 
         Use("01_spoon", Zone(dog, "m_zoneApplyFork"));
         Assert.Equal(Localization.GetString("01_wrong_spoon", "tips"), Tip());
