@@ -9,9 +9,21 @@ using Xunit;
 
 public class FloorsTests : GameTest
 {
-    public override void Dispose() { System.IO.File.WriteAllLines("/tmp/floorslog.txt", m_log); base.Dispose(); }
     private IngamePanel m_ingame;
     private InventoryPanel m_inventory;
+    private readonly List<string> m_exceptions = new List<string>();
+
+    public FloorsTests()
+    {
+        Debug.messageLogged += (type, message) => { if (type == LogType.Exception) m_exceptions.Add(message); };
+    }
+
+    /// <summary>An exception the engine caught and logged during the play fails the test too.</summary>
+    public override void Dispose()
+    {
+        base.Dispose();
+        Assert.Empty(m_exceptions);
+    }
 
     /// <summary>A new game in the room, with the panels, the diary and the achievement screen.</summary>
     private T StartGame<T>(string level, Action<T> fill = null) where T : Screen
@@ -38,7 +50,6 @@ public class FloorsTests : GameTest
         OnLevel(level, () => built = Build<T>(level, room => { Room(room); if (fill != null) fill(room); }));
 
         StartApp();
-        Application.RegisterLogCallback((c, st, t) => { if (t == LogType.Exception) m_log.Add(st); });
         Profiles.AddProfile("player", true);
         App.StartPlaying(level);
         Frames(2);
@@ -376,5 +387,157 @@ public class FloorsTests : GameTest
         Frames(2);
         Assert.Same(room, App.screenStack.Top());
         Assert.Equal("5_2", GameState.Get("achievement_frog_1") + "_" + GameState.Get("achievement_frog_0"));
+    }
+
+    /// <summary>The kitchen with one frog light, reloaded with these flags set.</summary>
+    private Scene_142_kitchen_r Kitchen(params string[] flags)
+    {
+        StartGame<Scene_142_kitchen_r>("142_kitchen_r", room => Get<List<Light>>(room, "m_lightFrog").Add(room.gameObject.AddComponent<Light>()));
+        OnLevel("142_zoom_box", () => Build<Scene_142_zoom_box>("142_zoom_box", Room));
+        OnLevel("140_zoom_spyglass", () => Build<Scene_140_zoom_spyglass>("140_zoom_spyglass", zoom =>
+        {
+            Room(zoom);
+            for (int i = 0; i < 3; i++)
+            {
+                Sprite number = new GameObject("number" + i).AddComponent<Sprite>();
+                number.transform.parent = zoom.transform;
+                number.transform.localPosition = new Vector3(700 + 200 * i, 900, 0);
+                number.framesCount = 10;
+                Get<List<Sprite>>(zoom, "m_layerNumber").Add(number);
+            }
+            Get<List<int>>(zoom, "m_winNumber").AddRange(new[] { 1, 0, 2 });
+        }));
+        foreach (string flag in flags)
+        {
+            GameState.Set(flag, true);
+        }
+        App.LoadLevel("142_kitchen_r");
+        Frames(2);
+        return Top<Scene_142_kitchen_r>();
+    }
+
+    private static void CloseZoom()
+    {
+        Click(new Vector2(50, 540));
+        Frames(2);
+    }
+
+    [Fact]
+    public void KitchenFrogIndicatesWaitsAndJumpsItsLightsFollowTheZooms()
+    {
+        Scene_142_kitchen_r kitchen = Kitchen("139_frog_getout");
+        Animator frog = Get<Animator>(kitchen, "m_animatorFrog");
+        Light light = Get<List<Light>>(kitchen, "m_lightFrog")[0];
+        float start = Time.time;
+        Click(Zone(kitchen, "m_zoneClickFrog"));
+        Assert.Equal(Tip("142_tip_frog"), Tip());
+        Assert.Equal(1, frog.GetFloat("indicate"));
+        Assert.False(Shown(Zone(kitchen, "m_zoneClickFrog")));
+        Seconds(4.5f);
+        Assert.Equal(0, frog.GetFloat("indicate"));
+        Assert.True(Shown(Zone(kitchen, "m_zoneClickFrog")));
+        for (int i = 0; i < 2000 && frog.GetFloat("exp") == 0; i++)
+        {
+            Frames();
+        }
+        Assert.InRange(Time.time - start, 11.3f, 19.6f);
+
+        Click(Zone(kitchen, "m_zoneZoomBox"));
+        Frames(2);
+        Assert.False(light.enabled);
+        GameState.Set("142_take_shortcakes", true);
+        CloseZoom();
+        Assert.True(light.enabled);
+        Assert.Equal(1, frog.GetFloat("jump"));
+        Assert.False(Shown(Zone(kitchen, "m_zoneClickFrog")));
+        Seconds(5);
+        Assert.Equal(0, frog.GetFloat("jump"));
+        Assert.Equal(1, frog.GetFloat("idles"));
+
+        GameState.Set("142_shortcakes_applied", true);
+        Click(Zone(kitchen, "m_zoneZoomBox"));
+        CloseZoom();
+        Assert.True(frog == null);
+    }
+
+    [Fact]
+    public void ZoomBoxOpensWithTheTailAndClosesWhenEmptied()
+    {
+        Scene_142_kitchen_r kitchen = Kitchen();
+        Click(Zone(kitchen, "m_zoneZoomBox"));
+        Scene_142_zoom_box box = Top<Scene_142_zoom_box>();
+        Click(Zone(box, "m_zoneApplyTail"));
+        Click(Zone(box, "m_zoneApplyTail"));
+        Assert.Equal(Tip("142_no_tail_2"), Tip());
+        Use("142_tail", Zone(box, "m_zoneApplyTail"));
+        Seconds(1);
+        Assert.Equal(Tip("142_after_apply_tail"), Tip());
+        foreach (string zone in new[] { "m_zoneTakeButter", "m_zoneTakeMilk", "m_zoneTakeToyKitchenBoy" })
+        {
+            Click(Zone(box, zone));
+            Seconds(1);
+        }
+        Assert.Same(kitchen, App.screenStack.Top());
+        Assert.True(Tools.Have("142_butter") && Tools.Have("142_milk") && Tools.Have("142_toy_kitchen_boy"));
+        Assert.True(Shown(Get<Sprite>(kitchen, "m_layerCoverOpen")));
+        Assert.False(Shown(Get<Sprite>(kitchen, "m_layerCow")));
+        Assert.False(Shown(Get<Sprite>(kitchen, "m_layerButter")));
+        Assert.False(Shown(Zone(kitchen, "m_zoneZoomBox")));
+    }
+
+    [Fact]
+    public void SpyglassCodeKeepsItsDigitsPointsTheHintAndGivesTheChip()
+    {
+        Kitchen("140_take_paper", "140_mq_can_input_code");
+        App.LoadScreen("140_zoom_spyglass");
+        Frames(2);
+        Scene_140_zoom_spyglass zoom = Top<Scene_140_zoom_spyglass>();
+        Assert.False((bool)GameState.Get("140_mq_can_input_code"));
+        List<Sprite> numbers = Get<List<Sprite>>(zoom, "m_layerNumber");
+        Assert.False(Shown(Zone(zoom, "m_zoneNumber1")));
+        Seconds(1);
+        Assert.Equal(Tip("140_tip_use_code"), Tip());
+        Assert.Equal((Vector2)numbers[0].transform.position, zoom.GlobalHintCandidate());
+        Click(Zone(zoom, "m_zoneNumber1"));
+        Assert.Equal((Vector2)numbers[2].transform.position, zoom.GlobalHintCandidate());
+        CloseZoom();
+
+        App.LoadScreen("140_zoom_spyglass");
+        Frames(2);
+        zoom = Top<Scene_140_zoom_spyglass>();
+        Assert.Equal(1, Get<List<Sprite>>(zoom, "m_layerNumber")[0].frame);
+        Click(Zone(zoom, "m_zoneNumber3"));
+        Click(Zone(zoom, "m_zoneNumber3"));
+        Seconds(1);
+        Assert.False(zoom.isNeededVisit);
+        Assert.Equal((Vector2)Zone(zoom, "m_zoneTakeVegetableChip").transform.position, zoom.GlobalHintCandidate());
+        Click(Zone(zoom, "m_zoneTakeVegetableChip"));
+        Seconds(2);
+        Assert.Equal(1, Tools.Get("138_vegetable_chip").piecesFound);
+        Assert.IsType<Scene_142_kitchen_r>(App.screenStack.Top());
+        Assert.True(GameState.Has("140_zoom_spyglass_disabled"));
+    }
+
+    [Fact]
+    public void BonusFirstFloorEarnsTheYellowFrogOnceAndMovesIt()
+    {
+        StartGame<Scene_104_first_floor_wh>("104_first_floor_wh");
+        AchievementScreen screen = Top<AchievementScreen>();
+        Assert.True(screen.m_frogs[(int)AchievementScreen.Frog.yellow].visible);
+        Assert.Equal("3", screen.m_number.text);
+        Assert.Equal("18", GameState.Get("last_earned_achievement"));
+        Click(screen.m_fade);
+        Frames(2);
+        Scene_104_first_floor_wh room = Top<Scene_104_first_floor_wh>();
+        Assert.Equal(Tip("104_first_in"), Tip());
+        Assert.Contains("page_24", Profiles.current.journal.pages);
+
+        GameState.Set("106_frog_yellow_getout", true);
+        App.LoadLevel("104_first_floor_wh");
+        Frames(2);
+        room = Top<Scene_104_first_floor_wh>();
+        Assert.Equal(new Vector2(842, 408), Get<Sprite>(room, "m_layerFrogYellow").pos);
+        Click(Zone(room, "m_portalForwardMirror"));
+        Assert.Equal("107_mirror_wh", Application.requestedLevels[Application.requestedLevels.Count - 1]);
     }
 }
