@@ -213,6 +213,8 @@ public class FloorsTests : GameTest
         Click(Get<Button>(diary, "m_buttonTabAchievement"));
         Assert.False(GameCenter.instance.authenticated);
         Assert.Null(GameCenter.instance.authenticateFinish);
+        Assert.Contains("Social: sign-in is not available, not authenticated", m_log);
+        Assert.DoesNotContain("Social: ShowAchievementsUI", m_log);
         Assert.Contains("Cannot load prefab achievement/paper_frog_3", m_log);
         Click(left);
         Assert.Contains("Cannot load prefab achievement/paper_frog_2", m_log);
@@ -428,8 +430,10 @@ public class FloorsTests : GameTest
         Scene_142_kitchen_r kitchen = Kitchen("139_frog_getout");
         Animator frog = Get<Animator>(kitchen, "m_animatorFrog");
         Light light = Get<List<Light>>(kitchen, "m_lightFrog")[0];
-        float start = Time.time;
+        Timer wait = Get<Timer>(kitchen, "m_frogTimer");
+        float left = wait.timeToFire;
         Click(Zone(kitchen, "m_zoneClickFrog"));
+        Assert.InRange(wait.timeToFire - left, 4.2f, 4.4f);
         Assert.Equal(Tip("142_tip_frog"), Tip());
         Assert.Equal(1, frog.GetFloat("indicate"));
         Assert.False(Shown(Zone(kitchen, "m_zoneClickFrog")));
@@ -440,7 +444,10 @@ public class FloorsTests : GameTest
         {
             Frames();
         }
-        Assert.InRange(Time.time - start, 11.3f, 19.6f);
+        Assert.Equal(1, frog.GetFloat("exp"));
+        Seconds(7);
+        Assert.Equal(0, frog.GetFloat("exp"));
+        Assert.NotNull(Get<Timer>(kitchen, "m_frogTimer"));
 
         Click(Zone(kitchen, "m_zoneZoomBox"));
         Frames(2);
