@@ -304,9 +304,14 @@ public class FloorsTests : GameTest
     }
 
     [Fact]
-    public void FirstFloorAfterTheCutsceneOpensItsZoomAndLinks()
+    public void FirstFloorOpensTheDoorAfterTheWebThenItsZoomAndLinks()
     {
-        Scene_04_first_floor_wh room = FirstFloorWith("16_finished", "04_after_sb_finish", "04_mg_spiderweb_wh_complete", "04_door_open");
+        Scene_04_first_floor_wh room = FirstFloorWith("16_finished", "04_after_sb_finish", "04_mg_spiderweb_wh_complete");
+        Assert.Equal(-1440, room.transform.localPosition.x);
+        Assert.False(Shown(Zone(room, "m_portalForwardUpstair")));
+        Seconds(1.2f);
+        Assert.Equal(Tip("04_after_door_open"), Tip());
+        Assert.False(Shown(Get<Sprite>(room, "m_layerDoorClose")));
         Assert.True(Shown(Get<Sprite>(room, "m_layerCrystal")));
         Assert.False(Get<CompositionSequence>(room, "m_animationChandelierBall").visible);
         Assert.False(Shown(Zone(room, "m_portalMgSpiderweb")));
