@@ -222,6 +222,13 @@ public class FloorsTests : GameTest
         Key(KeyCode.Escape);
         Frames(2);
         Assert.Same(room, App.screenStack.Top());
+        Click(m_ingame.btnDiary);
+        Frames(2);
+        diary = Top<DiaryScreen>();
+        Assert.False(Shown(Get<Button>(diary, "m_buttonLeft")));
+        Click(Get<Button>(diary, "m_buttonClose"));
+        Frames(2);
+        Assert.Same(room, App.screenStack.Top());
     }
 
     /// <summary>The wide first floor; the pan goes book, aquarium, floor zoom.</summary>
