@@ -7,7 +7,6 @@ using UnityEngine;
 public static class Console
 {
     private static Dictionary<string, CommandHandler> s_commands = new Dictionary<string, CommandHandler>();
-    private static List<string> s_lines = new List<string>();
     private static string s_line = string.Empty;
     private static ConsoleBehaviour s_behaviour = null;
 
@@ -16,7 +15,6 @@ public static class Console
     public static void LOG(string message)
     {
         Debug.Log(message);
-        s_lines.Add(message);
     }
 
     public static void RegisterCommand(string name, CommandHandler handler, string help, bool flag)
@@ -92,7 +90,6 @@ public static class Console
             DontDestroyOnLoad(gameObject);
             visible = false;
             s_line = string.Empty;
-            s_lines.Clear();
         }
 
         void Update()

@@ -12,15 +12,12 @@ public class Tool
     {
         this.name = name;
         this.iconPath = iconPath;
-        this.path = path;
         pieces = 1;
     }
 
     public string name { get; private set; }
 
     public string iconPath { get; private set; }
-
-    public string path { get; private set; }
 
     public string localizedName { get; set; }
 
