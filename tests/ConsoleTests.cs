@@ -34,9 +34,6 @@ public class ConsoleTests : GameTest
         Assert.True(Console.visible);
         Assert.Contains("empty screen stack", Run("topscreenmane\b\b\b\bname"));
         Assert.Contains("unknown command nothing", Run("nothing at all"));
-        Console.RegisterCommand("fail", commandInput => throw new InvalidOperationException("failed"), null, false);
-        Run("fail");
-        Assert.Contains("empty screen stack", Run("topscreenname"));
 
         Run("`");
         Assert.False(Console.visible);

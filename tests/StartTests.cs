@@ -26,7 +26,8 @@ public class StartTests : GameTest
         Assert.Equal(new[] { "publisher_logo" }, Application.requestedLevels);
         Assert.Equal(splashEvents + 1, SplashEvents());
         Assert.Equal(adStarts + 1, AdStarts());
-        object firstStart = AppState.Get("FirstStartTime");
+        Assert.EndsWith("_str", (string)AppState.Get("FirstStartTime"));
+        AppState.Set("FirstStartTime", "1000_str");
         Key(KeyCode.BackQuote);
         Player.TypeLine("addtool 08_arrow");
         Frames();
@@ -38,6 +39,6 @@ public class StartTests : GameTest
         StartApp();
 
         Assert.Equal(splashEvents + 1, SplashEvents());
-        Assert.Equal(firstStart, AppState.Get("FirstStartTime"));
+        Assert.Equal("1000_str", AppState.Get("FirstStartTime"));
     }
 }
