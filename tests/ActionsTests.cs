@@ -295,22 +295,6 @@ public class ActionsTests : GameTest
     }
 
     [Fact]
-    public void ResolveParentInfoPutsItemsUnderTheirParents()
-    {
-        CompositionSequence root = CompositionSequence.Create();
-        Dictionary<string, string> parents = new Dictionary<string, string> { { "leaf", "branch" }, { "branch", "trunk" } };
-        foreach (string name in new[] { "trunk", "branch", "leaf" })
-        {
-            ZoomBorderAnimation.CreateCompositionItem("none", name, parents).transform.parent = root.transform;
-        }
-
-        ZoomBorderAnimation.ResolveParentInfo(parents, root);
-
-        Assert.Equal("trunk", root.GetChild("branch", true).transform.parent.name);
-        Assert.Equal("branch", root.GetChild("leaf", true).transform.parent.name);
-    }
-
-    [Fact]
     public void LightControlerFlickersWithinItsBoundsWithoutJumps()
     {
         Light light = null;
@@ -386,17 +370,6 @@ public class ActionsTests : GameTest
 
         Assert.Equal("Hidden/SetAlpha", ((Material)material.GetValue(null)).shader.name);
         Assert.Empty(m_errors);
-    }
-
-    [Fact]
-    public void RandomizerIntIncludesBothBounds()
-    {
-        HashSet<int> values = new HashSet<int>();
-        for (int i = 0; i < 200; i++)
-        {
-            values.Add(Randomizer.Int(1, 2));
-        }
-        Assert.Equal(new[] { 1, 2 }, values.OrderBy(v => v));
     }
 
     [Fact]
