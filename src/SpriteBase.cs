@@ -16,17 +16,17 @@ public class SpriteBase : GameElement
         set
         {
             this.m_color = value;
+            if (this.renderer != null && this.renderer.material != null)
+            {
+                this.renderer.material.color = value;
+            }
             this.UpdateState();
         }
     }
 
     protected override void ApplyState(bool shown, float alpha)
     {
-        base.ApplyState(shown, alpha);
-        if (this.renderer != null && this.renderer.material != null)
-        {
-            this.renderer.material.color = new Color(this.m_color.r, this.m_color.g, this.m_color.b, this.m_color.a * alpha);
-        }
+        base.ApplyState(shown, alpha * this.m_color.a);
     }
 
     /// <summary>
@@ -40,6 +40,7 @@ public class SpriteBase : GameElement
         }
         Material material = new Material(shader != null ? shader : Shader.Find("vexillum/Sprites/Normal"));
         material.mainTexture = texture;
+        material.color = this.m_color;
         this.renderer.material = material;
         this.UpdateState();
     }

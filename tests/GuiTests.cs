@@ -270,6 +270,7 @@ public class GuiTests : GameTest
         Button button = Place<Button>("button", s_at);
         int clicks = 0;
         button.onMouseClick = m => clicks++;
+        button.renderer.material.color = Color.gray;
 
         button.FadeOutAndHide();
         Frames(2);
@@ -278,7 +279,7 @@ public class GuiTests : GameTest
         Click(s_at);
 
         Assert.False(button.visible);
-        Assert.Equal(0f, button.renderer.material.color.a);
+        Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 0f), button.renderer.material.color);
         Assert.Equal(0, clicks);
     }
 
