@@ -24,11 +24,6 @@ public class Task
         m_complete = key != null && GameState.Has(key);
     }
 
-    public string key
-    {
-        get { return m_key; }
-    }
-
     public bool complete
     {
         get { return m_complete; }

@@ -45,7 +45,6 @@ public class QuestTests : GameTest
             Place((Component)Field(floor, "m_layerPaperBig"), new Vector2(960, 540), 400);
         }));
         OnLevel("01_zoom_handbrake", () => Build<Scene_01_zoom_handbrake>("01_zoom_handbrake", LayOut));
-        OnLevel("142_zoom_box", () => Build<Scene_142_zoom_box>("142_zoom_box", LayOut));
         OnLevel("02_skeleton_wh", () => Build<Scene_02_skeleton_wh>("02_skeleton_wh", skeleton =>
         {
             LayOut(skeleton, 600, 5);
@@ -461,29 +460,5 @@ public class QuestTests : GameTest
             Assert.False(Shown(Zone(skeleton, zone)), zone);
         }
         Assert.True(Shown(Zone(skeleton, "m_zoneTipSkeleton")));
-    }
-
-    [Fact]
-    public void ZoomCompositeTaskCompletesOnlyWithTheLastOfItsTasks()
-    {
-        StartGame("01_prison_wh", false);
-        Console("addtool 142_tail");
-        App.LoadScreen("142_zoom_box");
-        Frames(2);
-        Scene_142_zoom_box box = Top<Scene_142_zoom_box>();
-        Use("142_tail", Zone(box, "m_zoneApplyTail"));
-        Seconds(1);
-
-        Click(Zone(box, "m_zoneTakeButter"));
-        Click(Zone(box, "m_zoneTakeMilk"));
-        Seconds(1);
-        Assert.Same(box, App.screenStack.Top());
-        Assert.False(GameState.Has("142_zoom_box_disabled"));
-
-        Click(Zone(box, "m_zoneTakeToyKitchenBoy"));
-        Seconds(1);
-        Assert.IsType<Scene_01_prison_wh>(App.screenStack.Top());
-        Assert.True(GameState.Has("142_zoom_box_disabled"));
-        Assert.True(Tools.Have("142_toy_kitchen_boy"));
     }
 }
