@@ -3,23 +3,17 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The promotion screen, shown over the screen named by Show; it closes on its button or on the
-/// fade plane.
+/// The promotion screen, shown over the current screen; it closes on its button or on the fade
+/// plane.
 /// </summary>
 public class PromoScreen : Screen
 {
     public ColorPlane m_fade;
     public Button m_closeButton;
 
-    private static string s_pendingFrom;
-
-    public string from { get; private set; }
-
     public override void Awake()
     {
         base.Awake();
-        from = s_pendingFrom;
-        s_pendingFrom = null;
         m_fade.onMouseClick += Close;
         m_closeButton.onMouseClick += Close;
     }
@@ -33,7 +27,6 @@ public class PromoScreen : Screen
 
     public static void Show(string from)
     {
-        s_pendingFrom = from;
         App.LoadScreen("promo_screen");
     }
 }

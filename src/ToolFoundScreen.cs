@@ -16,16 +16,13 @@ public class ToolFoundScreen : Screen
 
     private Action<ToolFoundScreen> m_onClose;
 
-    public Tool tool { get; private set; }
-
     public override void Awake()
     {
         base.Awake();
-        tool = s_pendingTool;
+        m_content.text = s_pendingTool.localizedName;
         m_onClose = s_pendingCallback;
         s_pendingTool = null;
         s_pendingCallback = null;
-        m_content.text = tool.localizedName;
         m_fade.onMouseClick += Close;
     }
 

@@ -23,6 +23,13 @@ public class MainMenuTests : GameTest
         OnLevel("newProfile", () => Build<RequestDialog<string>>("newProfile", d => d.z = -7500f));
     }
 
+    public override void Dispose()
+    {
+        // A test's purchase leaves the billing stand-in with the test.
+        OnePF.OpenIAB.ResetForTest();
+        base.Dispose();
+    }
+
     private static FieldInfo FieldOf(object owner, string name)
     {
         FieldInfo field = null;
