@@ -111,10 +111,14 @@ public class ScreensTests : GameTest
 
         InfoWindowScreen.Show("below", w => closed.Add(w.m_content.text));
         Frames();
+        Screen below = App.screenStack.Top();
         InfoWindowScreen.Show("above", w => closed.Add(w.m_content.text));
-        Frames();
+        Seconds(1f);
+        Assert.Equal(0f, below.opacity);
         Key(KeyCode.Escape);
         Assert.Equal(new[] { "first", "second", "above" }, closed);
+        Seconds(1f);
+        Assert.Equal(1f, below.opacity);
         Key(KeyCode.Escape);
         Assert.Equal(new[] { "first", "second", "above", "below" }, closed);
         Assert.Same(scene, App.screenStack.Top());
@@ -203,7 +207,7 @@ public class ScreensTests : GameTest
     }
 
     [Fact]
-    public void SoundsEndWithOnFinishAMissingOneAtOnceAndAScreensSoundsStopWithItsLevel()
+    public void SoundsEndWithOnFinishAMissingOneAtOnceAndStopWhenToldOrWithTheirLevel()
     {
         OnLevel("scene", () => Build<Screen>("scene"));
         StartApp();
@@ -214,9 +218,13 @@ public class ScreensTests : GameTest
         scene.PlaySound("missing").onFinish = item => ended.Add("missing");
         scene.PlaySound("00/intro_sound").onFinish = item => ended.Add("once");
         scene.PlaySound("00/intro_sound", true).onFinish = item => ended.Add("loop");
+        scene.PlayVoice("00/intro_voice");
         Frames(2);
         Assert.Equal(new[] { "missing" }, ended);
         Assert.Contains("AudioSystem: no clip sounds/missing", m_log);
+        scene.StopVoice("00/intro_voice");
+        Frames();
+        Assert.False(Playing("00/intro_voice"));
         Seconds(2.5f);
         Assert.Equal(new[] { "missing", "once" }, ended);
         Assert.True(Playing("00/intro_sound"));
