@@ -432,16 +432,17 @@ public class MainMenuTests : GameTest
         Assert.True(Playing("vedma_tango"));
         Assert.False(Playing("hero"));
 
-        Click(Find<Transform>("track_0"));
-        Assert.True(Playing("hero"));
-        Click(Find<Transform>("track_0"));
-        Assert.False(Playing("hero"));
-
         MouseAt(new Vector2(970f, 210f));
         Press();
         MouseAt(new Vector2(995f, 200f));
         Release();
         Assert.Equal(0.75f, AudioSystem.MusicVolume, 3);
+        Assert.Equal(0.75f, GameObject.Find("vedma_tango").GetComponent<AudioSource>().volume, 3);
+
+        Click(Find<Transform>("track_0"));
+        Assert.True(Playing("hero"));
+        Click(Find<Transform>("track_0"));
+        Assert.False(Playing("hero"));
     }
 
     [Fact]
