@@ -128,7 +128,7 @@ public class ScreensTests : GameTest
     public void IngameMenuFreezesThePanelsAndLeavesForTheMainMenuOnlyOnYes()
     {
         OnLevel("scene", () => Build<Screen>("scene"));
-        OnLevel("ingame_panel", () => Build<IngamePanel>("ingame_panel"));
+        OnLevel("ingame_panel", () => Build<IngamePanel>("ingame_panel", p => Place(p.transform.Find("m_btnMenu").GetComponent<Button>(), 1800f, 1000f)));
         OnLevel("ingame_menu", () => Build<IngameMenuScreen>("ingame_menu", m =>
         {
             string[] buttons = { "m_btnContinue", "m_btnOptions", "m_btnHelp", "m_btnMainMenu" };
@@ -175,6 +175,8 @@ public class ScreensTests : GameTest
         Assert.Equal("main_menu", Application.requestedLevels.Last());
 
         App.LoadLevel("scene");
+        Click(IngamePanel.instance.transform.Find("m_btnMenu"));
+        Assert.Equal(2, Count(Application.requestedLevels, "ingame_menu"));
         IngameMenuScreen.DoShow();
         Frames();
         Key(KeyCode.Escape);
