@@ -342,7 +342,9 @@ public class QuestTests : GameTest
         Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
         Console("addtool 01_spoon 01_fork");
         Click(Zone(prison, "m_zoneZoomDog"));
+        Frames(2);
         Scene_01_zoom_dog dog = Top<Scene_01_zoom_dog>();
+        Assert.Equal((Vector2)Zone(dog, "m_zoneApplyFork").transform.position, dog.GlobalHintCandidate());
 
         Use("01_spoon", Zone(dog, "m_zoneApplyFork"));
         Assert.Equal(Localization.GetString("01_wrong_spoon", "tips"), Tip());
