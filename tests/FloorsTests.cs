@@ -133,16 +133,8 @@ public class FloorsTests : GameTest
 
     private static T Get<T>(object owner, string name)
     {
-        for (Type type = owner.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                object value = field.GetValue(owner);
-                return value is Component && typeof(Component).IsAssignableFrom(typeof(T)) ? (T)(object)((Component)value).GetComponent(typeof(T)) : (T)value;
-            }
-        }
-        throw new ArgumentException(name);
+        object value = Field<object>(owner, name);
+        return value is Component && typeof(Component).IsAssignableFrom(typeof(T)) ? (T)(object)((Component)value).GetComponent(typeof(T)) : (T)value;
     }
 
     private static ActiveZone Zone(Component owner, string name)
@@ -158,11 +150,6 @@ public class FloorsTests : GameTest
     private static string Tip(string key)
     {
         return Localization.GetString(key, "tips");
-    }
-
-    private static T Top<T>() where T : Screen
-    {
-        return App.screenStack.Top() as T;
     }
 
     private static bool Shown(GameElement element)

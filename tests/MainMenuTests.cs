@@ -30,21 +30,6 @@ public class MainMenuTests : GameTest
         base.Dispose();
     }
 
-    private static FieldInfo FieldOf(object owner, string name)
-    {
-        FieldInfo field = null;
-        for (Type type = owner.GetType(); field == null; type = type.BaseType)
-        {
-            field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-        }
-        return field;
-    }
-
-    private static T Field<T>(object owner, string name)
-    {
-        return (T)FieldOf(owner, name).GetValue(owner);
-    }
-
     private static void Set(object owner, string name, object value)
     {
         FieldOf(owner, name).SetValue(owner, value);
@@ -114,11 +99,6 @@ public class MainMenuTests : GameTest
     private static bool Playing(string name)
     {
         return UnityEngine.Object.FindObjectsOfType(typeof(AudioItem)).Cast<AudioItem>().Any(item => item.name == name && item.playing);
-    }
-
-    private static T Top<T>() where T : Screen
-    {
-        return (T)App.screenStack.Top();
     }
 
     private void NewProfile(string name)

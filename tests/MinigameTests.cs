@@ -9,19 +9,6 @@ using Xunit;
 
 public class MinigameTests : GameTest
 {
-    private static T Field<T>(object owner, string name)
-    {
-        for (Type type = owner.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return (T)field.GetValue(owner);
-            }
-        }
-        throw new ArgumentException(name);
-    }
-
     private static T Add<T>(Component parent, string name, float x = 0f, float y = 0f, float size = 0f) where T : Component
     {
         GameObject child = new GameObject(name);

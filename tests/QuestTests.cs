@@ -42,7 +42,7 @@ public class QuestTests : GameTest
         OnLevel("01_zoom_floor", () => Build<Scene_01_zoom_floor>("01_zoom_floor", floor =>
         {
             LayOut(floor);
-            Place((Component)Field(floor, "m_layerPaperBig"), new Vector2(960, 540), 400);
+            Place(Field<Component>(floor, "m_layerPaperBig"), new Vector2(960, 540), 400);
         }));
         OnLevel("01_zoom_handbrake", () => Build<Scene_01_zoom_handbrake>("01_zoom_handbrake", LayOut));
         OnLevel("02_skeleton_wh", () => Build<Scene_02_skeleton_wh>("02_skeleton_wh", skeleton =>
@@ -73,7 +73,7 @@ public class QuestTests : GameTest
     {
         foreach (string field in new[] { "m_buttonScrollLeft", "m_buttonScrollRight", "m_btnInventoryLocked", "m_btnInventoryUnlocked" })
         {
-            Button button = (Button)Field(panel, field);
+            Button button = Field<Button>(panel, field);
             GameObject container = new GameObject(field + "_container");
             container.AddComponent<GameContainer>();
             container.transform.parent = panel.transform;
@@ -140,22 +140,9 @@ public class QuestTests : GameTest
         }
     }
 
-    private static object Field(object owner, string name)
-    {
-        for (Type type = owner.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return field.GetValue(owner);
-            }
-        }
-        throw new ArgumentException(name);
-    }
-
     private static T Zone<T>(Component owner, string name) where T : Component
     {
-        return ((Component)Field(owner, name)).GetComponent<T>();
+        return Field<Component>(owner, name).GetComponent<T>();
     }
 
     private static ActiveZone Zone(Component owner, string name)
@@ -171,11 +158,6 @@ public class QuestTests : GameTest
     private string Tip()
     {
         return m_ingame.transform.Find("m_tip").GetComponent<TextMesh>().text;
-    }
-
-    private static T Top<T>() where T : Screen
-    {
-        return App.screenStack.Top() as T;
     }
 
     private static bool Shown(GameElement element)
@@ -224,12 +206,12 @@ public class QuestTests : GameTest
         Assert.Null(m_inventory.slots[0].tool);
         Seconds(1);
         Assert.Equal("01_spoon", m_inventory.slots[0].tool.name);
-        Assert.True((Sprite)Field(prison, "m_layerSpoon") == null);
+        Assert.True(Field<Sprite>(prison, "m_layerSpoon") == null);
 
         Tools.Add("01_triangular_puzzle");
         Console("addtool 01_collar 01_fork 02_diamond 02_violin 04_crystal_pink 05_handle");
         InventorySlot puzzle = m_inventory.slots.Find(slot => slot.tool.name == "01_triangular_puzzle");
-        Assert.Equal("1/3", ((TextMesh)Field(puzzle, "m_count")).text);
+        Assert.Equal("1/3", Field<TextMesh>(puzzle, "m_count").text);
         Assert.Equal("01_triangular_puzzle", m_inventory.slots[6].tool.name);
 
         Click(Zone<Button>(m_inventory, "m_buttonScrollRight"));
