@@ -152,11 +152,6 @@ public class FloorsTests : GameTest
         return Localization.GetString(key, "tips");
     }
 
-    private static bool Shown(GameElement element)
-    {
-        return element != null && element.visible && (element.collider == null || element.collider.enabled);
-    }
-
     private void Use(string toolName, Component zone)
     {
         Tools.Add(toolName);

@@ -160,11 +160,6 @@ public class QuestTests : GameTest
         return m_ingame.transform.Find("m_tip").GetComponent<TextMesh>().text;
     }
 
-    private static bool Shown(GameElement element)
-    {
-        return element != null && element.visible && (element.collider == null || element.collider.enabled);
-    }
-
     private static void Console(string line)
     {
         Key(KeyCode.BackQuote);
