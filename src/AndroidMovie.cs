@@ -183,9 +183,8 @@ public class AndroidMovie : MobileMovie
         }
         else
         {
-            // Off Android, this simulates a movie that starts at once and finishes after one
-            // second so onStart and onFinish callers still proceed.
-            this.ReadyToPlay();
+            // Off Android, this simulates a finished movie after one second so onFinish callers
+            // still proceed.
             this.AddTimer(1.0f, (Timer timer) =>
             {
                 Debug.Log("not supported");

@@ -25,6 +25,28 @@ public class ConsoleTests : GameTest
     }
 
     [Fact]
+    public void PlayerWritesEachLevelTheGameRequests()
+    {
+        StringWriter output = new StringWriter();
+        TextWriter standardOutput = System.Console.Out;
+        TextReader standardInput = System.Console.In;
+        System.Console.SetOut(output);
+        System.Console.SetIn(new StringReader("`\nload 4\n"));
+        try
+        {
+            Player.Main(new string[0]);
+        }
+        finally
+        {
+            System.Console.SetOut(standardOutput);
+            System.Console.SetIn(standardInput);
+        }
+        string[] lines = output.ToString().Split('\n').Select(line => line.TrimEnd('\r')).ToArray();
+        Assert.Contains("level requested: publisher_logo", lines);
+        Assert.Contains("level requested: 04_first_floor_wh", lines);
+    }
+
+    [Fact]
     public void BackQuoteOpensTheConsoleWhereTypedLinesRunCommandsAndBackspaceEdits()
     {
         StartApp();

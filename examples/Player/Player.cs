@@ -1,6 +1,7 @@
 // Does the Unity player's part and no more: creates the "App" object (App and a Camera), drives
 // frames, hands each line typed on standard input to the game as keyboard text and writes the
-// game's log to its output. When the input ends the application quits as the Unity player does.
+// game's log and each level it requests to its output. When the input ends the application quits
+// as the Unity player does.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -38,6 +39,7 @@ public static class Player
     public static int Main(string[] args)
     {
         Debug.messageLogged += (type, message) => System.Console.WriteLine(message);
+        UnityEngine.Application.levelRequested += name => System.Console.WriteLine("level requested: " + name);
 
         BlockingCollection<string> lines = new BlockingCollection<string>();
         Thread reader = new Thread(() =>
