@@ -8,6 +8,9 @@ using UnityEngine;
 /// </summary>
 public static class Input
 {
+    private static KeyCode s_takenKey = KeyCode.None;
+    private static int s_takenFrame;
+
     public static Vector3 mousePosition
     {
         get { return UnityEngine.Input.mousePosition; }
@@ -18,9 +21,26 @@ public static class Input
         return UnityEngine.Input.GetKeyDown(key);
     }
 
+    /// <summary>
+    /// The press of the key, down now, is taken by its reader: its key-up is reported to no one, so
+    /// what shows once the reader has gone does not act on the same press.
+    /// </summary>
+    public static void TakeKey(KeyCode key)
+    {
+        s_takenKey = key;
+        s_takenFrame = Time.frameCount;
+    }
+
     public static bool GetKeyUp(KeyCode key)
     {
-        return UnityEngine.Input.GetKeyUp(key);
+        // A taken press is forgotten once the key is seen free or pressed anew.
+        bool free = !UnityEngine.Input.GetKey(key) && !UnityEngine.Input.GetKeyUp(key);
+        bool anew = UnityEngine.Input.GetKeyDown(key) && Time.frameCount != s_takenFrame;
+        if (key == s_takenKey && (free || anew))
+        {
+            s_takenKey = KeyCode.None;
+        }
+        return UnityEngine.Input.GetKeyUp(key) && key != s_takenKey;
     }
 
     public static bool GetMouseButton(int button)

@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// A message over the screens. DoShow keeps the text, the close callback and the auto-close time
 /// for the dialog loaded by name, which takes them when it awakes. It closes on its button, on the
-/// fade plane, on Escape when it is the top screen, or by itself after the auto-close time.
+/// fade plane, on Escape when it is the top screen (taking the press, so the screen below does not
+/// act on its key-up), or by itself after the auto-close time.
 /// </summary>
 public class MessageDialog : Screen
 {
@@ -60,6 +61,7 @@ public class MessageDialog : Screen
         base.DoUpdate(timeDelta);
         if (Input.GetKeyDown(KeyCode.Escape) && m_screenStack.Top() == this)
         {
+            Input.TakeKey(KeyCode.Escape);
             Close(null);
         }
     }

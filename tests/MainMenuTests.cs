@@ -20,7 +20,12 @@ public class MainMenuTests : GameTest
         OnLevel("message_dialog", () => Build<MessageDialog>("message_dialog", d => d.z = -7500f));
         OnLevel("yesno_dialog", () => Build<RequestDialog<bool>>("yesno_dialog", d => d.z = -7500f));
         OnLevel("mode_select", () => Build<RequestDialog<int>>("mode_select", d => d.z = -7500f));
-        OnLevel("newProfile", () => Build<RequestDialog<string>>("newProfile", d => d.z = -7500f));
+        OnLevel("newProfile", () => Build<RequestDialog<string>>("newProfile", d =>
+        {
+            d.z = -7500f;
+            d.m_buttons.Add(Place(Child<Button>(d, "ok"), 960f, 300f));
+            d.m_answers.Add(string.Empty);
+        }));
     }
 
     public override void Dispose()
@@ -130,6 +135,69 @@ public class MainMenuTests : GameTest
         Assert.Equal("Cid", Profiles.current.name);
         Assert.True(Profiles.Load());
         Assert.Equal("Cid", Profiles.current.name);
+    }
+
+    [Fact]
+    public void ANewProfileNameIsShownAsTypedAndReturnAnswersItOrNothing()
+    {
+        StartApp();
+        App.LoadLevel("main_menu");
+        Seconds(0.6f);
+        Player.TypeLine(string.Empty);
+        Frames();
+        Assert.IsType<MainMenuScreen>(App.screenStack.Top());
+        Assert.Null(Profiles.current);
+
+        App.LoadLevel("main_menu");
+        Seconds(0.6f);
+        UnityEngine.Input.AddInputString("Mira Quilz");
+        Frames();
+        Assert.Equal("Mira Quilz", Top<RequestDialog<string>>().m_content.text);
+        UnityEngine.Input.AddInputString("\bl");
+        Frames();
+        Assert.Equal("Mira Quill", Top<RequestDialog<string>>().m_content.text);
+        Player.TypeLine(string.Empty);
+        Frames();
+        Assert.IsType<MainMenuScreen>(App.screenStack.Top());
+        Assert.Equal("Mira Quill", Profiles.current.name);
+    }
+
+    [Fact]
+    public void TheMenuLabelShowsTheNameGivenWithTheOkButton()
+    {
+        StartApp();
+        App.LoadLevel("main_menu");
+        TextMesh label = Field<TextMesh>(Top<MainMenuScreen>(), "m_playerName");
+        Seconds(0.6f);
+        Assert.Equal("Profile name", label.text);
+        UnityEngine.Input.AddInputString("Mira Quill");
+        Frames();
+        Click(Top<RequestDialog<string>>().m_buttons[0]);
+        Assert.Equal("MIRA QUILL", label.text);
+    }
+
+    [Fact]
+    public void EscapeOnAMessageClosesTheMessageOnlyOverTheMenuAndOverTheExtras()
+    {
+        ExtrasLevel();
+        StartApp();
+        NewProfile("Ann");
+        Assert.Equal("message_dialog", Press("m_achievementButton"));
+        Key(KeyCode.Escape);
+        Assert.IsType<MainMenuScreen>(App.screenStack.Top());
+        Key(KeyCode.Escape);
+        Assert.Equal("Do you want to exit?", Top<RequestDialog<bool>>().m_content.text);
+
+        ExtrasPanel.DoLoad();
+        Frames();
+        Click(Find<Button>("m_buttonPlay"));
+        Frames();
+        Assert.Equal("Complete the standard game first", Top<MessageDialog>().m_content.text);
+        Key(KeyCode.Escape);
+        Assert.IsType<BonusGameplayScreen>(App.screenStack.Top());
+        Assert.NotNull(ExtrasPanel.instance);
+        Key(KeyCode.Escape);
+        Assert.Null(ExtrasPanel.instance);
     }
 
     /// <summary>Opens the menu, waits for its buttons, clicks one and waits for its bubble.</summary>
@@ -277,8 +345,8 @@ public class MainMenuTests : GameTest
         Assert.Equal("main_menu", Application.requestedLevels.Last());
     }
 
-    [Fact]
-    public void ExtrasOpenOnTheBonusTabEachTabLoadsItsScreenAndCloseReturnsToTheMenu()
+    /// <summary>The extras panel's scene: a tab per extras screen along the top, close on the right.</summary>
+    private void ExtrasLevel()
     {
         string[] screens = { "game_video_screen", "bonus_gameplay_screen", "music_screen" };
         OnLevel("extras_panel", () => Build<ExtrasPanel>("extras_panel", panel =>
@@ -292,6 +360,13 @@ public class MainMenuTests : GameTest
             }
             Place(panel.transform.Find("m_buttonClose").GetComponent<Button>(), 1800f, 1000f);
         }));
+        OnLevel("bonus_gameplay_screen", () => Build<BonusGameplayScreen>("bonus_gameplay_screen", b => Place(b.transform.Find("m_buttonPlay").GetComponent<Button>(), 960f, 500f)));
+    }
+
+    [Fact]
+    public void ExtrasOpenOnTheBonusTabEachTabLoadsItsScreenAndCloseReturnsToTheMenu()
+    {
+        ExtrasLevel();
         StartApp();
         ExtrasPanel.DoLoad();
         Frames();
@@ -315,7 +390,7 @@ public class MainMenuTests : GameTest
     [Fact]
     public void BonusGameplayWaitsForTheStandardGameThenPlaysAndAfterTheChapterAsksBeforeAReset()
     {
-        OnLevel("bonus_gameplay_screen", () => Build<BonusGameplayScreen>("bonus_gameplay_screen", b => Place(b.transform.Find("m_buttonPlay").GetComponent<Button>(), 960f, 500f)));
+        ExtrasLevel();
         StartApp();
         NewProfile("Ann");
         Func<Button> play = () =>
