@@ -35,7 +35,7 @@ public class Scene : Screen
         get { return m_activeTasks; }
     }
 
-    public bool readyToPlay
+    public virtual bool readyToPlay
     {
         get { return m_readyToPlay; }
         set { m_readyToPlay = value; }

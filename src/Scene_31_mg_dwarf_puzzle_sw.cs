@@ -450,6 +450,10 @@ public class Scene_31_mg_dwarf_puzzle_sw : MinigameScene
 
 	private void SavePuzzlePos()
 	{
+		for (int i = 0; i < m_puzzle.Count; i++)
+		{
+			GameState.Set("31_mg_puzzle_pos_" + i, (float)m_startPos[i]);
+		}
 	}
 
 	/// <summary>

@@ -8,7 +8,8 @@ using UnityEngine;
 /// its item's slot; the item is then dragged from the slot onto its target zone. Only an item with
 /// all its pieces is used there (onUseFinish(true, index)); one that lacks some goes back to its
 /// slot (onUseFinish(false, index)). Found pieces and used items are kept in GameState; the scene is
-/// complete when every item is used.
+/// complete when every item is used. A scene saved complete shows its pieces no more and completes
+/// again when it is set ready to play, within its Start.
 /// </summary>
 public class SymbolHOScene : HiddenObjectScene
 {
@@ -55,9 +56,8 @@ public class SymbolHOScene : HiddenObjectScene
         item.target = targetZone;
         item.onUseFinish = onUseFinish;
         m_items.Add(item);
-        m_checkComplete = true;
 
-        if (GameState.Has(UsedKey(item)))
+        if (GameState.Has(UsedKey(item)) || GameState.Has(name + "_complete"))
         {
             foreach (Sprite sprite in sprites)
             {
@@ -146,8 +146,23 @@ public class SymbolHOScene : HiddenObjectScene
     }
 
     /// <summary>
-    /// Completion is checked a frame after registering or using, so it also comes on a visit to a
-    /// scene whose items were all used before.
+    /// The scene sets this once its items are registered: a scene saved complete completes here, so
+    /// the rest of its Start finds it complete.
+    /// </summary>
+    public override bool readyToPlay
+    {
+        set
+        {
+            base.readyToPlay = value;
+            if (value && GameState.Has(name + "_complete"))
+            {
+                OnComplete();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Completion is checked a frame after an item is used.
     /// </summary>
     public override void DoUpdate(float timeDelta)
     {

@@ -2,6 +2,7 @@
 // would and played with clicks and drags.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using CompositionTool;
 using UnityEngine;
@@ -215,6 +216,25 @@ public class MinigameTests : GameTest
         Assert.Equal(new Vector2(400f, 500f), (Vector2)tiles[0].transform.position);
         Assert.Equal(new Vector2(1300f, 500f), (Vector2)tiles[3].transform.position);
         Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
+    }
+
+    [Fact]
+    public void DwarfTilesAreWhereTheyWereLeftOnTheNextVisit()
+    {
+        StartWithPanel();
+        DwarfLevel();
+        App.LoadLevel("31_mg_dwarf_puzzle_sw");
+        Frames(2);
+        List<Sprite> tiles = Field<List<Sprite>>(App.screenStack.Top(), "m_puzzlePicture1");
+        Swap(tiles, 0, 2);
+        Swap(tiles, 1, 3);
+        Assert.Equal(new[] { 1300f, 1000f, 700f, 400f }, tiles.Select(tile => tile.transform.position.x));
+
+        Click(Zone(((MinigameScene)App.screenStack.Top()).m_returnPortal, 960f, 60f));
+        App.LoadLevel("31_mg_dwarf_puzzle_sw");
+        Frames(2);
+        tiles = Field<List<Sprite>>(App.screenStack.Top(), "m_puzzlePicture1");
+        Assert.Equal(new[] { 1300f, 1000f, 700f, 400f }, tiles.Select(tile => tile.transform.position.x));
     }
 
     private static readonly Vector2 s_webCentre = new Vector2(746f, 511f);
@@ -437,6 +457,26 @@ public class MinigameTests : GameTest
         Assert.Equal(1f, frog.GetFloat("exit"));
         Seconds(2f);
         Assert.True(frog == null);
+    }
+
+    [Fact]
+    public void BookWonAtTheConsoleOpensOnTheNextVisitWithThePageButtonsHiddenWhileTheFrogSits()
+    {
+        BookLevel();
+        GameState.Set("03_frog_pink_getout", true);
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Key(KeyCode.BackQuote);
+        Player.TypeLine("win");
+        Seconds(4f);
+
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Scene_06_book_wh book = (Scene_06_book_wh)App.screenStack.Top();
+        Assert.True(Field<Sprite>(book, "m_layerBookOpen").visible);
+        Assert.True(Field<Sprite>(book, "m_layerBookClose") == null);
+        Assert.Equal(new[] { false, false, false, false }, book.GetComponentsInChildren<Sprite>().Where(s => s.name == "stone").Select(s => s.visible));
+        Assert.False(Field<Button>(book, "m_buttonRight").visible);
     }
 
     [Fact]
