@@ -33,6 +33,12 @@ public class AnimatedLogo
 
     private static void CreateCETextIfNeeded(Transform parent)
     {
+        if (App.COLLECTORS_EDITION)
+        {
+            TextMesh text = TextMeshExtensions.CreateTextMesh(AnimatedLogo.GetCollectorsEditionText(), "psicopatologia", 11, false, 0);
+            text.transform.parent = parent;
+            text.transform.localPosition = new Vector3(0, -300, -30);
+        }
     }
 
     /// <summary>

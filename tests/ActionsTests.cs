@@ -206,6 +206,16 @@ public class ActionsTests : GameTest
     }
 
     [Fact]
+    public void AnimatedLogoOfACollectorsEditionHasItsEditionLabelUnderIt()
+    {
+        StartApp();
+        CompositionSequence logo = AnimatedLogo.Create();
+        TextMesh label = logo.GetComponentInChildren<TextMesh>();
+        Assert.Equal("Platinum Edition", label.text);
+        Assert.True(label.transform.position.y < logo.GetObjects<CompositionElement>(true).Min(layer => layer.globalPos.y));
+    }
+
+    [Fact]
     public void CompositionShowsItsChildrenOnlyInsideTheirLifetime()
     {
         CompositionSequence sequence = CompositionSequence.Create();
