@@ -8,23 +8,21 @@ using UnityEngine;
 /// </summary>
 public class Button : Sprite
 {
-    private bool m_disabled;
-
     public Action<MouseResponder> onDisabledClick;
 
     public void Disable()
     {
-        this.m_disabled = true;
+        this.enabled = false;
     }
 
     public void Enable()
     {
-        this.m_disabled = false;
+        this.enabled = true;
     }
 
     protected override void Click()
     {
-        if (!this.m_disabled)
+        if (this.enabled)
         {
             base.Click();
         }

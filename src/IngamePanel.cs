@@ -5,10 +5,12 @@ using UnityEngine;
 /// <summary>
 /// The in-game HUD: menu, diary, diary record, hint and return buttons and a tip line. The menu
 /// button opens the in-game menu; a diary button blocks the panel until the diary has opened.
-/// The hint button waits for hintCooldown seconds.
+/// The hint button waits for hintCooldown seconds, kept in GameState "hint_cooldown".
 /// </summary>
 public class IngamePanel : GenericPanel<IngamePanel>
 {
+    public const float HINT_COOLDOWN = 60f;
+
     [SerializeField] private Button m_btnMenu;
     [SerializeField] private Button m_btnDiary;
     [SerializeField] private Button m_btnDiaryRecord;
@@ -16,6 +18,7 @@ public class IngamePanel : GenericPanel<IngamePanel>
     [SerializeField] private Button m_btnReturn;
     [SerializeField] private Sprite m_returnShadow;
     [SerializeField] private TextMesh m_tip;
+    [SerializeField] private Sprite m_hintMarker;
 
     /// <summary>Set while a screen opened from the panel is loading; its buttons do nothing.</summary>
     public bool m_blocked;
@@ -50,7 +53,10 @@ public class IngamePanel : GenericPanel<IngamePanel>
         m_btnMenu.onMouseClick += OnMenuClick;
         m_btnDiary.onMouseClick += OnDiaryClick;
         m_btnDiaryRecord.onMouseClick += OnDiaryClick;
+        m_btnHint.onMouseClick += OnHintClick;
         m_tip.text = string.Empty;
+        m_hintMarker.ignoreMouse = true;
+        m_hintMarker.Hide();
     }
 
     /// <summary>Hides the panel if it is shown; tells whether it was.</summary>
@@ -104,6 +110,7 @@ public class IngamePanel : GenericPanel<IngamePanel>
         if (cooling)
         {
             hintCooldown = Mathf.Max(0f, hintCooldown - timeDelta);
+            GameState.Set("hint_cooldown", hintCooldown);
         }
         if (cooling != m_hintDisabled)
         {
@@ -125,6 +132,36 @@ public class IngamePanel : GenericPanel<IngamePanel>
         {
             IngameMenuScreen.DoShow();
         }
+    }
+
+    /// <summary>
+    /// Points at where to act in the top scene: a mini quest of it that still stands (with its
+    /// tip), else its hint candidate. The marker shows there for a moment and the cooldown
+    /// restarts; with nothing to point at, nothing happens.
+    /// </summary>
+    private void OnHintClick(MouseResponder button)
+    {
+        Scene scene = App.screenStack.Top() as Scene;
+        if (m_blocked || scene == null)
+        {
+            return;
+        }
+
+        string tipKey;
+        Vector2? point = GlobalHint.StandingMiniQuest(scene, out tipKey) ?? scene.GlobalHintCandidate();
+        if (point == null)
+        {
+            return;
+        }
+
+        if (tipKey != null)
+        {
+            scene.ShowTip(tipKey);
+        }
+        m_hintMarker.transform.position = new Vector3(point.Value.x, point.Value.y, m_hintMarker.transform.position.z);
+        m_hintMarker.Show();
+        AddTimer(2f, t => m_hintMarker.Hide());
+        hintCooldown = HINT_COOLDOWN;
     }
 
     private void OnDiaryClick(MouseResponder button)

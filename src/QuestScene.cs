@@ -67,6 +67,7 @@ public class QuestScene : Scene
     public override void Start()
     {
         base.Start();
+        IngamePanel.Show();
 
         if (Profiles.current != null)
         {

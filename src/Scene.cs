@@ -175,7 +175,8 @@ public class Scene : Screen
 
     /// <summary>
     /// The object leaves the scene and flies to the tool's slot (or the first free one) while the
-    /// inventory is open; the slot fills when it arrives.
+    /// inventory is open; the slot fills when it arrives and the found-tool screen opens over the
+    /// scene.
     /// </summary>
     void FlyToInventory(GameObject toolObject, Tool tool)
     {
@@ -211,15 +212,12 @@ public class Scene : Screen
                 Destroy(toolObject);
                 tool.flying = false;
                 InventoryPanel.Reload(true);
-                if (this != null)
-                {
-                    OnToolFoundFinish(tool);
-                }
+                ToolFoundScreen.Show(tool, screen => OnToolFoundFinish(tool));
             })));
     }
 
     /// <summary>
-    /// The inventory opened for the flight closes again.
+    /// The found-tool screen has closed: the inventory opened for the flight closes again.
     /// </summary>
     protected virtual void OnToolFoundFinish(Tool tool)
     {
@@ -227,8 +225,9 @@ public class Scene : Screen
     }
 
     /// <summary>
-    /// The active tool dropped on the zone: the right one is used up and completes the task, a
-    /// wrong one goes to OnWrongTool. With closeInventory the inventory closes after the right one.
+    /// The active tool dropped on the zone: the right one completes the task while still in hand,
+    /// then is used up; a wrong one goes to OnWrongTool. With closeInventory the inventory closes
+    /// after the right one.
     /// </summary>
     public Task AddApplyToolTask(string toolName, ActiveZone zone, Action<Task> onApply, Cursor.Type cursor, bool closeInventory = true)
     {
@@ -295,10 +294,10 @@ public class Scene : Screen
 
             m_dontDropTool = true;
             Tools.Remove(tool.name);
-            inventory.DropActiveTool(false, false);
             RemoveActive(task.trigger, task);
             task.onApply(task);
             task.Complete();
+            inventory.DropActiveTool(false, false);
             if (task.closeInventory)
             {
                 InventoryPanel.DoClose();
@@ -346,6 +345,26 @@ public class Scene : Screen
             task.Complete();
         };
         return task;
+    }
+
+    /// <summary>
+    /// Where a hint points in this scene: the first task that can be done now, if any.
+    /// </summary>
+    public virtual Vector2? GlobalHintCandidate()
+    {
+        foreach (List<Task> tasks in activeTasks.Values)
+        {
+            foreach (Task task in tasks)
+            {
+                ApplyToolTask apply = task as ApplyToolTask;
+                if (apply != null ? Tools.Have(apply.toolName) : task.zone.visible)
+                {
+                    return task.zone.transform.position;
+                }
+            }
+        }
+
+        return null;
     }
 
     public void CreateLevelLink(ActiveZone zone, string levelName, Cursor.Type cursor)

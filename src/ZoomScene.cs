@@ -120,26 +120,6 @@ public class ZoomScene : Scene
         AddTimer(time, t => Disable());
     }
 
-    /// <summary>
-    /// Where a hint points in this zoom: the first task that can be done now, if any.
-    /// </summary>
-    public virtual Vector2? GlobalHintCandidate()
-    {
-        foreach (List<Task> tasks in activeTasks.Values)
-        {
-            foreach (Task task in tasks)
-            {
-                ApplyToolTask apply = task as ApplyToolTask;
-                if (apply != null ? Tools.Have(apply.toolName) : task.zone.visible)
-                {
-                    return task.zone.transform.position;
-                }
-            }
-        }
-
-        return null;
-    }
-
     public CompositeTask MakeCompositeTask(string name, params Task[] tasks)
     {
         return new CompositeTask(name, tasks);

@@ -46,6 +46,7 @@ public class FloorsTests : GameTest
             }
             Place(screen.m_fade, new Vector2(960, 540), 2000);
         }));
+        ToolFoundLevel();
         T built = null;
         OnLevel(level, () => built = Build<T>(level, room => { Room(room); if (fill != null) fill(room); }));
 
@@ -331,6 +332,7 @@ public class FloorsTests : GameTest
         Assert.Contains("page_13", Profiles.current.journal.pages);
         Click(Zone(zoom, "m_zoneTakeCrystalPink"));
         Seconds(1);
+        CloseToolFound();
 
         Use("17_emblem", Zone(zoom, "m_zoneApplyEmblem"));
         Seconds(1);
@@ -340,9 +342,11 @@ public class FloorsTests : GameTest
         Assert.Contains("page_16", Profiles.current.journal.pages);
         Click(Zone(zoom, "m_zoneTakeCrystalGreen"));
         Seconds(1);
+        CloseToolFound();
         Assert.Same(zoom, Top<Scene_04_zoom_floor>());
         Click(Zone(zoom, "m_zoneTakeKeyFromBroom"));
         Seconds(1);
+        CloseToolFound();
 
         Assert.True(Tools.Have("04_key_from_broom") && Tools.Have("04_crystal_pink") && Tools.Have("17_crystal_green"));
         Assert.Same(room, App.screenStack.Top());
@@ -477,6 +481,7 @@ public class FloorsTests : GameTest
         {
             Click(Zone(box, zone));
             Seconds(1);
+            CloseToolFound();
         }
         Assert.Same(kitchen, App.screenStack.Top());
         Assert.True(Tools.Have("142_butter") && Tools.Have("142_milk") && Tools.Have("142_toy_kitchen_boy"));
@@ -513,7 +518,9 @@ public class FloorsTests : GameTest
         Assert.False(zoom.isNeededVisit);
         Assert.Equal((Vector2)Zone(zoom, "m_zoneTakeVegetableChip").transform.position, zoom.GlobalHintCandidate());
         Click(Zone(zoom, "m_zoneTakeVegetableChip"));
-        Seconds(2);
+        Seconds(1);
+        CloseToolFound();
+        Seconds(1);
         Assert.Equal(1, Tools.Get("138_vegetable_chip").piecesFound);
         Assert.IsType<Scene_142_kitchen_r>(App.screenStack.Top());
         Assert.True(GameState.Has("140_zoom_spyglass_disabled"));

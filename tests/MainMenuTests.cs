@@ -56,7 +56,7 @@ public class MainMenuTests : GameTest
 
     private static bool Disabled(Button button)
     {
-        return Field<bool>(button, "m_disabled");
+        return !button.enabled;
     }
 
     private static T Place<T>(T sprite, float x, float y) where T : Sprite

@@ -151,6 +151,31 @@ public class MinigameTests : GameTest
         Assert.Contains("01_prison_wh", Application.requestedLevels);
     }
 
+    [Fact]
+    public void SnakePuzzleAppliedAtTutorialStep12LeadsToTheHelpStep()
+    {
+        StartWithPanel();
+        Build<IngamePanel>("ingame_panel");
+        InventoryPanel inventory = Build<InventoryPanel>("inventory_panel", QuestTests.BuildInventory);
+        GameState.Set("tutorial_choise_done", true);
+        Tutorial.currentStep = 12;
+        SnakeLevel();
+        GameState.Remove("01_mg_snake_puzzle_wh_apply_01_triangular_puzzle_m_zoneApllyTriangularPuzzle");
+        for (int i = 0; i < 3; i++)
+        {
+            Tools.Add("01_triangular_puzzle");
+        }
+        App.LoadLevel("01_mg_snake_puzzle_wh");
+        Frames(2);
+
+        Click(inventory.slots.Find(slot => slot.tool != null && slot.tool.name == "01_triangular_puzzle"));
+        Click(Zone(Field<ActiveZone>(App.screenStack.Top(), "m_zoneApllyTriangularPuzzle"), 960f, 150f));
+        Assert.Equal(13, Tutorial.currentStep);
+        Assert.NotNull(GameObject.Find("tutorial_step_13"));
+        Assert.Null(inventory.activeTool);
+        Assert.False(Tools.Have("01_triangular_puzzle"));
+    }
+
     /// <summary>Four tiles in a row, each on another's slot; the puzzle piece was applied before.</summary>
     private void DwarfLevel()
     {
@@ -415,11 +440,24 @@ public class MinigameTests : GameTest
     }
 
     [Fact]
+    public void HintInTheBookPointsFirstAtItsStandingMiniQuestWithItsTip()
+    {
+        BookLevel();
+        GameState.Set("06_mq_need_drag_stone", true);
+        App.LoadLevel("06_book_wh");
+        Frames(2);
+        Click(Zone(IngamePanel.instance.btnHint, 60f, 60f));
+        ActiveZone dropZone = Field<ActiveZone>(App.screenStack.Top(), "m_zoneDragStone");
+        Assert.Equal((Vector2)dropZone.transform.position, (Vector2)Field<Sprite>(IngamePanel.instance, "m_hintMarker").transform.position);
+        Assert.Equal(Localization.GetString("06_mq_need_drag_stone", "tips"), Field<TextMesh>(IngamePanel.instance, "m_tip").text);
+    }
+
+    [Fact]
     public void BookPinkFrogOpensTheCasketGivesThePortraitAndLeaves()
     {
         BookLevel();
         GameState.Set("03_frog_pink_getout", true);
-        OnLevel("tool_found", () => Build<ToolFoundScreen>("tool_found", screen => screen.transform.localPosition = new Vector3(0f, 0f, -3000f)));
+        ToolFoundLevel();
         App.LoadLevel("06_book_wh");
         Frames(2);
         Scene_06_book_wh book = (Scene_06_book_wh)App.screenStack.Top();
@@ -431,9 +469,7 @@ public class MinigameTests : GameTest
         Seconds(3.5f);
         Click(Field<ActiveZone>(book, "m_zoneTakePrincessPortraitLeft"));
         Assert.True(Tools.Have("06_portrait_sb"));
-        Assert.Equal("tool_found", App.screenStack.Top().name);
-
-        Click(new Vector2(1500f, 900f));
+        CloseToolFound();
         Assert.Equal(1f, frog.GetFloat("exit"));
         Seconds(2f);
         Assert.True(frog == null);

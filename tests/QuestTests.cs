@@ -22,6 +22,7 @@ public class QuestTests : GameTest
         OnLevel("inventory_panel_small", () => m_inventory = Build<InventoryPanel>("inventory_panel_small", BuildInventory));
         OnLevel("symbol_ho_panel", () => Build<SymbolHOPanel>("symbol_ho_panel"));
         OnLevel("tutorial_dialog", () => Build<RequestDialog<bool>>("tutorial_dialog", BuildDialog));
+        ToolFoundLevel();
         Rooms();
 
         StartApp();
@@ -69,7 +70,7 @@ public class QuestTests : GameTest
     /// Seven slots and the spare along the top; the scroll and lock buttons sit in their own
     /// containers, as in the panel's level.
     /// </summary>
-    private static void BuildInventory(InventoryPanel panel)
+    internal static void BuildInventory(InventoryPanel panel)
     {
         foreach (string field in new[] { "m_buttonScrollLeft", "m_buttonScrollRight", "m_btnInventoryLocked", "m_btnInventoryUnlocked" })
         {
@@ -202,6 +203,7 @@ public class QuestTests : GameTest
         Seconds(1);
         Assert.Equal("01_spoon", m_inventory.slots[0].tool.name);
         Assert.True(Field<Sprite>(prison, "m_layerSpoon") == null);
+        CloseToolFound();
 
         Tools.Add("01_triangular_puzzle");
         Console("addtool 01_collar 01_fork 02_diamond 02_violin 04_crystal_pink 05_handle");
@@ -212,8 +214,6 @@ public class QuestTests : GameTest
         Click(Zone<Button>(m_inventory, "m_buttonScrollRight"));
         Seconds(1);
         Assert.Equal("01_spoon", m_inventory.slots[6].tool.name);
-        Click(Zone<Button>(m_inventory, "m_buttonScrollLeft"));
-        Seconds(1);
 
         Use("01_fork", Zone(prison, "m_zoneApplyCollar"));
         Assert.Equal(Localization.GetString("01_wrong_fork", "tips"), Tip());
@@ -256,6 +256,23 @@ public class QuestTests : GameTest
         Assert.Equal(1, Tutorial.currentStep);
         Seconds(1);
         Assert.True(Tools.Have("01_spoon"));
+        CloseToolFound();
+
+        Click(Zone(prison, "m_zoneZoomFloor"));
+        Frames(2);
+        Scene_01_zoom_floor floor = Top<Scene_01_zoom_floor>();
+        Assert.Equal(3, Tutorial.currentStep);
+        Assert.True(GameState.Has("inventory_locked"));
+        Use("01_spoon", Zone(floor, "m_zoneApplySpoon"));
+        Assert.Equal(4, Tutorial.currentStep);
+        Assert.False(GameState.Has("inventory_locked"));
+        Seconds(3);
+        Click(new Vector2(100, 700));
+        Frames(2);
+        Assert.Same(prison, App.screenStack.Top());
+        Assert.Equal(10, Tutorial.currentStep);
+        Click(m_ingame.btnHint);
+        Assert.Equal(11, Tutorial.currentStep);
 
         Console("addtool 01_collar");
         Use("01_collar", Zone(prison, "m_zoneApplyCollar"));
@@ -283,20 +300,6 @@ public class QuestTests : GameTest
         Click(m_ingame.btnReturn);
         Frames(2);
         Assert.Same(prison, App.screenStack.Top());
-        Assert.Equal(2, Tutorial.currentStep);
-
-        Click(Zone(prison, "m_zoneZoomFloor"));
-        Frames(2);
-        Scene_01_zoom_floor floor = Top<Scene_01_zoom_floor>();
-        Assert.Equal(3, Tutorial.currentStep);
-        Assert.True(GameState.Has("inventory_locked"));
-        Use("01_spoon", Zone(floor, "m_zoneApplySpoon"));
-        Assert.Equal(4, Tutorial.currentStep);
-        Assert.False(GameState.Has("inventory_locked"));
-        Seconds(3);
-        Click(new Vector2(100, 700));
-        Frames(2);
-        Assert.Same(prison, App.screenStack.Top());
         Assert.True(Shown(Zone<Sprite>(prison, "m_layerFrontPlaneEnd")));
 
         App.LoadLevel("01_prison_wh");
@@ -308,7 +311,91 @@ public class QuestTests : GameTest
         Assert.True(Shown(Zone<Sprite>(again, "m_layerHandleLeft")));
         Assert.True(Shown(Zone(again, "m_portalForwardStatue")));
         Assert.True(Shown(Zone<Sprite>(again, "m_layerFrontPlaneEnd")));
-        Assert.Equal(10, Tutorial.currentStep);
+        Assert.Equal(11, Tutorial.currentStep);
+    }
+
+    [Fact]
+    public void ScrollArrowShiftsTheBarAgainOnASecondClick()
+    {
+        StartGame("01_prison_wh", false);
+        Console("addtool 01_spoon 01_collar 01_fork 02_diamond 02_violin 04_crystal_pink 05_handle 17_emblem 142_tail");
+        List<string> before = m_inventory.slots.ConvertAll(slot => slot.tool.name);
+        Button right = Zone<Button>(m_inventory, "m_buttonScrollRight");
+
+        Click(right);
+        Seconds(1);
+        Assert.Equal(before[1], m_inventory.slots[0].tool.name);
+        Click(right);
+        Seconds(1);
+        Assert.Equal(before[2], m_inventory.slots[0].tool.name);
+        Assert.False(Shown(right));
+    }
+
+    [Fact]
+    public void FoundToolScreenOpensAfterTheFlightAndItsCloseMovesTheTutorialOn()
+    {
+        StartGame("01_prison_wh", true);
+        Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
+        Click(Zone(prison, "m_zoneTakeSpoon"));
+        Seconds(1);
+        Assert.Equal(Tools.Get("01_spoon").localizedName, Top<ToolFoundScreen>().m_content.text);
+        Assert.Equal(1, Tutorial.currentStep);
+        CloseToolFound();
+        Assert.Same(prison, App.screenStack.Top());
+        Assert.Equal(2, Tutorial.currentStep);
+        Assert.NotNull(GameObject.Find("tutorial_step_2"));
+
+        Click(Zone(prison, "m_zoneZoomFloor"));
+        Scene_01_zoom_floor floor = Top<Scene_01_zoom_floor>();
+        Assert.Equal(3, Tutorial.currentStep);
+        Use("01_spoon", Zone(floor, "m_zoneApplySpoon"));
+        Seconds(3);
+        Click(Zone(floor, "m_zoneTakeFork"));
+        Seconds(1);
+        Assert.Equal(4, Tutorial.currentStep);
+        CloseToolFound();
+        Assert.Equal(5, Tutorial.currentStep);
+        Assert.NotNull(GameObject.Find("tutorial_step_5"));
+    }
+
+    [Fact]
+    public void HintMarksWhereToActAndKeepsItsCooldown()
+    {
+        StartGame("01_prison_wh", false);
+        Scene_01_prison_wh prison = Top<Scene_01_prison_wh>();
+        Sprite marker = Field<Sprite>(m_ingame, "m_hintMarker");
+        Click(Zone(prison, "m_zoneTakeSpoon"));
+        Seconds(1);
+        CloseToolFound();
+        Click(m_ingame.btnHint);
+        Assert.False(marker.visible);
+        Assert.Equal(0f, m_ingame.hintCooldown);
+
+        Console("addtool 01_collar");
+        Click(m_ingame.btnHint);
+        Assert.True(marker.visible);
+        Assert.Equal((Vector2)Zone(prison, "m_zoneApplyCollar").transform.position, (Vector2)marker.transform.position);
+        Assert.InRange((float)GameState.Get("hint_cooldown"), 59f, 60f);
+        Seconds(2);
+        Assert.False(marker.visible);
+        Click(m_ingame.btnHint);
+        Assert.False(marker.visible);
+    }
+
+    [Fact]
+    public void RoomAfterTheIntroShowsThePanelAndItsMenuButtonOpensTheMenu()
+    {
+        OnLevel("00_intro", () => Build<Scene_00_intro>("00_intro"));
+        OnLevel("ingame_menu", () => Build<IngameMenuScreen>("ingame_menu"));
+        StartGame("00_intro", false);
+        Assert.False(IngamePanel.visible);
+        Seconds(1.2f);
+        Click(FindButton("tutorial_dialog", "no"));
+        Assert.NotNull(Top<Scene_01_prison_wh>());
+        Assert.True(IngamePanel.visible);
+
+        Click(m_ingame.transform.Find("m_btnMenu"));
+        Assert.NotNull(Top<IngameMenuScreen>());
     }
 
     [Fact]
@@ -329,6 +416,7 @@ public class QuestTests : GameTest
         Assert.False(Tools.Have("01_fork"));
         Click(Zone(dog, "m_zoneTakeCollar"));
         Seconds(1);
+        CloseToolFound();
 
         Assert.True(Tools.Have("01_collar"));
         Assert.Same(prison, App.screenStack.Top());
@@ -352,6 +440,7 @@ public class QuestTests : GameTest
         Seconds(3);
         Click(Zone(floor, "m_zoneTakeFork"));
         Seconds(1);
+        CloseToolFound();
         Click(Zone(floor, "m_zoneTakePaper"));
         Assert.True(Shown(Zone<Sprite>(floor, "m_layerPaperBig")));
         Click(Zone<Sprite>(floor, "m_layerPaperBig"));
@@ -359,6 +448,7 @@ public class QuestTests : GameTest
         Assert.Contains("page_2", Profiles.current.journal.pages);
         Click(Zone(floor, "m_zoneTakePuzzlePart"));
         Seconds(1);
+        CloseToolFound();
 
         Assert.Equal(1, Tools.Get("01_triangular_puzzle").piecesFound);
         Assert.True(Tools.Have("01_fork"));
@@ -418,11 +508,14 @@ public class QuestTests : GameTest
         Use("17_treble_clef", Zone(skeleton, "m_zoneApplyTrebleClef"));
         Seconds(1);
         Click(Zone(skeleton, "m_zoneTakeViolin"));
+        Seconds(1);
+        CloseToolFound();
         Click(Zone(skeleton, "m_zonePushSkeleton"));
         Seconds(2);
         Assert.Equal(Localization.GetString("02_after_push_skeleton", "tips"), Tip());
         Click(Zone(skeleton, "m_zoneTakeDiamond"));
         Seconds(1);
+        CloseToolFound();
         Assert.True(Tools.Have("02_violin"));
         Assert.True(Tools.Have("02_diamond"));
 
