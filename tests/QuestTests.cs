@@ -396,6 +396,8 @@ public class QuestTests : GameTest
 
         Click(m_ingame.transform.Find("m_btnMenu"));
         Assert.NotNull(Top<IngameMenuScreen>());
+        Key(KeyCode.Escape);
+        Assert.NotNull(Top<Scene_01_prison_wh>());
     }
 
     [Fact]
