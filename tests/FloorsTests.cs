@@ -33,8 +33,8 @@ public class FloorsTests : GameTest
             panel.transform.localPosition = new Vector3(0, 0, -8000);
             Place(Get<Component>(panel, "m_btnDiary"), new Vector2(100, 60), 80);
         }));
-        OnLevel("inventory_panel", () => m_inventory = Build<InventoryPanel>("inventory_panel", BuildInventory));
-        OnLevel("inventory_panel_small", () => m_inventory = Build<InventoryPanel>("inventory_panel_small", BuildInventory));
+        OnLevel("inventory_panel", () => m_inventory = Build<InventoryPanel>("inventory_panel", QuestTests.BuildInventory));
+        OnLevel("inventory_panel_small", () => m_inventory = Build<InventoryPanel>("inventory_panel_small", QuestTests.BuildInventory));
         OnLevel("diary_screen", () => Build<DiaryScreen>("diary_screen", BuildDiary));
         OnLevel("achievement_screen", () => Build<AchievementScreen>("achievement_screen", screen =>
         {
@@ -55,27 +55,6 @@ public class FloorsTests : GameTest
         App.StartPlaying(level);
         Frames(2);
         return built;
-    }
-
-    private static void BuildInventory(InventoryPanel panel)
-    {
-        foreach (string field in new[] { "m_buttonScrollLeft", "m_buttonScrollRight", "m_btnInventoryLocked", "m_btnInventoryUnlocked" })
-        {
-            GameObject container = new GameObject(field + "_container");
-            container.AddComponent<GameContainer>().transform.parent = panel.transform;
-            Get<Button>(panel, field).transform.parent = container.transform;
-        }
-        for (int i = 3; i <= 10; i++)
-        {
-            GameObject slotObject = new GameObject(i < 10 ? "item_slot" + i : "item_slot_ex");
-            slotObject.transform.parent = panel.transform;
-            InventorySlot slot = slotObject.AddComponent<InventorySlot>();
-            FillFields(slot, slotObject.transform);
-            slot.title.font = new Font("title");
-            slot.title.renderer.material = slot.title.font.material;
-            Place(slot, new Vector2(420 + 180 * (i - 3), 1000), 120);
-            slot.z = -50;
-        }
     }
 
     /// <summary>The arrows, close and tab buttons in a row; each tab button sits on its tab sprite.</summary>
