@@ -37,30 +37,7 @@ public static class Console
         {
             return;
         }
-        foreach (char c in UnityEngine.Input.inputString)
-        {
-            if (c == '`')
-            {
-                continue;
-            }
-            if (c == '\b')
-            {
-                if (s_line.Length > 0)
-                {
-                    s_line = s_line.Substring(0, s_line.Length - 1);
-                }
-            }
-            else if (c == '\n' || c == '\r')
-            {
-                string line = s_line;
-                s_line = string.Empty;
-                Run(line);
-            }
-            else
-            {
-                s_line += c;
-            }
-        }
+        s_line = Input.EditLine(s_line, Run, "`");
     }
 
     private static void Run(string line)

@@ -43,6 +43,38 @@ public static class Input
         return UnityEngine.Input.GetKeyUp(key) && key != s_takenKey;
     }
 
+    /// <summary>
+    /// The line with this frame's typed text applied: Backspace deletes the last character, Return
+    /// hands the line to onReturn and begins a new one, and the characters of skip are left out.
+    /// </summary>
+    public static string EditLine(string line, Action<string> onReturn, string skip = "")
+    {
+        foreach (char c in UnityEngine.Input.inputString)
+        {
+            if (skip.IndexOf(c) >= 0)
+            {
+                continue;
+            }
+            if (c == '\b')
+            {
+                if (line.Length > 0)
+                {
+                    line = line.Substring(0, line.Length - 1);
+                }
+            }
+            else if (c == '\n' || c == '\r')
+            {
+                onReturn(line);
+                line = string.Empty;
+            }
+            else
+            {
+                line += c;
+            }
+        }
+        return line;
+    }
+
     public static bool GetMouseButton(int button)
     {
         return UnityEngine.Input.GetMouseButton(button);

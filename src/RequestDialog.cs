@@ -54,23 +54,11 @@ public class RequestDialog<T> : Screen
         {
             return;
         }
-        foreach (char c in UnityEngine.Input.inputString)
+        m_typed = Input.EditLine(m_typed, typed => Answer((T)(object)typed));
+        if (!m_answered)
         {
-            if (c == '\b')
-            {
-                m_typed = m_typed.Substring(0, Math.Max(0, m_typed.Length - 1));
-            }
-            else if (c == '\n' || c == '\r')
-            {
-                Answer((T)(object)m_typed);
-                return;
-            }
-            else
-            {
-                m_typed += c;
-            }
+            m_content.text = m_typed;
         }
-        m_content.text = m_typed;
     }
 
     public void Answer(T answer)
