@@ -27,7 +27,7 @@ public class ConceptArtScreen : Screen
     void OnSaveClick(MouseResponder m)
     {
         // The texture is encoded and sent up to three times; the first call that returns true
-        // shows the dialog and stops.
+        // shows the dialog and stops. When all three fail no dialog is shown.
         try
         {
             // The cast yields null for a texture that is not a Texture2D, and the resulting
@@ -59,8 +59,10 @@ public class ConceptArtScreen : Screen
             bool b2 = _saveConcept(bytes2, tx2d.width, tx2d.height);
             Debug.Log("try 3: " + b2);
             
-            // Reached after the third call whatever it returned.
-            MessageDialog.DoShow("message_dialog", Localization.GetString("SAVED", "common") + "\n", null, 10f);
+            if (b2)
+            {
+                MessageDialog.DoShow("message_dialog", Localization.GetString("SAVED", "common") + "\n", null, 10f);
+            }
         }
         catch (System.Exception e)
         {
@@ -70,12 +72,13 @@ public class ConceptArtScreen : Screen
 
     /// <summary>
     /// Splits a path into lines of at most cropStep characters, breaking just after a '/'. Example
-    /// with cropStep 10: "aa/bbbb/cccccc/d" becomes "aa/bbbb/\ncccccc/d".
+    /// with cropStep 10: "aa/bbbb/cccccc/d" becomes "aa/bbbb/\ncccccc/d". A part with no '/' is
+    /// left whole.
     /// </summary>
     string CropPath(string path, int cropStep)
     {
         const string symb = "/";
-        if (path.Length > cropStep)
+        if (path.Length > cropStep && path.Contains(symb))
         {
             int pos = path.IndexOf(symb);
             while (pos < cropStep)

@@ -232,6 +232,8 @@ public class MainMenuScreen : Screen
 		while (parent.transform.GetChildCount() > 0)
 		{
 			var child = parent.transform.GetChild(0);
+			// Destroy waits for the end of the frame, so the child is detached for the count to drop.
+			child.parent = null;
 			UnityEngine.Object.Destroy(child.gameObject);
 		}
 	}
@@ -273,6 +275,13 @@ public class MainMenuScreen : Screen
 				AppState.Set("0030_1st_run_press_play", true);
 				Debug.LogWarning("flurry event: 0030_1st_run_press_play");
 				MonoSingleton<Flurry>.Instance.LogEvent("0030_1st_run_press_play", new Dictionary<string, string> { {"t_log_cal", App.LogCalTime()}, {"t_log_play", App.LogPlayTime()} });
+			}
+
+			// Without a profile (its name was dismissed empty) a name is asked for first.
+			if (Profiles.current == null)
+			{
+				ShowNewProfileDialog();
+				return;
 			}
 
 			// A gameType of -1 means no mode has been chosen yet. The mode dialog stores the
@@ -801,7 +810,7 @@ public class MainMenuScreen : Screen
 		sp4.ignoreMouse=true;
 		sp4.transform.parent = m_targetButtonName.transform;
 		sp4.transform.localPosition = new Vector3(0, 0, -3);
-		sp3.  HotSpotToCenter();
+		sp4.  HotSpotToCenter();
 		
 		// The panel and shadow are stretched to fit the text plus margin. For example, text 154
 		// wide gives 154 + 100 = 254, and over a text_bg width of 254 that is a scale of 1. Text

@@ -113,7 +113,8 @@ public class Scene_01_mg_snake_puzzle_wh : MinigameScene
 				// If the task was already complete, the game just restarts, with no sound,
 				// GameState write or tutorial rollback.
 				if (!task.complete) {
-					if (!Tutorial.isComplete
+					if (tutorial != null
+					    && !Tutorial.isComplete
 					    && Tutorial.currentStep == 12
 					    && GenericPanel<InventoryPanel>.instance.activeTool != null
 					    && GenericPanel<InventoryPanel>.instance.activeTool.name == "01_triangular_puzzle") {
@@ -502,8 +503,9 @@ public class Scene_01_mg_snake_puzzle_wh : MinigameScene
 	public override void OnBecameTop ()
 	{
 		base.OnBecameTop ();
-		// When this screen is on top again at step 14, the skip hint is shown again.
-		if (!Tutorial.isComplete && Tutorial.currentStep == 14) {
+		// When this screen is on top again at step 14, the skip hint is shown again, unless
+		// AddTutorial registered no steps.
+		if (tutorial != null && !Tutorial.isComplete && Tutorial.currentStep == 14) {
 			tutorial.RevertStep (15);
 		}
 	}

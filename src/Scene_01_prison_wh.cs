@@ -453,152 +453,157 @@ public class Scene_01_prison_wh : QuestScene
         // moved past step 10.
         if (GlobalHint.NeedCollectGameInfo || Tutorial.isComplete || Tutorial.currentStep > 10)
             return;
-        tutorial = Tutorial.instance;
-
-        step0 = new TutorialStep
+        // The steps and their handlers are built once. A zoom that closes runs this again only
+        // for the start and the reverts below.
+        if (tutorial == null)
         {
-            number = 0,
-            actionText = "01_take_spoon_click",
-            text = "01_take_spoon",
-            position = new Vector2(598, 516),
-            screen = this,
-            arrowsPos = new List<Vector2> { m_zoneTakeSpoon.pos },
-            availableObjects = new HashSet<TutorialStep.TutorialActionObject>
+            tutorial = Tutorial.instance;
+
+            step0 = new TutorialStep
             {
-                new TutorialStep.TutorialActionObject
+                number = 0,
+                actionText = "01_take_spoon_click",
+                text = "01_take_spoon",
+                position = new Vector2(598, 516),
+                screen = this,
+                arrowsPos = new List<Vector2> { m_zoneTakeSpoon.pos },
+                availableObjects = new HashSet<TutorialStep.TutorialActionObject>
                 {
-                    alredyUsed = false,
-                    displayAction = TutorialStep.DisplayAction.Hide,
-                    stepAction = TutorialStep.StepAction.AcivateAllResponders,
-                    element = m_zoneTakeSpoon
+                    new TutorialStep.TutorialActionObject
+                    {
+                        alredyUsed = false,
+                        displayAction = TutorialStep.DisplayAction.Hide,
+                        stepAction = TutorialStep.StepAction.AcivateAllResponders,
+                        element = m_zoneTakeSpoon
+                    }
                 }
-            }
-        };
+            };
 
-        step0.onStart += start =>
-        {
-            // SetIfNot returns true only the first time, so each analytics event is sent once per
-            // app state, not once per tutorial start.
-            if (AppState.SetIfNot("0053_dialog_1_show", true))
+            step0.onStart += start =>
             {
-                Debug.LogWarning("flurry event: 0053_dialog_1_show");
-                Debug.LogWarning("t_log_cal: " + App.LogCalTime());
-                Debug.LogWarning("t_log_play: " + App.LogPlayTime());
-                MonoSingleton<Flurry>.Instance.LogEvent("0053_dialog_1_show", new Dictionary<string, string>
+                // SetIfNot returns true only the first time, so each analytics event is sent once per
+                // app state, not once per tutorial start.
+                if (AppState.SetIfNot("0053_dialog_1_show", true))
                 {
-                    {"t_log_cal", App.LogCalTime()},
-                    {"t_log_play", App.LogPlayTime()}
-                });
-            }
-        };
+                    Debug.LogWarning("flurry event: 0053_dialog_1_show");
+                    Debug.LogWarning("t_log_cal: " + App.LogCalTime());
+                    Debug.LogWarning("t_log_play: " + App.LogPlayTime());
+                    MonoSingleton<Flurry>.Instance.LogEvent("0053_dialog_1_show", new Dictionary<string, string>
+                    {
+                        {"t_log_cal", App.LogCalTime()},
+                        {"t_log_play", App.LogPlayTime()}
+                    });
+                }
+            };
 
-        m_zoneTakeSpoon.onMouseClick += a =>
-        {
-            if (!Tutorial.isComplete)
+            m_zoneTakeSpoon.onMouseClick += a =>
             {
-                // Input is blocked after the spoon click until OnToolFoundFinish hides the blocker
-                // for "01_spoon".
+                if (!Tutorial.isComplete)
+                {
+                    // Input is blocked after the spoon click until OnToolFoundFinish hides the blocker
+                    // for "01_spoon".
+                    m_inputBlocker.Show();
+                }
+                step0.OnElementAction(m_zoneTakeSpoon);
+            };
+
+            var step1 = new TutorialStep
+            {
+                number = 2,
+                actionText = "01_can_zoom_click",
+                text = "01_can_zoom",
+                position = new Vector2(960, 605),
+                screen = this,
+                arrowsPos = new List<Vector2> { m_zoneZoomFloor.pos },
+                availableObjects = new HashSet<TutorialStep.TutorialActionObject>
+                {
+                    new TutorialStep.TutorialActionObject
+                    {
+                        alredyUsed = false,
+                        displayAction = TutorialStep.DisplayAction.None,
+                        stepAction = TutorialStep.StepAction.None,
+                        element = m_zoneZoomFloor
+                    }
+                }
+            };
+
+            step1.onStart += start =>
+            {
+                if (AppState.SetIfNot("0054_dialog_2_show", true))
+                {
+                    Debug.LogWarning("flurry event: 0054_dialog_2_show");
+                    Debug.LogWarning("t_log_cal: " + App.LogCalTime());
+                    Debug.LogWarning("t_log_play: " + App.LogPlayTime());
+                    MonoSingleton<Flurry>.Instance.LogEvent("0054_dialog_2_show", new Dictionary<string, string>
+                    {
+                        {"t_log_cal", App.LogCalTime()},
+                        {"t_log_play", App.LogPlayTime()}
+                    });
+                }
+            };
+
+            m_zoneZoomFloor.onMouseClick += step1.OnElementAction;
+
+            // With no next step, the hint step finishes on a click of either the hint button or the
+            // input blocker. ScreenOffset shifts both positions for screen layout.
+            step10 = new TutorialStep
+            {
+                number = 10,
+                actionText = "tutorial_default_click",
+                text = "01_about_hint",
+                position = new Vector2(640, 710) + App.ScreenOffset,
+                screen = this,
+                arrowsPos = new List<Vector2> { new Vector2(100, 1000) + App.ScreenOffset },
+                availableObjects = new HashSet<TutorialStep.TutorialActionObject>
+                {
+                    new TutorialStep.TutorialActionObject
+                    {
+                        alredyUsed = false,
+                        displayAction = TutorialStep.DisplayAction.Hide,
+                        stepAction = TutorialStep.StepAction.Complete,
+                        element = IngamePanel.instance.btnHint
+                    },
+                    new TutorialStep.TutorialActionObject
+                    {
+                        alredyUsed = false,
+                        displayAction = TutorialStep.DisplayAction.Hide,
+                        stepAction = TutorialStep.StepAction.Complete,
+                        element = m_inputBlocker
+                    }
+                }
+            };
+
+            IngamePanel.instance.btnHint.onMouseClick += step10.OnElementAction;
+            m_inputBlocker.onMouseClick += step10.OnElementAction;
+
+            step10.onStart += a =>
+            {
+                if (AppState.SetIfNot("0059_dialog_7_show", true))
+                {
+                    Debug.LogWarning("flurry event: 0059_dialog_7_show");
+                    Debug.LogWarning("t_log_cal: " + App.LogCalTime());
+                    Debug.LogWarning("t_log_play: " + App.LogPlayTime());
+                    MonoSingleton<Flurry>.Instance.LogEvent("0059_dialog_7_show", new Dictionary<string, string>
+                    {
+                        {"t_log_cal", App.LogCalTime()},
+                        {"t_log_play", App.LogPlayTime()}
+                    });
+                }
                 m_inputBlocker.Show();
-            }
-            step0.OnElementAction(m_zoneTakeSpoon);
-        };
+                // The hint cooldown is cleared so the hint button can be pressed right away.
+                IngamePanel.instance.hintCooldown = 0;
+            };
 
-        var step1 = new TutorialStep
-        {
-            number = 2,
-            actionText = "01_can_zoom_click",
-            text = "01_can_zoom",
-            position = new Vector2(960, 605),
-            screen = this,
-            arrowsPos = new List<Vector2> { m_zoneZoomFloor.pos },
-            availableObjects = new HashSet<TutorialStep.TutorialActionObject>
+            step10.onFinish += a =>
             {
-                new TutorialStep.TutorialActionObject
-                {
-                    alredyUsed = false,
-                    displayAction = TutorialStep.DisplayAction.None,
-                    stepAction = TutorialStep.StepAction.None,
-                    element = m_zoneZoomFloor
-                }
-            }
-        };
+                m_inputBlocker.Hide();
+                GameState.Set("tutorial_about_hint_done", true);
+            };
 
-        step1.onStart += start =>
-        {
-            if (AppState.SetIfNot("0054_dialog_2_show", true))
-            {
-                Debug.LogWarning("flurry event: 0054_dialog_2_show");
-                Debug.LogWarning("t_log_cal: " + App.LogCalTime());
-                Debug.LogWarning("t_log_play: " + App.LogPlayTime());
-                MonoSingleton<Flurry>.Instance.LogEvent("0054_dialog_2_show", new Dictionary<string, string>
-                {
-                    {"t_log_cal", App.LogCalTime()},
-                    {"t_log_play", App.LogPlayTime()}
-                });
-            }
-        };
-
-        m_zoneZoomFloor.onMouseClick += step1.OnElementAction;
-
-        // With no next step, the hint step finishes on a click of either the hint button or the
-        // input blocker. ScreenOffset shifts both positions for screen layout.
-        step10 = new TutorialStep
-        {
-            number = 10,
-            actionText = "tutorial_default_click",
-            text = "01_about_hint",
-            position = new Vector2(640, 710) + App.ScreenOffset,
-            screen = this,
-            arrowsPos = new List<Vector2> { new Vector2(100, 1000) + App.ScreenOffset },
-            availableObjects = new HashSet<TutorialStep.TutorialActionObject>
-            {
-                new TutorialStep.TutorialActionObject
-                {
-                    alredyUsed = false,
-                    displayAction = TutorialStep.DisplayAction.Hide,
-                    stepAction = TutorialStep.StepAction.Complete,
-                    element = IngamePanel.instance.btnHint
-                },
-                new TutorialStep.TutorialActionObject
-                {
-                    alredyUsed = false,
-                    displayAction = TutorialStep.DisplayAction.Hide,
-                    stepAction = TutorialStep.StepAction.Complete,
-                    element = m_inputBlocker
-                }
-            }
-        };
-
-        IngamePanel.instance.btnHint.onMouseClick += step10.OnElementAction;
-        m_inputBlocker.onMouseClick += step10.OnElementAction;
-
-        step10.onStart += a =>
-        {
-            if (AppState.SetIfNot("0059_dialog_7_show", true))
-            {
-                Debug.LogWarning("flurry event: 0059_dialog_7_show");
-                Debug.LogWarning("t_log_cal: " + App.LogCalTime());
-                Debug.LogWarning("t_log_play: " + App.LogPlayTime());
-                MonoSingleton<Flurry>.Instance.LogEvent("0059_dialog_7_show", new Dictionary<string, string>
-                {
-                    {"t_log_cal", App.LogCalTime()},
-                    {"t_log_play", App.LogPlayTime()}
-                });
-            }
-            m_inputBlocker.Show();
-            // The hint cooldown is cleared so the hint button can be pressed right away.
-            IngamePanel.instance.hintCooldown = 0;
-        };
-
-        step10.onFinish += a =>
-        {
-            m_inputBlocker.Hide();
-            GameState.Set("tutorial_about_hint_done", true);
-        };
-
-        tutorial.RegisterTutorialStep(step0);
-        tutorial.RegisterTutorialStep(step1);
-        tutorial.RegisterTutorialStep(step10);
+            tutorial.RegisterTutorialStep(step0);
+            tutorial.RegisterTutorialStep(step1);
+            tutorial.RegisterTutorialStep(step10);
+        }
 
         tutorial.Start(this, true);
 

@@ -366,7 +366,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
 
 	private void ShowTutorialDiaryStep()
     {
-        if (!Tutorial.isComplete)
+        if (tutorial != null && !Tutorial.isComplete)
         {
 			tutorial.RevertStep(7);
         }
@@ -375,7 +375,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
 	public override void OnBecameTop ()
 	{
 		base.OnBecameTop ();
-		if (!Tutorial.isComplete)
+		if (tutorial != null && !Tutorial.isComplete)
 		{
 			// This handles coming back on top at step 4 or 11 after the fork was taken: step 5 is
 			// shown again.

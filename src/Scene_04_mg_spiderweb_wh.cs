@@ -400,11 +400,12 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
         if(occupiedCell != null)
         {        
             // closeinItems and closeinWebs are filled in the same link order, so index i in both
-            // lists refers to the same neighbour.
+            // lists refers to the same neighbour. While the figure moves in, the webs are not
+            // attached yet and there is nothing to colour.
             List<SItem> neededItems = item.closeinItems;
             List<Spring> neededWebs = item.closeinWebs;
             
-            for(int i = 0; i < neededItems.Count; i++)
+            for(int i = 0; i < neededWebs.Count; i++)
             { 
                 
                 if(occupiedCell.closeinCells.Contains(neededItems[i].occupiedCell))

@@ -20,7 +20,7 @@ public class WallpaperScreen : Screen
     }
 	
     /// <summary>
-    /// Up to three attempts; the SAVED dialog appears after the third call even if that call fails.
+    /// Up to three attempts; the SAVED dialog appears after the first call that succeeds.
     /// </summary>
     void OnSetClick(MouseResponder m)
     {
@@ -53,7 +53,10 @@ public class WallpaperScreen : Screen
             bool b2 = _saveWallpaper(bytes2, tx2d.width, tx2d.height);
             Debug.Log("try 3: " + b2);
 
-            MessageDialog.DoShow("message_dialog", Localization.GetString("SAVED", "common") + "\n", null, 10f);
+            if (b2)
+            {
+                MessageDialog.DoShow("message_dialog", Localization.GetString("SAVED", "common") + "\n", null, 10f);
+            }
         }
         catch (System.Exception e)
         {

@@ -128,6 +128,11 @@ public class MainMenuTests : GameTest
         Seconds(0.6f);
         Top<RequestDialog<string>>().Answer(string.Empty);
         Assert.Null(Profiles.current);
+        Seconds(0.6f);
+        Click(Find<Sprite>("m_playButton"));
+        Seconds(1.2f);
+        Assert.IsType<RequestDialog<string>>(App.screenStack.Top());
+        Assert.DoesNotContain("mode_select", Application.requestedLevels);
 
         App.LoadLevel("main_menu");
         Seconds(0.6f);
@@ -310,6 +315,14 @@ public class MainMenuTests : GameTest
         Frames();
         Assert.Null(options.GetComponentInChildren<TextMesh>());
         Release();
+
+        // The message is closed before the achievement button's label goes by its timer.
+        Sprite achievements = Find<Sprite>("m_achievementButton");
+        Click(achievements);
+        Assert.NotNull(achievements.GetComponentInChildren<TextMesh>());
+        Key(KeyCode.Escape);
+        Assert.IsType<MainMenuScreen>(App.screenStack.Top());
+        Assert.Null(achievements.GetComponentInChildren<TextMesh>());
     }
 
     [Fact]
@@ -442,6 +455,22 @@ public class MainMenuTests : GameTest
         Assert.Equal("second", viewer.CurrentImage.name);
         Assert.True(Disabled(Find<Button>("right")));
         Assert.False(Disabled(Find<Button>("left")));
+
+        // Where the album cannot be written (a file stands in its place) no save is reported.
+        string workingFolder = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(m_folder);
+        try
+        {
+            File.WriteAllText("photo_album", string.Empty);
+            Click(Find<Transform>(save));
+            Frames();
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(workingFolder);
+        }
+        Assert.IsNotType<MessageDialog>(App.screenStack.Top());
+        Assert.Contains("try 3: False", m_log);
 
         string album = Path.GetFullPath("photo_album");
         Directory.CreateDirectory(album);

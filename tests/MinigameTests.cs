@@ -327,6 +327,12 @@ public class MinigameTests : GameTest
         int[] counts = { 7, 10, 15 };
         for (int f = 0; f < 3; f++)
         {
+            if (f == 1)
+            {
+                // A spider dropped on a cell while the figure still moves in, before its webs are
+                // attached, leaves the figure to be solved as usual.
+                Click(spiders[0].transform.position);
+            }
             Seconds(1.2f);
             for (int i = 0; i < counts[f]; i++)
             {

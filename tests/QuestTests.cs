@@ -258,6 +258,7 @@ public class QuestTests : GameTest
         Assert.True(Tools.Have("01_spoon"));
         CloseToolFound();
 
+        int hintHandlers = m_ingame.btnHint.onMouseClick.GetInvocationList().Length;
         Click(Zone(prison, "m_zoneZoomFloor"));
         Frames(2);
         Scene_01_zoom_floor floor = Top<Scene_01_zoom_floor>();
@@ -271,6 +272,7 @@ public class QuestTests : GameTest
         Frames(2);
         Assert.Same(prison, App.screenStack.Top());
         Assert.Equal(10, Tutorial.currentStep);
+        Assert.Equal(hintHandlers, m_ingame.btnHint.onMouseClick.GetInvocationList().Length);
         Click(m_ingame.btnHint);
         Assert.Equal(11, Tutorial.currentStep);
 
