@@ -719,7 +719,8 @@ public class App : MonoBehaviourEx {
 
 		private static string GetTools(string[] commandInput) {
 				List<string> command = new List<string>();
-				Scene scene = screenStack.Top().GetComponent<Scene>();
+				Screen top = screenStack.Top();
+				Scene scene = top != null ? top.GetComponent<Scene>() : null;
 				if ( scene != null ) {
 						command.Add("addtool ");
 						foreach ( KeyValuePair<string, List<Task>> pair in scene.activeTasks ) {
@@ -1836,7 +1837,7 @@ public class App : MonoBehaviourEx {
 				
 				if (InventoryPanel.instance != null)
 				{
-						if (s_screenStack != null)
+						if (s_screenStack != null && s_screenStack.Top() != null)
 						{
 								if (s_screenStack.Top().name == "diary_screen" || s_screenStack.Top().name == "main_menu" || s_screenStack.Top().name == "credits" || s_screenStack.Top().name == "ingame_menu" || s_screenStack.Top().name == "promo_screen" || s_screenStack.Top().name == "profiles" || s_screenStack.Top().name == "newProfile") return;
 								

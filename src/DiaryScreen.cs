@@ -131,8 +131,8 @@ public class DiaryScreen : Screen {
 
     public override void OnLeave () {
         base.OnLeave();
-        // Checks IngamePanel but unfreezes InventoryPanel, which Start froze.
-        if (IngamePanel.instance != null) {
+        // Unfreezes InventoryPanel, which Start froze.
+        if (GenericPanel<InventoryPanel>.instance != null) {
             GenericPanel<InventoryPanel>.instance.UnFreeze();
         }
     }

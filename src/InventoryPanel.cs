@@ -934,6 +934,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     }
 
     static Timer s_prepareDragTimer;
+    static MouseResponder s_prepareDragSlot;
 
     public bool tool_picked = false;
 
@@ -984,11 +985,12 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
 
     /// <summary>
     /// A press starts a 0.2 s timer. A new press restarts the shared timer instead of adding a
-    /// second one.
+    /// second one, and the timer then takes the slot of the last press.
     /// </summary>
     private void PrepareSlotClick(MouseResponder slotObject)
     {
         tool_picked = true;
+        s_prepareDragSlot = slotObject;
         
         if (s_prepareDragTimer != null)
         {
@@ -1001,14 +1003,14 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
                 s_prepareDragTimer = null;
                 // It becomes a drag only if the button is still down when the timer fires. A tool
                 // taken by click is dropped first, so the drag takes over.
-                if (slotObject != null && Input.GetMouseButton(0))
+                if (s_prepareDragSlot != null && Input.GetMouseButton(0))
                 {
                     if (toolTakedByClick)
                     {
                         DropActiveTool();
                     }
 
-                    OnSlotClick(slotObject);
+                    OnSlotClick(s_prepareDragSlot);
                 }
             });  
         }

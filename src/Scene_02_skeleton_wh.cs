@@ -274,6 +274,7 @@ public class Scene_02_skeleton_wh : QuestScene
 
         back.onFinish += (a) =>
         {
+            IngamePanel.instance.btnReturn.onMouseClick -= back.OnElementAction;
             m_portalBack.z = oldZ;
             m_inputBlocker.Hide();
             GameState.Set("tutorial_portal_back_done");

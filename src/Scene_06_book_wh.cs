@@ -662,11 +662,19 @@ public class Scene_06_book_wh : SymbolHOScene
 	}
 
 	/// <summary>
-	/// The previous page prefab is always destroyed first. If "book/page_N" has no resource, the
-	/// page stays empty, but the buttons are still updated.
+	/// The previous page prefab, with the material copies of its text meshes, is always destroyed
+	/// first. If "book/page_N" has no resource, the page stays empty, but the buttons are still
+	/// updated.
 	/// </summary>
 	void ShowCurrentPage()
 	{
+		if (m_prefab != null)
+		{
+			foreach (var textMesh in m_prefab.GetComponentsInChildren<TextMesh>())
+			{
+				Destroy(textMesh.renderer.sharedMaterial);
+			}
+		}
 		Destroy(m_prefab);
 		m_prefab = null;
 		Object prefab = Resources.Load("book/page_" + currentPage);
