@@ -167,8 +167,7 @@ public class App : MonoBehaviourEx {
 		{
 						System.DateTime epochStart = new System.DateTime (1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 						System.DateTime now = System.DateTime.UtcNow;
-						double cur_ts = (now - epochStart).TotalSeconds;
-						return cur_ts;
+						return (now - epochStart).TotalSeconds;
 
 		}
 		
@@ -876,7 +875,7 @@ public class App : MonoBehaviourEx {
 
 		void Start() {
 				OnStart();
-				UnityEngine.Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+				UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
 				
 				Debug.Log("Chartboost_GOOGLE ");
 
@@ -1105,13 +1104,13 @@ public class App : MonoBehaviourEx {
 				screenStack.Clear();
 				s_zoomsStack.Clear();
 
-				GameObject ob = GameObject.FindWithTag("android_movie");
-				if (ob != null) 
+				GameObject moviePlayerObject = GameObject.FindWithTag("android_movie");
+				if (moviePlayerObject != null) 
 				{
-						AndroidMoviePlayer pl = ob.GetComponent<AndroidMoviePlayer>();
-						if (pl != null)
+						AndroidMoviePlayer moviePlayer = moviePlayerObject.GetComponent<AndroidMoviePlayer>();
+						if (moviePlayer != null)
 						{
-								pl.Destroy();
+								moviePlayer.Destroy();
 						}
 				}
 				
@@ -1359,8 +1358,7 @@ public class App : MonoBehaviourEx {
 				Vector3 bgMousePosition = mousePosition;
 				bgMousePosition.z = -10000f;
 
-				RaycastHit[] _hits = Physics.RaycastAll(bgMousePosition, new Vector3(0.0f, 0.0f, 1.0f), float.PositiveInfinity, 268402687);
-				List<RaycastHit> hits = new List<RaycastHit>(_hits);
+				List<RaycastHit> hits = new List<RaycastHit>(Physics.RaycastAll(bgMousePosition, new Vector3(0.0f, 0.0f, 1.0f), float.PositiveInfinity, 268402687));
 				hits.RemoveAll(hitRemove);
 				hits.Sort(HitCloser);
 				MouseResponder responder = hits.Count > 0 ? hits[0].collider.GetComponent<MouseResponder>() : null;
@@ -1386,8 +1384,8 @@ public class App : MonoBehaviourEx {
 						RayCaster rayCaster = responder.gameObject.GetComponent<RayCaster>();
 						if ( rayCaster != null ) {
 								RaycastHit parentHit = hits[0];
-								Ray r2 = rayCaster.camera.ViewportPointToRay(parentHit.textureCoord);
-								hits = new List<RaycastHit>(UnityEngine.Physics.RaycastAll(r2, float.PositiveInfinity, 32768));
+								Ray ray = rayCaster.camera.ViewportPointToRay(parentHit.textureCoord);
+								hits = new List<RaycastHit>(UnityEngine.Physics.RaycastAll(ray, float.PositiveInfinity, 32768));
 								
 								hits.RemoveAll(hitRemove);
 								hits.Sort(HitCloser);
@@ -1652,15 +1650,13 @@ public class App : MonoBehaviourEx {
 								moviePlayerObject.GetComponent<AndroidMoviePlayer>().Pause(true);
 						}
 						
-						List<MonoBehaviourEx> objes = GetObjects<MonoBehaviourEx>(true);
-						foreach ( MonoBehaviourEx obj in objes ) {
+						foreach ( MonoBehaviourEx obj in GetObjects<MonoBehaviourEx>(true) ) {
 								obj.Freeze();
 						}
 				} else {
 						AudioSystem.UnMute();
 						UnFreeze();
-						List<MonoBehaviourEx> objes = GetObjects<MonoBehaviourEx>(true);
-						foreach ( MonoBehaviourEx obj in objes ) {
+						foreach ( MonoBehaviourEx obj in GetObjects<MonoBehaviourEx>(true) ) {
 								obj.UnFreeze();
 						}
 				}
@@ -1723,8 +1719,7 @@ public class App : MonoBehaviourEx {
 
 		public static bool HARDCORE {
 				get { 
-						bool flag = false;
-						return flag;
+						return false;
 				}
 		}
 
@@ -1762,8 +1757,7 @@ public class App : MonoBehaviourEx {
 		}
 
 		private static void RegisterLogCallback() {
-				bool cheats = CHEATS_ENABLED;
-				if ( cheats ) Application.RegisterLogCallback( DoLogError );
+				if ( CHEATS_ENABLED ) Application.RegisterLogCallback( DoLogError );
 		}
 
 		private static void DoLogError(string condition, string trace, LogType logType) {
