@@ -145,10 +145,10 @@ public class ExtrasPanel : MonoBehaviourEx
     void OnDrawGizmos()
     {      
         Gizmos.color = Color.blue;
-        Gizmos.DrawLine((Vector3) Vector2.zero, new Vector3(App.ScreenWidth, 0));
+        Gizmos.DrawLine(Vector2.zero, new Vector3(App.ScreenWidth, 0));
         Gizmos.DrawLine(new Vector3(App.ScreenWidth, 0), new Vector3(App.ScreenWidth, App.ScreenHeight));
         Gizmos.DrawLine(new Vector3(App.ScreenWidth, App.ScreenHeight), new Vector3(0, App.ScreenHeight));
-        Gizmos.DrawLine(new Vector3(0, App.ScreenHeight), (Vector3)Vector2.zero);          
+        Gizmos.DrawLine(new Vector3(0, App.ScreenHeight), Vector2.zero);          
     }
 
     public override void DoUpdate(float timeDelta)

@@ -93,7 +93,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     {
         base.ShowThis();
 
-        gameObject.transform.localPosition = new Vector3(0, 0, 0);
+        gameObject.transform.localPosition = Vector3.zero;
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     void OnAwake()
     {
         transform.parent = IngamePanel.instance.transform;
-        transform.localPosition = new Vector3(0, 0, 0);
+        transform.localPosition = Vector3.zero;
 
         if (UI.wide && UnityEngine.Screen.width > 1000)
         {
@@ -488,10 +488,10 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
             slot.MoveTo(dest, -50, 0.5f);
         }
 
-        InventorySlot zero = m_slots[0];
+        InventorySlot first = m_slots[0];
         // Slot 0 leaves to the left off-screen point. The extra slot enters from the right
         // off-screen point into the last position.
-        zero.RunAction(Actions.LocalMoveTo.Create(0.5f, new Vector3(294 + App.ScreenOffset.x, 1136, zero.z)));
+        first.RunAction(Actions.LocalMoveTo.Create(0.5f, new Vector3(294 + App.ScreenOffset.x, 1136, first.z)));
 
         m_extraSlot.pos = new Vector2(1626 - App.ScreenOffset.x, 1136);
         m_extraSlot.MoveTo(poses[c_capacity - 1], -50, 0.5f);
@@ -540,8 +540,8 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
             slot.transform.localPosition = new Vector3(dest.x, dest.y, -50);
         }
 
-        InventorySlot zero = m_slots[0];
-        zero.transform.localPosition = new Vector3(294 + App.ScreenOffset.x, 1136, zero.z);
+        InventorySlot first = m_slots[0];
+        first.transform.localPosition = new Vector3(294 + App.ScreenOffset.x, 1136, first.z);
 
         m_extraSlot.pos = new Vector2(1626 - App.ScreenOffset.x, 1136);
         m_extraSlot.transform.localPosition = new Vector3(poses[c_capacity - 1].x, poses[c_capacity - 1].y, -50);
@@ -591,8 +591,8 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         }
 
         // The last slot leaves to the right off-screen point and becomes the new extra slot.
-        InventorySlot slot1 = m_slots[c_capacity - 1];
-        slot1.RunAction(Actions.LocalMoveTo.Create(0.5f, new Vector3(1626 - App.ScreenOffset.x, 1136, slot1.z)));
+        InventorySlot last = m_slots[c_capacity - 1];
+        last.RunAction(Actions.LocalMoveTo.Create(0.5f, new Vector3(1626 - App.ScreenOffset.x, 1136, last.z)));
 
         ReenumerateSlotsRight();
 
@@ -631,8 +631,8 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
             slot.transform.localPosition = new Vector3(dest.x, dest.y, -50);
         }
 
-        InventorySlot slot1 = m_slots[c_capacity - 1];
-        slot1.transform.localPosition = new Vector3(1626 - App.ScreenOffset.x, 1136, slot1.z);
+        InventorySlot last = m_slots[c_capacity - 1];
+        last.transform.localPosition = new Vector3(1626 - App.ScreenOffset.x, 1136, last.z);
 
         ReenumerateSlotsRight();
 
@@ -695,8 +695,8 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
             slot.MoveTo(dest, -50, 0.5f);
         }
 
-        InventorySlot slot1 = m_slots[c_capacity - 1];
-        slot1.MoveTo(new Vector2(1676 - App.ScreenOffset.x, 1136), 0.5f);
+        InventorySlot last = m_slots[c_capacity - 1];
+        last.MoveTo(new Vector2(1676 - App.ScreenOffset.x, 1136), 0.5f);
 
         ReenumerateSlotsRight();
 
@@ -759,9 +759,9 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     {
         get
         {
-            Vector2 x = Vector2.zero;
-            GetIconSeek(ref x);
-            return x;
+            Vector2 seek = Vector2.zero;
+            GetIconSeek(ref seek);
+            return seek;
         }
     }
 
@@ -769,9 +769,9 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     {
         get
         {
-            Vector3 x = Vector3.zero;
-            GetTitleSeek(ref x);
-            return x;
+            Vector3 seek = Vector3.zero;
+            GetTitleSeek(ref seek);
+            return seek;
         }
     }
 
@@ -942,7 +942,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     {
         DropActiveTool();
         // Any held tool is dropped before the clicked slot's tool is taken.
-        if ((m_activeTool == null) || ((object)m_activeTool != (object)((InventorySlot)slotObject).tool))
+        if ((m_activeTool == null) || (m_activeTool != ((InventorySlot)slotObject).tool))
         {
             InventorySlot slot = (InventorySlot)slotObject;
             m_activeTool = slot.tool;
@@ -1164,8 +1164,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         else
         {
             m_currentTools.Clear();
-            List<Tool> toolsAll = Tools.GetAllAlive();
-            foreach (Tool t in toolsAll)
+            foreach (Tool t in Tools.GetAllAlive())
             {
                 // Without flying tools, a tool still in flight is left out unless it has several
                 // pieces and more than one found.
@@ -1194,8 +1193,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
 
     public void ResetToolsFlyingState()
     {
-        List<Tool> toolsAll = Tools.GetAllAlive();
-        foreach (Tool t in toolsAll)
+        foreach (Tool t in Tools.GetAllAlive())
         {
             t.flying = false;
         }

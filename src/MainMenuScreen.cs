@@ -102,7 +102,7 @@ public class MainMenuScreen : Screen
 		// add anim logo
 		CompositionSequence anim_logo = AnimatedLogo.Create();
 		anim_logo.AttachTo(gameObject);
-		anim_logo.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		anim_logo.transform.localScale = Vector3.one;
 		anim_logo.transform.position = new Vector3(1100, 888, -500);
 
 		if (!App.COLLECTORS_EDITION)
@@ -320,8 +320,8 @@ public class MainMenuScreen : Screen
 			{
 				// Once everything is finished, playing again requires confirmation. A "no" leaves
 				// all state untouched.
-				var dialogNameGames = App.isPhone ? "yesno_dialog_mobile" : "yesno_dialog";
-				RequestDialog<bool>.DoShow(dialogNameGames, dialog => {
+				var dialogName = App.isPhone ? "yesno_dialog_mobile" : "yesno_dialog";
+				RequestDialog<bool>.DoShow(dialogName, dialog => {
 					if (!dialog.result)
 					{
 						return;
@@ -727,12 +727,12 @@ public class MainMenuScreen : Screen
 
 	void PlayRandomAnimations()
 	{
-		foreach (var m_anim in m_animRandom)
+		foreach (var anim in m_animRandom)
 		{
 			// Each sequence re-arms itself through onFinish, so every random animation keeps
 			// replaying after a new 5 to 20 unit delay.
-			m_anim.onFinish += this.RandomAnimation;
-			RandomAnimation(m_anim);
+			anim.onFinish += this.RandomAnimation;
+			RandomAnimation(anim);
 		}
 	}
 
@@ -778,57 +778,57 @@ public class MainMenuScreen : Screen
 		tm.characterSize = 11;
 		tm.lineSpacing = 1;
 
-		var m_r = textgo.GetComponent<MeshRenderer>();
-		if (m_r == null)
+		var meshRenderer = textgo.GetComponent<MeshRenderer>();
+		if (meshRenderer == null)
 		{
-			m_r = textgo.AddComponent<MeshRenderer>();
+			meshRenderer = textgo.AddComponent<MeshRenderer>();
 		}
-		m_r.castShadows = true;
-		m_r.receiveShadows = true;
-		m_r.material = tm.font.material;
-		m_r.material.color = new Color32(0,0,0,255);
+		meshRenderer.castShadows = true;
+		meshRenderer.receiveShadows = true;
+		meshRenderer.material = tm.font.material;
+		meshRenderer.material.color = new Color32(0,0,0,255);
 
-		Sprite sp1 = Sprite.Create("shadow", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/tip_panel/shadow"), new Vector2(374, 180));
-		sp1.ignoreMouse=true;
-		sp1.transform.parent = m_targetButtonName.transform;
-		sp1.transform.localPosition = new Vector3(0, 0, -1);
-		sp1.  HotSpotToCenter();
+		Sprite shadow = Sprite.Create("shadow", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/tip_panel/shadow"), new Vector2(374, 180));
+		shadow.ignoreMouse=true;
+		shadow.transform.parent = m_targetButtonName.transform;
+		shadow.transform.localPosition = new Vector3(0, 0, -1);
+		shadow.HotSpotToCenter();
 
-		Sprite sp2 = Sprite.Create("text_bg", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/tip_panel/text_bg"), new Vector2(254, 80));
-		sp2.ignoreMouse=true;
-		sp2.transform.parent = m_targetButtonName.transform;
-		sp2.transform.localPosition = new Vector3(0, 0, -2);
-		sp2.  HotSpotToCenter();
+		Sprite textBg = Sprite.Create("text_bg", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/tip_panel/text_bg"), new Vector2(254, 80));
+		textBg.ignoreMouse=true;
+		textBg.transform.parent = m_targetButtonName.transform;
+		textBg.transform.localPosition = new Vector3(0, 0, -2);
+		textBg.HotSpotToCenter();
 		
-		Sprite sp3 = Sprite.Create("branch_left", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/tip_panel/branch_left"), new Vector2(110, 174));
-		sp3.ignoreMouse=true;
-		sp3.transform.parent = m_targetButtonName.transform;
-		sp3.transform.localPosition = new Vector3(0, 0, -3);
-		sp3.  HotSpotToCenter();
+		Sprite branchLeft = Sprite.Create("branch_left", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/tip_panel/branch_left"), new Vector2(110, 174));
+		branchLeft.ignoreMouse=true;
+		branchLeft.transform.parent = m_targetButtonName.transform;
+		branchLeft.transform.localPosition = new Vector3(0, 0, -3);
+		branchLeft.HotSpotToCenter();
 		
-		Sprite sp4 = Sprite.Create("branch_right", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/tip_panel/branch_right"), new Vector2(95, 175));
-		sp4.ignoreMouse=true;
-		sp4.transform.parent = m_targetButtonName.transform;
-		sp4.transform.localPosition = new Vector3(0, 0, -3);
-		sp4.  HotSpotToCenter();
+		Sprite branchRight = Sprite.Create("branch_right", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/tip_panel/branch_right"), new Vector2(95, 175));
+		branchRight.ignoreMouse=true;
+		branchRight.transform.parent = m_targetButtonName.transform;
+		branchRight.transform.localPosition = new Vector3(0, 0, -3);
+		branchRight.HotSpotToCenter();
 		
 		// The panel and shadow are stretched to fit the text plus margin. For example, text 154
 		// wide gives 154 + 100 = 254, and over a text_bg width of 254 that is a scale of 1. Text
 		// 300 wide gives about 1.57.
 		float calculatedBounds = tm.renderer.bounds.size.x + TEXT_MARGIN;
-		float scale_fac = calculatedBounds / sp2.width;
-		sp1.transform.localScale = new Vector3(scale_fac, 1, 1);
-		sp2.transform.localScale = new Vector3(scale_fac, 1, 1);		
+		float scale_fac = calculatedBounds / textBg.width;
+		shadow.transform.localScale = new Vector3(scale_fac, 1, 1);
+		textBg.transform.localScale = new Vector3(scale_fac, 1, 1);		
 		
 		// The branches are moved to the stretched panel's left and right edges after scaling,
 		// using world bounds. The y and z positions are kept.
-		Vector3 pos = sp3.transform.position;
-		pos.x = sp2.renderer.bounds.min.x + 3;
-		sp3.transform.position = pos;
+		Vector3 pos = branchLeft.transform.position;
+		pos.x = textBg.renderer.bounds.min.x + 3;
+		branchLeft.transform.position = pos;
 
-		pos = sp4.transform.position;
-		pos.x = sp2.renderer.bounds.max.x + 6;
-		sp4.transform.position = pos;
+		pos = branchRight.transform.position;
+		pos.x = textBg.renderer.bounds.max.x + 6;
+		branchRight.transform.position = pos;
 	}
 
 	public override void DoUpdate(float timeDelta)
