@@ -200,8 +200,8 @@ public class Scene_01_mg_snake_puzzle_wh : MinigameScene
 
 	void IfWin () {
 		finished = true;
-		foreach (var puzzletem in m_puzzle) {
-			puzzletem.ignoreMouse = true;
+		foreach (var piece in m_puzzle) {
+			piece.ignoreMouse = true;
 		}
 		// The resolve and unlock animations play only the first time this minigame is finished;
 		// after that it completes at once.
@@ -223,9 +223,9 @@ public class Scene_01_mg_snake_puzzle_wh : MinigameScene
 	}
 
 	void AddPuzzleLogic () {
-		foreach (var puzzletItem in m_puzzle) {
-			puzzletItem.cursor = Cursor.Type.HandAnimated;
-			puzzletItem.onMouseDown += OnPuzzleMouseDown;
+		foreach (var piece in m_puzzle) {
+			piece.cursor = Cursor.Type.HandAnimated;
+			piece.onMouseDown += OnPuzzleMouseDown;
 		}
 	}
 
@@ -309,7 +309,6 @@ public class Scene_01_mg_snake_puzzle_wh : MinigameScene
 	void DefaultGridInit () {
 		bool isUpDirection = true;
 		int currentPuzzleIndex = 0; 
-		int currentFreePuzzleIndex = 0;
 		m_grid = new Cell [c_gridRow] [];
 		for (int i = 0; i < c_gridRow; i++) {			
 			m_grid [i] = new Cell [c_gridCol];

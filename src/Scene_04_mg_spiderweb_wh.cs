@@ -63,7 +63,7 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
     /// Drags are clamped to a circle of RADIUS around this point.
     /// </summary>
     private Vector2 CENTRAL_POS = new Vector2(746, 511);
-    private int CURRENT_COUNT;
+    private int m_currentCount;
     private float RADIUS = 400f;
     private Vector3 DEFAULT_POS = new Vector3(2100, 600, 0);
     
@@ -76,7 +76,7 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
     /// </summary>
     private   int? m_currentStep;
 
-    private int currenStep
+    private int currentStep
     {
         get
         {
@@ -165,15 +165,15 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
         
         // Only the current step's sign and resolve animations are touched. Earlier steps were
         // already shown as idle in AnimInit.
-        m_animationSign[currenStep].Hide();
-        m_animationResolve[currenStep].onFinish = null;
-        m_animationResolve[currenStep].StopAndHide();
+        m_animationSign[currentStep].Hide();
+        m_animationResolve[currentStep].onFinish = null;
+        m_animationResolve[currentStep].StopAndHide();
         // The spider, web and zone containers are destroyed, so no further drags or web checks can
         // run after a skip.
         Destroy(m_containerSpider.gameObject);
         Destroy(m_containerSpiderweb.gameObject);
         Destroy(m_containerZone.gameObject);
-        for (int step = currenStep; step < m_animationLockOpen.Count; step++)
+        for (int step = currentStep; step < m_animationLockOpen.Count; step++)
         {
             int i = step;
             // Jumps to two seconds before the end of each remaining lock animation. The lock sound
@@ -293,17 +293,17 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
                
                 m_targetItem.selfSprite.PlayAnimation(ChangeType.StartToEndCycled);
                 m_targetItem.selfSprite.z -= 100;
-                App.TrackMouse(delegate(Vector2 v1)
+                App.TrackMouse(delegate(Vector2 mousePos)
                 {
-                    m_targetItem.selfSprite.pos = CheckMoveOut(v1);
+                    m_targetItem.selfSprite.pos = CheckMoveOut(mousePos);
                 },
                 
-                delegate(Vector2 v2)
+                delegate(Vector2 mousePos)
                 {
                     PlaySound("04_mg/04_mg_set_spider", false);
                     // CheckTargetPos tests the sprite's current position, which is already set to
                     // the clamped mouse point by the move callback.
-                    m_targetItem.selfSprite.pos = CheckTargetPos(CheckMoveOut(v2));
+                    m_targetItem.selfSprite.pos = CheckTargetPos(CheckMoveOut(mousePos));
                     m_targetItem.selfSprite.StopAnimation();
                     m_targetItem.selfSprite.z += 100;
                     
@@ -366,7 +366,7 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
         // A pattern counts as solved when every active cell holds an item and the item's required
         // neighbours are exactly the items sitting in the cell's neighbour cells. Which spider
         // sits in which cell does not matter, only the adjacency does.
-        for(int i = 0; i < CURRENT_COUNT; i++)
+        for(int i = 0; i < m_currentCount; i++)
         {   
             if(m_cells[i].currentItem == null)
                 return false;
@@ -427,7 +427,7 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
     
     private void IfWin()
     {
-        int step = currenStep;
+        int step = currentStep;
         Action onFinish = null;
 
         // On every step except the last, the next pattern is set up once the resolve animation
@@ -440,7 +440,7 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
                 // The positions of the just-solved figure become the spawn points for the next
                 // figure's spiders, which then move to their start positions.
                 SetMovingPos(m_animSpider[step]);
-                currenStep ++;
+                currentStep ++;
                 m_canMoving = true;
                 InitObjects();
             };
@@ -479,27 +479,27 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
 
     private void AnimInit()
     {        
-        foreach(CompositionSequence all_idle in m_animationLockIdle)
-            all_idle.StopAndHide();
-        foreach(CompositionSequence all_open in m_animationLockOpen)
-            all_open.Stop();
+        foreach(CompositionSequence anim in m_animationLockIdle)
+            anim.StopAndHide();
+        foreach(CompositionSequence anim in m_animationLockOpen)
+            anim.Stop();
         
         // Locks for steps already passed are shown as idle and open, so progress is restored after
         // reloading the scene.
-        for(int i = 0; i<  currenStep; i++)
+        for(int i = 0; i<  currentStep; i++)
         {
             m_animationLockOpen[i].Hide();
             m_animationLockIdle[i].ShowAndPlay();
         }
         
-        foreach(CompositionSequence all_resolves in m_animationResolve)
-            all_resolves.StopAndHide();
+        foreach(CompositionSequence anim in m_animationResolve)
+            anim.StopAndHide();
         
-        // Once all steps are done, currenStep equals the count and no resolve animation is shown.
-        if( currenStep < m_animationResolve.Count)
+        // Once all steps are done, currentStep equals the count and no resolve animation is shown.
+        if( currentStep < m_animationResolve.Count)
         {
-            m_animationResolve[currenStep].Show();
-            m_animationSign[currenStep].Hide();
+            m_animationResolve[currentStep].Show();
+            m_animationSign[currentStep].Hide();
         }
     }
     
@@ -576,15 +576,15 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
     {
         // Step 0 never animates in. Later steps animate only after a win, when m_canMoving has
         // been set.
-        InitNeededObjects(m_animSpider[currenStep], m_links[currenStep], m_startPos[currenStep], currenStep == 0 ? false : m_canMoving);
+        InitNeededObjects(m_animSpider[currentStep], m_links[currentStep], m_startPos[currentStep], currentStep == 0 ? false : m_canMoving);
     }
     
     private void InitNeededObjects(List<CompositionSequence> animPrototype, Dictionary<int, List<int>> links, List<Vector2> startPos, bool withMoving)
     {
-        CURRENT_COUNT = animPrototype.Count;
+        m_currentCount = animPrototype.Count;
         int prePosIndex = 0;
         
-        for(int i = 0; i < CURRENT_COUNT; i++)
+        for(int i = 0; i < m_currentCount; i++)
         {
             Vector3 destination = animPrototype[i].transform.position;
             destination.z = 0;
@@ -616,17 +616,17 @@ public class Scene_04_mg_spiderweb_wh : MinigameScene
         {
             // Each link appears twice in the map, so both directions are recorded and each pair
             // gets only one web.
-            List<KeyValuePair<int, int>> isSetted = new List<KeyValuePair<int, int>>();
+            List<KeyValuePair<int, int>> linkedPairs = new List<KeyValuePair<int, int>>();
             int webIndex = 0;
-            for(int i = 0; i < CURRENT_COUNT; i++)
+            for(int i = 0; i < m_currentCount; i++)
             {
                 for(int j = 0; j < links[i].Count; j++)
                 {
                     int pairIndex = links[i][j];
-                    if(!isSetted.Contains(new KeyValuePair<int, int> (i, pairIndex)))
+                    if(!linkedPairs.Contains(new KeyValuePair<int, int> (i, pairIndex)))
                     {
-                        isSetted.Add(new KeyValuePair<int, int> (i, pairIndex));
-                        isSetted.Add(new KeyValuePair<int, int> (pairIndex, i));
+                        linkedPairs.Add(new KeyValuePair<int, int> (i, pairIndex));
+                        linkedPairs.Add(new KeyValuePair<int, int> (pairIndex, i));
                         m_webs[webIndex].SetEdges(m_items[i].gameObject, m_items[pairIndex].gameObject);
                         m_webs[webIndex].isStretchable = true;
                         m_items[i].closeinWebs.Add(m_webs[webIndex]);

@@ -694,8 +694,7 @@ public class Scene_06_book_wh : SymbolHOScene
 			        child.gameObject.layer = 15;
 			    }
 			}
-			TextMesh[] foundTextMeshes = m_prefab.GetComponentsInChildren<TextMesh>();
-			foreach(var textMesh in foundTextMeshes)
+			foreach(var textMesh in m_prefab.GetComponentsInChildren<TextMesh>())
 			{
 				// Each text mesh gets its own material copy, so changing the shader and colour
 				// does not alter the font's shared material.
@@ -1003,7 +1002,7 @@ public class Scene_06_book_wh : SymbolHOScene
 					alredyUsed = false,
 					displayAction = TutorialStep.DisplayAction.None,
 					stepAction = TutorialStep.StepAction.Complete,
-					elementName = ("take_stones")
+					elementName = "take_stones"
 				}
 			}
 		};
@@ -1058,7 +1057,7 @@ public class Scene_06_book_wh : SymbolHOScene
 			screen = this,
 			arrowsPos = new List<Vector2>
 			{
-				(Vector2)m_zoneDragStone.pos + (UI.wide ? new Vector2 (100.0f, 100.0f) : new Vector2 (0.0f, -150.0f)),
+				m_zoneDragStone.pos + (UI.wide ? new Vector2 (100.0f, 100.0f) : new Vector2 (0.0f, -150.0f)),
 			},
 			availableObjects = new HashSet<TutorialStep.TutorialActionObject>
 			{

@@ -210,13 +210,13 @@ public class Scene_31_mg_dwarf_puzzle_sw : MinigameScene
 
 		// m_startPos[k] is the win slot container k stands on. Swapping entries keeps it in step:
 		// containers 2 and 5 on slots 7 and 2 end up on 2 and 7.
-		int posFirst = m_puzzle.IndexOf(firstParent);
-		int posSecond = m_puzzle.IndexOf(secondParent);
+		int firstIndex = m_puzzle.IndexOf(firstParent);
+		int secondIndex = m_puzzle.IndexOf(secondParent);
 
-		int temp = m_startPos[posFirst];
+		int temp = m_startPos[firstIndex];
 
-		m_startPos[posFirst] = m_startPos[posSecond];
-		m_startPos[posSecond] = temp;
+		m_startPos[firstIndex] = m_startPos[secondIndex];
+		m_startPos[secondIndex] = temp;
 
 		// Positions are captured first because pos changes only midway through the fade.
 		Vector2 pos1 = firstParent.pos;
@@ -334,7 +334,7 @@ public class Scene_31_mg_dwarf_puzzle_sw : MinigameScene
 	private void ChangePictureIfNeeded()
 	{
 		// Flipping toggles the saved picture flag, so a reload restores the same side.
-		if(m_counter == 3)
+		if(m_counter == MAX_COUNTER)
 		{
 			foreach (var item in m_animationLight)
 			{
