@@ -507,7 +507,7 @@ public class Scene_01_prison_wh : QuestScene
                 step0.OnElementAction(m_zoneTakeSpoon);
             };
 
-            var step1 = new TutorialStep
+            var step2 = new TutorialStep
             {
                 number = 2,
                 actionText = "01_can_zoom_click",
@@ -527,7 +527,7 @@ public class Scene_01_prison_wh : QuestScene
                 }
             };
 
-            step1.onStart += start =>
+            step2.onStart += start =>
             {
                 if (AppState.SetIfNot("0054_dialog_2_show", true))
                 {
@@ -542,7 +542,7 @@ public class Scene_01_prison_wh : QuestScene
                 }
             };
 
-            m_zoneZoomFloor.onMouseClick += step1.OnElementAction;
+            m_zoneZoomFloor.onMouseClick += step2.OnElementAction;
 
             // With no next step, the hint step finishes on a click of either the hint button or the
             // input blocker. ScreenOffset shifts both positions for screen layout.
@@ -601,7 +601,7 @@ public class Scene_01_prison_wh : QuestScene
             };
 
             tutorial.RegisterTutorialStep(step0);
-            tutorial.RegisterTutorialStep(step1);
+            tutorial.RegisterTutorialStep(step2);
             tutorial.RegisterTutorialStep(step10);
         }
 

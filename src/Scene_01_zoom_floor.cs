@@ -155,7 +155,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
         if(!App.isPhone)
             arrowPoint = new Vector2(850, 540) + App.ScreenOffset;
 
-        TutorialStep diary = new TutorialStep
+        TutorialStep step3 = new TutorialStep
         {
             number = 3,
             actionText = "01_apply_spoon_click",
@@ -185,7 +185,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
                 {
                     // The tutorial step is advanced before the state is saved and the animation
                     // plays, and only on a first-time use.
-                    diary.OnElementAction (m_zoneApplySpoon);
+                    step3.OnElementAction (m_zoneApplySpoon);
                     GameState.Set("01_open_floor");
                     PlaySound("01/01_apply_spoon");
                     m_animationApplySpoon.Play();
@@ -209,7 +209,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
                 }
             }, Cursor.Type.Apply);
 
-        diary.onStart += (step) =>
+        step3.onStart += (step) =>
         {
             if (AppState.SetIfNot ("0055_dialog_3_show", true))
             {
@@ -227,7 +227,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
             GenericPanel<InventoryPanel>.instance.LockInventory();
         };
         
-        diary.onFinish += (a) => {
+        step3.onFinish += (a) => {
             GenericPanel<InventoryPanel>.instance.UnlockInventory();
             InventoryPanel.DoClose ();
         };
@@ -245,11 +245,11 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
 
         if (toolRes != null)
         {
-            diary.arrowsPos.Add (toolRes.transform.localPosition);
+            step3.arrowsPos.Add (toolRes.transform.localPosition);
             tutorial.availablesResponders.Add(toolRes);
         }
         
-        TutorialStep diary2 = new TutorialStep
+        TutorialStep step5 = new TutorialStep
         {
             number = 5,
             actionText = "01_inventory_lock_click",
@@ -270,7 +270,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
             }
         };
 
-        diary2.onStart += (step) =>
+        step5.onStart += (step) =>
         {
             if (AppState.SetIfNot ("0056_dialog_4_show", true))
             {
@@ -288,7 +288,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
 
         GenericPanel<InventoryPanel>.instance.btnInventoryUnlocked.onMouseClick += (a) =>
             {
-                diary2.OnElementAction (GenericPanel<InventoryPanel>.instance.btnInventoryUnlocked);
+                step5.OnElementAction (GenericPanel<InventoryPanel>.instance.btnInventoryUnlocked);
                 // This flag is used further down to decide whether step 5 must be shown again on
                 // re-entry.
                 if(!Tutorial.isComplete)
@@ -302,7 +302,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
         if (Tutorial.currentStep == 7 && !diaryBtn.visible)
             diaryBtn = IngamePanel.instance.btnDiary;
 
-        TutorialStep diary3 = new TutorialStep
+        TutorialStep step7 = new TutorialStep
         {
             number = 7,
             actionText = "01_open_diary_click",
@@ -323,7 +323,7 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
             }
         };
 
-        diary3.onStart += (step) =>
+        step7.onStart += (step) =>
             {
                 if (AppState.SetIfNot ("0057_dialog_5_show", true))
                 {
@@ -338,11 +338,11 @@ public class Scene_01_zoom_floor : ZoomSceneQuadrateBig
                 }
             };
 
-        diaryBtn.onMouseClick += diary3.OnElementAction;
+        diaryBtn.onMouseClick += step7.OnElementAction;
 
-        tutorial.RegisterTutorialStep(diary);
-        tutorial.RegisterTutorialStep(diary2);
-        tutorial.RegisterTutorialStep(diary3);
+        tutorial.RegisterTutorialStep(step3);
+        tutorial.RegisterTutorialStep(step5);
+        tutorial.RegisterTutorialStep(step7);
         // All three steps must be registered before Start. The reverts below then rely on the
         // tutorial already running.
         tutorial.Start(this, false);

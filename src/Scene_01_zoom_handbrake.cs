@@ -116,8 +116,7 @@ public class Scene_01_zoom_handbrake : ZoomSceneTall
 
         AddTimer(time, (t) =>
         {
-            Screen top = App.screenStack.Top();
-            if(top != null)
+            if(App.screenStack.Top() != null)
             {
                 CloseAt(0.01f);
             }

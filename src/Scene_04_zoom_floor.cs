@@ -72,7 +72,7 @@ public class Scene_04_zoom_floor : ZoomSceneWide {
 		m_zoneTakeNote.Hide();
 		m_layerNoteBig.Hide();
 		// The children of the big note are hidden one by one, besides the note itself.
-		foreach(var m_inner_obj in m_layerNoteBig.GetObjects<GameElement>(true)) m_inner_obj.Hide();
+		foreach(var child in m_layerNoteBig.GetObjects<GameElement>(true)) child.Hide();
 		m_layerPaperBig.Hide();
 		m_animationApplyEmblem.Stop();
 		m_animationCrystalGreenGlow.StopAndHide();
