@@ -175,7 +175,7 @@ public class AndroidMovie : MobileMovie
                 {
                     // The third argument is true only when isDialog is false. Subtitles must be
                     // loaded before this call, since they are passed by value here.
-                    jo.Call("playMovie", m_movieName + ".mp4", m_subtitles, (bool)!isDialog, App.isPhone);
+                    jo.Call("playMovie", m_movieName + ".mp4", m_subtitles, !isDialog, App.isPhone);
 
                     this.CreateTip(Localization.GetString("double_tap_to_skip"), new Color(0.000f, 0.820f, 1f, 255.0f / 255.0f), TextAlignment.Right, new Vector2(-20, -(App.ScreenHeight / 2) + 30), "Arial", 20);
                 }

@@ -197,9 +197,8 @@ public class Credits : Screen
 
 		for (int i = 0; i < m_layerPicture1.Count; ++i)
 		{
-			int index = i;
-			Sprite first = m_layerPicture1[index];
-			Sprite second = m_layerPicture2[index];
+			Sprite first = m_layerPicture1[i];
+			Sprite second = m_layerPicture2[i];
 			PlayFadeAnim(first, second);
 		}
 	}

@@ -224,16 +224,14 @@ public class DiaryScreen : Screen {
             m_prefab.transform.localPosition = new Vector3(0, 0, -10);
             m_prefab.transform.localEulerAngles = Vector3.zero;
             m_prefab.transform.localScale = Vector3.one;
-            TextMesh[] textFields = m_prefab.GetComponentsInChildren<TextMesh>();
-            foreach (TextMesh tm in textFields) {
+            foreach (TextMesh tm in m_prefab.GetComponentsInChildren<TextMesh>()) {
                 // Each text takes its font's material and a dark purple tint (27, 1, 48).
                 tm.renderer.sharedMaterial = tm.font.material;
-                tm.renderer.material.color = new Color32((byte)27, (byte)1, (byte)48, (byte)255);
+                tm.renderer.material.color = new Color32(27, 1, 48, 255);
             }
-            LocalizedText[] l = m_prefab.GetComponentsInChildren<LocalizedText>();
-            foreach (var l2 in l) {
-                l2.Build();
-                l2.Autoalign();
+            foreach (var localizedText in m_prefab.GetComponentsInChildren<LocalizedText>()) {
+                localizedText.Build();
+                localizedText.Autoalign();
             }
 
             Sprite[] prefabSprites = m_prefab.GetComponentsInChildren<Sprite>();
@@ -281,26 +279,24 @@ public class DiaryScreen : Screen {
         }
         // Papers load from Resources/achievement by index, e.g. index 3 loads
         // "achievement/paper_frog_3".
-        string str = "achievement/paper_frog_" + currentPaper;
-        Object prefab = Resources.Load(str);
+        string path = "achievement/paper_frog_" + currentPaper;
+        Object prefab = Resources.Load(path);
         if (prefab != null) {
             m_prefab = Instantiate(prefab) as GameObject;
             m_prefab.transform.parent = m_background.transform;
             m_prefab.transform.localPosition = new Vector3(0, 0, -10);
             m_prefab.transform.localEulerAngles = Vector3.zero;
             m_prefab.transform.localScale = Vector3.one;
-            TextMesh[] textFields = m_prefab.GetComponentsInChildren<TextMesh>();
-            foreach (TextMesh tm in textFields) {
+            foreach (TextMesh tm in m_prefab.GetComponentsInChildren<TextMesh>()) {
                 tm.renderer.sharedMaterial = tm.font.material;
-                tm.renderer.material.color = new Color32((byte)27, (byte)1, (byte)48, (byte)255);
+                tm.renderer.material.color = new Color32(27, 1, 48, 255);
             }
-            LocalizedText[] l = m_prefab.GetComponentsInChildren<LocalizedText>();
-            foreach (var l2 in l) {
-                l2.Build();
-                l2.Autoalign();
+            foreach (var localizedText in m_prefab.GetComponentsInChildren<LocalizedText>()) {
+                localizedText.Build();
+                localizedText.Autoalign();
             }
         } else {
-            Debug.Log("Cannot load prefab " + str);
+            Debug.Log("Cannot load prefab " + path);
         }
         ValidatePaperButtons();
     }

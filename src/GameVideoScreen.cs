@@ -19,9 +19,8 @@ public class GameVideoScreen : Screen
 
     private void OnPlayClick(MouseResponder m)
     {
-        string name = m_viewer.CurrentImage.texture.name;
-        int i = m_viewer.CurrentIndex;
-        Movie movie = PlayMovie(name, m_movieTime[i], null);
+        string movieName = m_viewer.CurrentImage.texture.name;
+        Movie movie = PlayMovie(movieName, m_movieTime[m_viewer.CurrentIndex], null);
         // Hides the in-game panel once playback has finished.
         movie.onFinish += () => { IngamePanel.Hide(); };
     }

@@ -77,12 +77,11 @@ public class InfoWindowScreen : Screen
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            ScreenStack screenStack = m_screenStack;
-            if (screenStack != null)
+            if (m_screenStack != null)
             {
                 // Only the topmost screen reacts to Escape, so a window stacked above this one
                 // keeps the key.
-                if (screenStack.Top() == this)
+                if (m_screenStack.Top() == this)
                 {
                     Close(null);
                 }

@@ -125,10 +125,9 @@ public class IngameMenuScreen : Screen
         
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            ScreenStack screenStack = m_screenStack;
-            if (screenStack != null)
+            if (m_screenStack != null)
             {
-                if (screenStack.Top() == this)
+                if (m_screenStack.Top() == this)
                 {
                     Close(null);
                 }

@@ -9,7 +9,7 @@ public class MovieViewer : ImageViewer
 {
     protected override Object GetTexture (string path)
     {
-        return (Object)Resources.Load(path);
+        return Resources.Load(path);
     }
 
     protected override void SwitchSprites(Sprite forShow, Sprite forHide)

@@ -126,15 +126,15 @@ public class MusicScreen : Screen
                 {
                     StopTrack();
                     
-                    Sprite tr = m as Sprite;
+                    Sprite clicked = m as Sprite;
                     
-                    if(tr == m_target)
+                    if(clicked == m_target)
                     {
                         m_target = null;
                     }
                     else
                     {
-                        m_target = tr;
+                        m_target = clicked;
                         PlayTrack();
                     }
                 }

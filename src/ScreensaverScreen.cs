@@ -23,7 +23,7 @@ public partial class ScreensaverScreen : Screen
     
     void OnSetClick(MouseResponder m)
     {
-        string name = m_viewer.CurrentImage.texture.name;
+        string videoName = m_viewer.CurrentImage.texture.name;
         
         // The .scr path is built under the data folder; the chosen video's name is written to
         // app.config as "<name>.ogv".
@@ -35,7 +35,7 @@ public partial class ScreensaverScreen : Screen
         SetScreenSaver(screensaverPath);
         
         StringTable table = new StringTable();
-        table.SetString("current_scr", name + ".ogv");
+        table.SetString("current_scr", videoName + ".ogv");
         // Written in ASCII, so non-ASCII texture names do not survive the save.
         table.Save(Path.Combine(Profiles.GetSavePath(), "app.config"), true, Encoding.ASCII);
         

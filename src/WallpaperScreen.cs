@@ -28,32 +28,32 @@ public class WallpaperScreen : Screen
         {
             Texture2D tx2d = m_viewer.CurrentImage.texture as Texture2D;
             byte[] bytes = tx2d.EncodeToJPG();
-            bool b = _saveWallpaper(bytes, tx2d.width, tx2d.height);
+            bool saved1 = _saveWallpaper(bytes, tx2d.width, tx2d.height);
             
-            Debug.Log("try 1: " + b);
+            Debug.Log("try 1: " + saved1);
             
-            if (b)
+            if (saved1)
             {
                 MessageDialog.DoShow("message_dialog", Localization.GetString("SAVED", "common") + "\n", null, 10f);
                 return;
             }
             
             byte[] bytes1 = tx2d.EncodeToJPG();
-            bool b1 = _saveWallpaper(bytes1, tx2d.width, tx2d.height);
+            bool saved2 = _saveWallpaper(bytes1, tx2d.width, tx2d.height);
             
-            Debug.Log("try 2: " + b1);
+            Debug.Log("try 2: " + saved2);
             
-            if (b1)
+            if (saved2)
             {
                 MessageDialog.DoShow("message_dialog", Localization.GetString("SAVED", "common") + "\n", null, 10f);
                 return;
             }
 
             byte[] bytes2 = tx2d.EncodeToJPG();
-            bool b2 = _saveWallpaper(bytes2, tx2d.width, tx2d.height);
-            Debug.Log("try 3: " + b2);
+            bool saved3 = _saveWallpaper(bytes2, tx2d.width, tx2d.height);
+            Debug.Log("try 3: " + saved3);
 
-            if (b2)
+            if (saved3)
             {
                 MessageDialog.DoShow("message_dialog", Localization.GetString("SAVED", "common") + "\n", null, 10f);
             }
