@@ -68,7 +68,7 @@ public class AchievementScreen : Screen
         }
         taken.Add(number.ToString());
         GameState.Set(key, string.Join("_", taken.ToArray()));
-        GameState.Set("take_achievement", (float)(int)frog);
+        GameState.Set("take_achievement", (float)frog);
         s_pendingFrog = frog;
         s_pendingNumber = number;
         s_pendingFinish = onFinish;

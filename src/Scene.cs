@@ -200,12 +200,12 @@ public class Scene : Screen
             responder.ignoreMouse = true;
         }
 
-        Transform transform = toolObject.transform;
-        Vector3 from = transform.position;
-        transform.parent = null;
-        transform.position = new Vector3(from.x, from.y, target.z);
+        Transform toolTransform = toolObject.transform;
+        Vector3 from = toolTransform.position;
+        toolTransform.parent = null;
+        toolTransform.position = new Vector3(from.x, from.y, target.z);
 
-        transform.GetActionManager().RunAction(Actions.Sequence.Create(
+        toolTransform.GetActionManager().RunAction(Actions.Sequence.Create(
             Actions.LocalMoveTo.Create(TOOL_FLY_TIME, target),
             Actions.CallFunc.Create(() =>
             {

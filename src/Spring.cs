@@ -52,7 +52,7 @@ public class Spring : MonoBehaviourEx
     /// </summary>
     private void Stretch(Vector3 from, Vector3 to)
     {
-        Vector2 line = (Vector2)(to - from);
+        Vector2 line = to - from;
         float length = line.magnitude;
         float scale = selfSprite.width > 0 ? length / selfSprite.width : 1f;
         Vector2 direction = length > 0 ? line / length : Vector2.right;

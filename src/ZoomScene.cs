@@ -120,8 +120,8 @@ public class ZoomScene : Scene
         AddTimer(time, t => Disable());
     }
 
-    public CompositeTask MakeCompositeTask(string name, params Task[] tasks)
+    public CompositeTask MakeCompositeTask(string key, params Task[] tasks)
     {
-        return new CompositeTask(name, tasks);
+        return new CompositeTask(key, tasks);
     }
 }
