@@ -29,8 +29,7 @@ namespace ChartboostSDK
         public static Chartboost CreateWithAppId(string appId, string appSignature)
         {
             Record("CreateWithAppId " + appId);
-            GameObject gameObject = new GameObject("Chartboost");
-            return gameObject.AddComponent<Chartboost>();
+            return new GameObject("Chartboost").AddComponent<Chartboost>();
         }
 
         public static void cacheInterstitial(CBLocation location)

@@ -186,9 +186,8 @@ namespace UnityEngine
 
         public static void Save()
         {
-            Dictionary<string, object> all = values;
             StringBuilder text = new StringBuilder();
-            foreach (KeyValuePair<string, object> entry in all)
+            foreach (KeyValuePair<string, object> entry in values)
             {
                 string type = entry.Value is int ? "i" : (entry.Value is float ? "f" : "s");
                 string value = Convert.ToString(entry.Value, CultureInfo.InvariantCulture);

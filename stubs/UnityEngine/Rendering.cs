@@ -481,7 +481,7 @@ namespace UnityEngine
         {
             get
             {
-                Material first = material;
+                _ = material;
                 return sharedMaterials;
             }
             set

@@ -60,7 +60,7 @@ namespace UnityEngine
         public void Normalize()
         {
             float m = magnitude;
-            if (m > 1E-05f)
+            if (m > Vector3.kEpsilon)
             {
                 this = this / m;
             }
