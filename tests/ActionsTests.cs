@@ -1,4 +1,4 @@
-// Tests of the actions row: MonoBehaviourEx services, actions, timers, compositions and the
+// Tests of MonoBehaviourEx services, actions, timers, compositions and the
 // animated logo, the light flicker, AlphaFill and the text/transform/generic helpers.
 using System;
 using System.Collections.Generic;
@@ -371,14 +371,14 @@ public class ActionsTests : GameTest
     [Fact]
     public void AlphaFillRunsItsPostRenderPass()
     {
-        FieldInfo material = typeof(AlphaFill).GetField("m_material", BindingFlags.NonPublic | BindingFlags.Static);
-        material.SetValue(null, null);
+        FieldInfo materialField = typeof(AlphaFill).GetField("m_material", BindingFlags.NonPublic | BindingFlags.Static);
+        materialField.SetValue(null, null);
         GameObject camera = new GameObject("camera");
         camera.AddComponent<Camera>();
         camera.AddComponent<AlphaFill>();
         Frames(2);
 
-        Assert.Equal("Hidden/SetAlpha", ((Material)material.GetValue(null)).shader.name);
+        Assert.Equal("Hidden/SetAlpha", ((Material)materialField.GetValue(null)).shader.name);
         Assert.Empty(m_errors);
     }
 

@@ -1,4 +1,4 @@
-// Jobs of the GUI elements (issue 3), each driven through App's own mouse code with the
+// Jobs of the GUI elements, each driven through App's own mouse code with the
 // stand-in's mouse, buttons and touches.
 using System;
 using System.Collections.Generic;

@@ -187,7 +187,7 @@ public class MainMenuTests : GameTest
         ExtrasLevel();
         StartApp();
         NewProfile("Ann");
-        Assert.Equal("message_dialog", Press("m_achievementButton"));
+        Assert.Equal("message_dialog", PressMenuButton("m_achievementButton"));
         Key(KeyCode.Escape);
         Assert.IsType<MainMenuScreen>(App.screenStack.Top());
         Key(KeyCode.Escape);
@@ -206,7 +206,7 @@ public class MainMenuTests : GameTest
     }
 
     /// <summary>Opens the menu, waits for its buttons, clicks one and waits for its bubble.</summary>
-    private static string Press(string button)
+    private static string PressMenuButton(string button)
     {
         App.LoadLevel("main_menu");
         Seconds(1.2f);
@@ -220,26 +220,26 @@ public class MainMenuTests : GameTest
     {
         StartApp();
         NewProfile("Ann");
-        Assert.Equal("mode_select", Press("m_playButton"));
+        Assert.Equal("mode_select", PressMenuButton("m_playButton"));
         Top<RequestDialog<int>>().Answer(1);
         Assert.Equal("00_intro", Application.requestedLevels.Last());
         Assert.Equal(1, Profiles.current.options.gameType);
 
         Profiles.current.lastLevel = "01_prison_wh";
-        Assert.Equal("01_prison_wh", Press("m_playButton"));
+        Assert.Equal("01_prison_wh", PressMenuButton("m_playButton"));
 
         GameState.Set("STANDART_GAME_HAS_COMPLETE", true);
         GameState.Set("SHOW_SE_FINISHED_MESSAGE", true);
-        Assert.Equal("100_intro", Press("m_playButton"));
+        Assert.Equal("100_intro", PressMenuButton("m_playButton"));
         Assert.Equal(string.Empty, Profiles.current.lastLevel);
 
         GameState.Set("COLLECTORS_GAME_HAS_COMPLETE", true);
         GameState.Set("SHOW_CE_FINISHED_MESSAGE", true);
-        Assert.Equal("yesno_dialog", Press("m_playButton"));
+        Assert.Equal("yesno_dialog", PressMenuButton("m_playButton"));
         Assert.Equal("Do you want to play again?", Top<RequestDialog<bool>>().m_content.text);
         Top<RequestDialog<bool>>().Answer(false);
         Assert.True(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
-        Assert.Equal("yesno_dialog", Press("m_playButton"));
+        Assert.Equal("yesno_dialog", PressMenuButton("m_playButton"));
         Top<RequestDialog<bool>>().Answer(true);
         Frames();
         Assert.False(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
@@ -259,14 +259,14 @@ public class MainMenuTests : GameTest
         Assert.Equal("main_menu", Application.requestedLevels.Last());
         Seconds(0.6f);
         Assert.Equal("credits", Application.requestedLevels.Last());
-        Assert.Equal("options_ios", Press("m_optionsButton"));
-        Assert.Equal("extras_panel", Press("m_extrasButton"));
-        Assert.Equal("profiles", Press("m_btnProfile"));
-        Assert.Equal("promo_screen", Press("m_unlockButton"));
+        Assert.Equal("options_ios", PressMenuButton("m_optionsButton"));
+        Assert.Equal("extras_panel", PressMenuButton("m_extrasButton"));
+        Assert.Equal("profiles", PressMenuButton("m_btnProfile"));
+        Assert.Equal("promo_screen", PressMenuButton("m_unlockButton"));
         int moreApps = Chartboost.calls.Count(call => call == "showMoreApps Default");
-        Press("m_moreappButton");
+        PressMenuButton("m_moreappButton");
         Assert.Equal(moreApps + 1, Chartboost.calls.Count(call => call == "showMoreApps Default"));
-        Assert.Equal("message_dialog", Press("m_achievementButton"));
+        Assert.Equal("message_dialog", PressMenuButton("m_achievementButton"));
         Assert.Equal("Log in to see the achievements", Top<MessageDialog>().m_content.text);
     }
 

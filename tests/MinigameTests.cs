@@ -33,8 +33,8 @@ public class MinigameTests : GameTest
         return Build<MinigamePanel>("minigame_panel", panel =>
         {
             panel.transform.localPosition = new Vector3(0f, 0f, -5000f);
-            Zone(Field<Button>(panel, "m_btnHelp"), 60f, 1000f, 60f);
-            Zone(Field<Button>(panel, "m_btnSkip"), 60f, 900f, 60f);
+            Place(Field<Button>(panel, "m_btnHelp"), 60f, 1000f, 60f);
+            Place(Field<Button>(panel, "m_btnSkip"), 60f, 900f, 60f);
         });
     }
 
@@ -170,7 +170,7 @@ public class MinigameTests : GameTest
         Frames(2);
 
         Click(inventory.slots.Find(slot => slot.tool != null && slot.tool.name == "01_triangular_puzzle"));
-        Click(Zone(Field<ActiveZone>(App.screenStack.Top(), "m_zoneApllyTriangularPuzzle"), 960f, 150f));
+        Click(Place(Field<ActiveZone>(App.screenStack.Top(), "m_zoneApllyTriangularPuzzle"), 960f, 150f));
         Assert.Equal(13, Tutorial.currentStep);
         Assert.NotNull(GameObject.Find("tutorial_step_13"));
         Assert.Null(inventory.activeTool);
@@ -255,7 +255,7 @@ public class MinigameTests : GameTest
         Swap(tiles, 1, 3);
         Assert.Equal(new[] { 1300f, 1000f, 700f, 400f }, tiles.Select(tile => tile.transform.position.x));
 
-        Click(Zone(((MinigameScene)App.screenStack.Top()).m_returnPortal, 960f, 60f));
+        Click(Place(((MinigameScene)App.screenStack.Top()).m_returnPortal, 960f, 60f));
         App.LoadLevel("31_mg_dwarf_puzzle_sw");
         Frames(2);
         tiles = Field<List<Sprite>>(App.screenStack.Top(), "m_puzzlePicture1");
@@ -373,11 +373,11 @@ public class MinigameTests : GameTest
         Assert.Contains("04_first_floor_wh", Application.requestedLevels);
     }
 
-    private static T Zone<T>(T zone, float x, float y, float size = 100f) where T : Component
+    private static T Place<T>(T element, float x, float y, float size = 100f) where T : Component
     {
-        zone.transform.localPosition = new Vector3(x, y, zone.transform.localPosition.z - 1f);
-        zone.gameObject.AddComponent<BoxCollider>().size = new Vector3(size, size, 0f);
-        return zone;
+        element.transform.localPosition = new Vector3(x, y, element.transform.localPosition.z - 1f);
+        element.gameObject.AddComponent<BoxCollider>().size = new Vector3(size, size, 0f);
+        return element;
     }
 
     /// <summary>
@@ -393,7 +393,7 @@ public class MinigameTests : GameTest
         {
             for (int i = 0; i < 2; i++)
             {
-                Field<List<MouseResponder>>(panel, "m_slots").Add(Zone(Add<ActiveZone>(panel, "slot"), 200f + 200f * i, 100f));
+                Field<List<MouseResponder>>(panel, "m_slots").Add(Place(Add<ActiveZone>(panel, "slot"), 200f + 200f * i, 100f));
             }
             panel.transform.localPosition = new Vector3(0f, 0f, -5000f);
         }).slots;
@@ -408,12 +408,12 @@ public class MinigameTests : GameTest
                 Field<List<CompositionSequence>>(book, "m_animationGemInsert").Add(Add<CompositionSequence>(book, "gem"));
             }
             Add<ActiveZone>(book, "portal_back");
-            Zone(Field<ActiveZone>(book, "m_zoneDragStone"), 1000f, 600f, 200f);
-            Zone(Field<ActiveZone>(book, "m_zoneTakeWitchPortrait"), 1400f, 800f);
-            Zone(Field<ActiveZone>(book, "m_zonePushFrogPink"), 1600f, 300f);
-            Zone(Field<ActiveZone>(book, "m_zoneTakePrincessPortraitLeft"), 1300f, 300f);
-            Zone(Field<Button>(book, "m_buttonLeft"), 100f, 540f);
-            Zone(Field<Button>(book, "m_buttonRight"), 1800f, 540f);
+            Place(Field<ActiveZone>(book, "m_zoneDragStone"), 1000f, 600f, 200f);
+            Place(Field<ActiveZone>(book, "m_zoneTakeWitchPortrait"), 1400f, 800f);
+            Place(Field<ActiveZone>(book, "m_zonePushFrogPink"), 1600f, 300f);
+            Place(Field<ActiveZone>(book, "m_zoneTakePrincessPortraitLeft"), 1300f, 300f);
+            Place(Field<Button>(book, "m_buttonLeft"), 100f, 540f);
+            Place(Field<Button>(book, "m_buttonRight"), 1800f, 540f);
         }));
         return slots;
     }
@@ -472,7 +472,7 @@ public class MinigameTests : GameTest
         GameState.Set("06_mq_need_drag_stone", true);
         App.LoadLevel("06_book_wh");
         Frames(2);
-        Click(Zone(IngamePanel.instance.btnHint, 60f, 60f));
+        Click(Place(IngamePanel.instance.btnHint, 60f, 60f));
         ActiveZone dropZone = Field<ActiveZone>(App.screenStack.Top(), "m_zoneDragStone");
         Assert.Equal((Vector2)dropZone.transform.position, (Vector2)Field<Sprite>(IngamePanel.instance, "m_hintMarker").transform.position);
         Assert.Equal(Localization.GetString("06_mq_need_drag_stone", "tips"), Field<TextMesh>(IngamePanel.instance, "m_tip").text);
@@ -553,7 +553,7 @@ public class MinigameTests : GameTest
         App.LoadLevel("31_mg_dwarf_puzzle_sw");
         Frames(2);
 
-        Click(Zone(((MinigameScene)App.screenStack.Top()).m_returnPortal, 960f, 60f));
+        Click(Place(((MinigameScene)App.screenStack.Top()).m_returnPortal, 960f, 60f));
         Assert.Contains("31_crystal_coffin_sw", Application.requestedLevels);
         Assert.False(GameState.Has("31_mg_dwarf_puzzle_sw_complete"));
     }

@@ -49,7 +49,7 @@ public class QuestTests : GameTest
         OnLevel("02_skeleton_wh", () => Build<Scene_02_skeleton_wh>("02_skeleton_wh", skeleton =>
         {
             LayOut(skeleton, 600, 5);
-            Zone<Sprite>(skeleton, "m_layerReticuleClose").width = 2400;
+            Get<Sprite>(skeleton, "m_layerReticuleClose").width = 2400;
         }));
     }
 
@@ -141,14 +141,14 @@ public class QuestTests : GameTest
         }
     }
 
-    private static T Zone<T>(Component owner, string name) where T : Component
+    private static T Get<T>(Component owner, string name) where T : Component
     {
         return Field<Component>(owner, name).GetComponent<T>();
     }
 
     private static ActiveZone Zone(Component owner, string name)
     {
-        return Zone<ActiveZone>(owner, name);
+        return Get<ActiveZone>(owner, name);
     }
 
     private static Button FindButton(string screen, string name)
@@ -181,12 +181,12 @@ public class QuestTests : GameTest
     /// </summary>
     private void Drag(string toolName, Component zone)
     {
-        MouseAt((Vector2)m_inventory.slots.Find(slot => slot.tool != null && slot.tool.name == toolName).collider.bounds.center);
+        MouseAt(m_inventory.slots.Find(slot => slot.tool != null && slot.tool.name == toolName).collider.bounds.center);
         UnityEngine.Input.SetTouches(new Touch(0, Vector2.zero, TouchPhase.Stationary));
         Press();
         Seconds(0.3f);
         Assert.Equal(toolName, m_inventory.activeTool.name);
-        MouseAt((Vector2)zone.GetComponent<Collider>().bounds.center);
+        MouseAt(zone.GetComponent<Collider>().bounds.center);
         UnityEngine.Input.SetTouches();
         Release();
     }
@@ -211,7 +211,7 @@ public class QuestTests : GameTest
         Assert.Equal("1/3", Field<TextMesh>(puzzle, "m_count").text);
         Assert.Equal("01_triangular_puzzle", m_inventory.slots[6].tool.name);
 
-        Click(Zone<Button>(m_inventory, "m_buttonScrollRight"));
+        Click(Get<Button>(m_inventory, "m_buttonScrollRight"));
         Seconds(1);
         Assert.Equal("01_spoon", m_inventory.slots[6].tool.name);
 
@@ -231,13 +231,13 @@ public class QuestTests : GameTest
         MouseAt(new Vector2(960, 1060));
         Seconds(0.5f);
         Assert.True(m_inventory.opened);
-        Click(Zone<Button>(m_inventory, "m_btnInventoryUnlocked"));
+        Click(Get<Button>(m_inventory, "m_btnInventoryUnlocked"));
         MouseAt(new Vector2(960, 500));
         Seconds(0.5f);
         Assert.True(GameState.Has("inventory_locked"));
         Assert.True(m_inventory.opened);
         MouseAt(new Vector2(960, 1060));
-        Click(Zone<Button>(m_inventory, "m_btnInventoryLocked"));
+        Click(Get<Button>(m_inventory, "m_btnInventoryLocked"));
         MouseAt(new Vector2(960, 500));
         Seconds(0.5f);
         Assert.False(m_inventory.opened);
@@ -302,17 +302,17 @@ public class QuestTests : GameTest
         Click(m_ingame.btnReturn);
         Frames(2);
         Assert.Same(prison, App.screenStack.Top());
-        Assert.True(Shown(Zone<Sprite>(prison, "m_layerFrontPlaneEnd")));
+        Assert.True(Shown(Get<Sprite>(prison, "m_layerFrontPlaneEnd")));
 
         App.LoadLevel("01_prison_wh");
         Frames(2);
         Scene_01_prison_wh again = Top<Scene_01_prison_wh>();
         Assert.NotSame(prison, again);
-        Assert.False(Zone<Sprite>(again, "m_layerSpoon").gameObject.activeSelf);
+        Assert.False(Get<Sprite>(again, "m_layerSpoon").gameObject.activeSelf);
         Assert.False(Shown(Zone(again, "m_zonePushCollar")));
-        Assert.True(Shown(Zone<Sprite>(again, "m_layerHandleLeft")));
+        Assert.True(Shown(Get<Sprite>(again, "m_layerHandleLeft")));
         Assert.True(Shown(Zone(again, "m_portalForwardStatue")));
-        Assert.True(Shown(Zone<Sprite>(again, "m_layerFrontPlaneEnd")));
+        Assert.True(Shown(Get<Sprite>(again, "m_layerFrontPlaneEnd")));
         Assert.Equal(11, Tutorial.currentStep);
     }
 
@@ -322,7 +322,7 @@ public class QuestTests : GameTest
         StartGame("01_prison_wh", false);
         Console("addtool 01_spoon 01_collar 01_fork 02_diamond 02_violin 04_crystal_pink 05_handle 17_emblem 142_tail");
         List<string> before = m_inventory.slots.ConvertAll(slot => slot.tool.name);
-        Button right = Zone<Button>(m_inventory, "m_buttonScrollRight");
+        Button right = Get<Button>(m_inventory, "m_buttonScrollRight");
 
         Click(right);
         Seconds(1);
@@ -425,7 +425,7 @@ public class QuestTests : GameTest
         Assert.True(Tools.Have("01_collar"));
         Assert.Same(prison, App.screenStack.Top());
         Assert.False(Shown(Zone(prison, "m_zoneZoomDog")));
-        Assert.True(Shown(Zone<Sprite>(prison, "m_layerDogEnd")));
+        Assert.True(Shown(Get<Sprite>(prison, "m_layerDogEnd")));
         Assert.True(Shown(Zone(prison, "m_zoneTipDog")));
     }
 
@@ -446,8 +446,8 @@ public class QuestTests : GameTest
         Seconds(1);
         CloseToolFound();
         Click(Zone(floor, "m_zoneTakePaper"));
-        Assert.True(Shown(Zone<Sprite>(floor, "m_layerPaperBig")));
-        Click(Zone<Sprite>(floor, "m_layerPaperBig"));
+        Assert.True(Shown(Get<Sprite>(floor, "m_layerPaperBig")));
+        Click(Get<Sprite>(floor, "m_layerPaperBig"));
         Seconds(1);
         Assert.Contains("page_2", Profiles.current.journal.pages);
         Click(Zone(floor, "m_zoneTakePuzzlePart"));
@@ -458,8 +458,8 @@ public class QuestTests : GameTest
         Assert.True(Tools.Have("01_fork"));
         Assert.Same(prison, App.screenStack.Top());
         Assert.False(Shown(Zone(prison, "m_zoneZoomFloor")));
-        Assert.False(Shown(Zone<Sprite>(prison, "m_layerFork")));
-        Assert.True(Shown(Zone<Sprite>(prison, "m_layerFrontPlaneEnd")));
+        Assert.False(Shown(Get<Sprite>(prison, "m_layerFork")));
+        Assert.True(Shown(Get<Sprite>(prison, "m_layerFrontPlaneEnd")));
     }
 
     [Fact]
@@ -482,7 +482,7 @@ public class QuestTests : GameTest
         Click(Zone(handbrake, "m_zonePushLeverRight"));
         Seconds(1);
         Assert.Same(prison, App.screenStack.Top());
-        Assert.True(Shown(Zone<Sprite>(prison, "m_layerLevelRightEnd")));
+        Assert.True(Shown(Get<Sprite>(prison, "m_layerLevelRightEnd")));
 
         App.LoadScreen("01_zoom_handbrake");
         Frames(2);
